@@ -39,11 +39,11 @@ namespace HelperClasses
         public static void Sort<T>(this ObservableCollection<T> collection) where T : IComparable
         {
             List<T> sorted = collection.OrderBy(x => x).ToList();
-            // Each sorted item is moved to its slot in turn. IndexOf finds the first equal item,
-            // which keeps duplicates correct because equal items are interchangeable. Each Move
-            // raises a change notification.
+            // Each sorted item is moved to its slot in turn. IndexOf searches from slot i, past
+            // the items already placed, so duplicates stay correct. Each Move raises a change
+            // notification.
             for (int i = 0; i < sorted.Count(); i++)
-                collection.Move(collection.IndexOf(sorted[i]), i);
+                collection.Move(collection.ToList().IndexOf(sorted[i], i), i);
         }
     }
 }
