@@ -11,9 +11,10 @@ namespace System.Data.SqlServerCe
         internal string FilePath;
         string connectionString;
 
-        public SqlCeConnection() { }
+        // EF follows the connection's state through StateChange.
+        public SqlCeConnection() { Inner.StateChange += (sender, e) => OnStateChange(e); }
 
-        public SqlCeConnection(string connectionString) { ConnectionString = connectionString; }
+        public SqlCeConnection(string connectionString) : this() { ConnectionString = connectionString; }
 
         // SQL CE keys: "Data Source" (or "DataSource") with |DataDirectory|; the password is not used.
         // As in SQL CE, opening a missing file fails, and foreign keys are enforced.
