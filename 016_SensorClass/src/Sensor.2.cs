@@ -89,9 +89,9 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS WriteCalibrationSSD(double Number, int TableNumber = 0)
         {
-            if ((WriteToSensor(1, TableNumber, Number, Mode.Legacy)) == HS_STATUS.HS_SUCCESS)
+            if ((WriteToSensor(4, TableNumber, Number, Mode.Legacy)) == HS_STATUS.HS_SUCCESS)
             {
-                // This overload writes parameter 1 in Legacy mode, not parameter 4. It caches into
+                // This overload writes parameter 4 in Legacy mode. It caches into
                 // calibssd through reflection by field name, so renaming that field breaks this
                 // line at run time rather than at compile time.
                 GetType().GetField("calibssd", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(this, Number);

@@ -851,8 +851,8 @@ namespace SensorClass
 
                         outputlowmoisture = Convert.ToDouble(OKconfigs[3]);
                         outputhighmoisture = Convert.ToDouble(OKconfigs[4]);
-                        digitalinput = Convert.ToInt32(OKconfigs[5]);
-                        digitalio2 = Convert.ToInt32(OKconfigs[6]);
+                        inputuse = Convert.ToInt32(OKconfigs[5]);
+                        io2use = Convert.ToInt32(OKconfigs[6]);
                     }
                     catch {
 
@@ -866,7 +866,7 @@ namespace SensorClass
                     ReadIOConfiguration();
                 }
 
-                // IO2 use is read separately even after a successful bulk parse, so digitalio2
+                // IO2 use is read separately even after a successful bulk parse, so io2use
                 // from OKconfigs[6] is overwritten here.
                 ReadIO2Use();
             }

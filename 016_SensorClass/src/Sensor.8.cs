@@ -5,7 +5,6 @@ using System.Threading;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-using HydroLink.Protocol;
 
 namespace SensorClass
 {
@@ -129,11 +128,9 @@ namespace SensorClass
                 autotrackdata.AutoTrackDeviationModeE = autotrackdeviationmodee = Convert.ToDouble(responsedata[0x7]);
                 autotrackdata.AutoTrackDeviationModeI = autotrackdeviationmodei = Convert.ToDouble(responsedata[0x9]);
 
-                // These temperatures are parsed as integers, so a reply with a decimal point makes
-                // Convert.ToInt32 throw.
-                autotrackdata.ElectronicsTemperature = electemp = Convert.ToInt32(responsedata[0xA]);
-                autotrackdata.ResonatorTemperature = restemp = Convert.ToInt32(responsedata[0xB]);
-                autotrackdata.MaterialTemperature = mattemp = Convert.ToInt32(responsedata[0xC]);
+                autotrackdata.ElectronicsTemperature = electemp = Convert.ToDouble(responsedata[0xA]);
+                autotrackdata.ResonatorTemperature = restemp = Convert.ToDouble(responsedata[0xB]);
+                autotrackdata.MaterialTemperature = mattemp = Convert.ToDouble(responsedata[0xC]);
 
                 autotrackdata.AutoTrackStatus = Convert.ToBoolean(autotrackstatus = Convert.ToInt32(responsedata[0xD]));
             }
@@ -289,20 +286,28 @@ namespace SensorClass
             // Returns true only for the configurations listed here.
             switch (CustomConfigs)
             {
-                case SensorConfig.HM05V2PRE214:
-                case SensorConfig.HM05V2POST214:
-                case SensorConfig.HM14:
-                case SensorConfig.HM54V1POST214:
-                case SensorConfig.HP05:
-                case SensorConfig.HP05V1POST214:
+                case SensorConfig.HPORB3:
+                case SensorConfig.HT03:
+                case SensorConfig.HPSE3:
+                case SensorConfig.HPBX01:
+                case SensorConfig.HM08:
+                case SensorConfig.ETM01:
+                case SensorConfig.HMXT:
+                case SensorConfig.HMXT_FS:
+                case SensorConfig.HMXT_EX:
+                case SensorConfig.HMXT_EX_FS:
+                case SensorConfig.HL02:
+                case SensorConfig.HP04:
+                case SensorConfig.CMP01:
+                case SensorConfig.HPXT2:
+                case SensorConfig.HPXT_EX:
+                case SensorConfig.HIGHTEMPPROBE:
+                case SensorConfig.HIGHTEMPMIX:
+                case SensorConfig.HMHT_FS:
+                case SensorConfig.HMHT_EX:
+                case SensorConfig.HMHT_EX_FS:
                 case SensorConfig.HPORBPRE214:
                 case SensorConfig.HPORBPOST214:
-                case SensorConfig.HT15V1PRE214:
-                case SensorConfig.HT15V1POST214:
-                case SensorConfig.HT15V2PRE214:
-                case SensorConfig.HT15V2POST214:
-                case SensorConfig.HT15V3PRE214:
-                case SensorConfig.HT15V3POST214:
                     return true;
             }
             return false;

@@ -16,6 +16,9 @@ namespace SensorClass
             HS_SUCCESS = 0,                     // Operation successful
             HS_FAIL = 1,                        // Operation failed
             HS_BUSY = 2,                        // System busy try again later
+            NoError = HS_SUCCESS,               // Same as HS_SUCCESS
+            Other = 3,                          // Any other failure
+            HS_RT_STATUS_NOTCALIB = 4,          // Sensor not calibrated
         }
 
         // Live Data Command Type
@@ -47,6 +50,29 @@ namespace SensorClass
             ModeV = 2,
             ModeE = 3,
             ModeI = 4,
+            // Each mode also has the names below. Enum.ToString picks one of the names that share
+            // a value by a binary search over the sorted names, so this declaration order is the
+            // one that makes ToString give the letters F, A, V, E and I that the wire and the
+            // property names use.
+            mode_INVALID = Legacy,
+            mode_FREQ = Standard,
+            mode_AMP = ModeA,
+            mode_VOLTAGE = ModeV,
+            mode_EXC = ModeE,
+            mode_INDUCTANCE = ModeI,
+            A = ModeA,
+            E = ModeE,
+            V = ModeV,
+            I = ModeI,
+            F = Standard,
+            Finish = Standard,
+            Aggregate = ModeA,
+            Volumetric = ModeV,
+            Empty = ModeE,
+            Interrogation = ModeI,
+            None = Legacy,
+            Mode_F = Standard,
+            All = 5,
         }
 
         // Live Data was updated

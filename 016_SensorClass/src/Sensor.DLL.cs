@@ -1584,5 +1584,161 @@ namespace SensorClass {
                 }
             }
         }
+        public string AlarmMode {
+            get {
+                return alarmMode;
+            }
+            set {
+                if (!demo) {
+                    WriteAlarmMode(value);
+                } else {
+                    alarmMode = value;
+                }
+            }
+        }
+        public int ConfigSecondaryProtocol {
+            get {
+                return configSecondaryProtocol;
+            }
+            set {
+                if (!demo) {
+                    WriteConfigSecondaryProtocol(value);
+                } else {
+                    configSecondaryProtocol = value;
+                }
+            }
+        }
+        public int ConfigSecondaryProtocolBaudRate {
+            get {
+                return configSecondaryProtocolBaudRate;
+            }
+            set {
+                if (!demo) {
+                    WriteConfigSecondaryProtocolBaudRate(value);
+                } else {
+                    configSecondaryProtocolBaudRate = value;
+                }
+            }
+        }
+        public int ConfigSecondaryProtocolParity {
+            get {
+                return configSecondaryProtocolParity;
+            }
+            set {
+                if (!demo) {
+                    WriteConfigSecondaryProtocolParity(value);
+                } else {
+                    configSecondaryProtocolParity = value;
+                }
+            }
+        }
+        public int ConfigSecondaryProtocolAddress {
+            get {
+                return configSecondaryProtocolAddress;
+            }
+            set {
+                if (!demo) {
+                    WriteConfigSecondaryProtocolAddress(value);
+                } else {
+                    configSecondaryProtocolAddress = value;
+                }
+            }
+        }
+        public double FilterInclude {
+            get {
+                return filterInclude;
+            }
+            set {
+                if (!demo) {
+                    WriteFilterInclude(value);
+                } else {
+                    filterInclude = value;
+                }
+            }
+        }
+        public int FilterSeedPoint {
+            get {
+                return filterSeedPoint;
+            }
+            set {
+                if (!demo) {
+                    WriteFilterSeedPoint(value);
+                } else {
+                    filterSeedPoint = value;
+                }
+            }
+        }
+        public string ResonatorParameters {
+            get {
+                return resonatorparameters;
+            }
+        }
+        public string ResonatorGraph {
+            get {
+                return resonatorgraph;
+            }
+        }
+        public SensorConfig CustomConfigs {
+            get {
+                return customconfigs;
+            }
+        }
+        public int SensorAddress {
+            get {
+                return sensoraddress;
+            }
+        }
+        public HydroLink Communications {
+            get {
+                return hydrolinkcomms;
+            }
+        }
+        /// <summary>
+        /// Set by ActionAverageON and ActionAverageOFF.
+        /// </summary>
+        public bool IsAveraging { get; set; }
+        /// <summary>
+        /// The values ReadSelectedLiveData reads.
+        /// </summary>
+        public System.Collections.Generic.List<LiveDataType> LiveDataRequired { get; set; }
+        /// <summary>
+        /// HS0102 firmware measures in the modes F, A, V, E and I.
+        /// </summary>
+        public bool IsMultiMode {
+            get {
+                return IsHS0102();
+            }
+        }
+        /// <summary>
+        /// Configurations that output in one fixed mode only.
+        /// </summary>
+        public bool IsModeRestricted {
+            get {
+                return customconfigs == SensorConfig.HS0089Flow
+                    || customconfigs == SensorConfig.HS0102HydrobusFlow8
+                    || customconfigs == SensorConfig.HS0102WeighScale;
+            }
+        }
+        /// <summary>
+        /// Modbus (parameters 328 to 331) came with HS0102 v1.11.
+        /// </summary>
+        public bool HasModbus {
+            get {
+                return FirmwareVersion != null && FirmwareVersion.Contains("HS0102") && GetFirmwareVersionNumber() >= 1.11;
+            }
+        }
+        public bool Has2AnalogueOutputs {
+            get {
+                return HasAnalogueOutput2();
+            }
+        }
+        /// <summary>
+        /// A Brix-only sensor gives Brix rather than moisture by default.
+        /// </summary>
+        public bool IsBrixDefault {
+            get {
+                return IsBrixOnly();
+            }
+        }
     }
 }

@@ -183,8 +183,8 @@ namespace SensorClass
         #region Functions
         /// <summary>
         /// Runs one read per entry in DataValues, in list order. When FastTrend is set, the
-        /// matching ResetFastTrend method is used instead of the plain read. ModeRequired is passed
-        /// as the single argument to each call.
+        /// matching ResetFastTrend method is used instead of the plain read. Each method is the
+        /// parameterless form, so ModeRequired is not passed on.
         /// </summary>
         public void UpdateSensorLiveData(Sensor SensorToRead, bool FastTrend, Sensor.Mode ModeRequired = Sensor.Mode.Standard)
         {
@@ -207,7 +207,7 @@ namespace SensorClass
                     CommandList.TryGetValue(DataType, out Command);
                     if (FastTrend == true)
                     {
-                        if (Command != "ElectronicsTemp" || Command != "ResonatorTemp" || Command != "MaterialTemp")
+                        if (Command != "ReadElectronicsTemperature" && Command != "ReadResonatorTemperature" && Command != "ReadMaterialTemperature")
                         {
                             // Substring(4) drops the leading "Read", so "ReadRawMoisture" becomes
                             // "ResetFastTrendRawMoisture". Every command string must therefore
@@ -223,7 +223,7 @@ namespace SensorClass
                     {
                         MethodToCall = SensorDetails.GetMethod(Command, Type.EmptyTypes);
                     }
-                    MethodToCall.Invoke(SensorToRead, new object[] { ModeRequired });
+                    MethodToCall.Invoke(SensorToRead, null);
                 }
             }
         }

@@ -222,7 +222,9 @@ namespace SensorCommunication.Contracts
         [EnumMember]
         Heavy = 4,
         [EnumMember]
-        VeryHeavy = 5
+        VeryHeavy = 5,
+        // Same as Unused; not a member of the data contract.
+        None = Unused
     }
 
 

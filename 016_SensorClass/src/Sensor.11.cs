@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using HydroLinkProtocol;
+
+namespace SensorClass
+{
+    public partial class Sensor
+    {
+        /// <summary>
+        /// True for a sensor made without a link: property setters then store locally and send
+        /// nothing.
+        /// </summary>
+        bool demo;
+        List<SensorUpdate> taskqueue;
+        bool sensorcommandsent;
+        BackgroundWorker TaskHandler;
+        // Writes always use "." as the decimal separator, whatever the current culture.
+        static readonly IFormatProvider UKDecimalSeperator = new CultureInfo("en-GB", false);
+
+        /// <summary>
+        /// A sensor without a link, used as an empty placeholder. Its queue is never worked.
+        /// </summary>
+        public Sensor()
+        {
+            demo = true;
+            SetSensorConfig(firmwareversion, producttype);
+            taskqueue = new List<SensorUpdate>();
+        }
+
+        public Sensor(HydroLink Link, HydroLink.SensorInfo Info, int Timeout)
+            : this(Link, Info, Timeout, 0)
+        {
+        }
+
+        /// <summary>
+        /// Takes the identity the link found at Info.Address, so nothing is read here. The last
+        /// argument is the transaction number sent with every message.
+        /// </summary>
+        public Sensor(HydroLink Link, HydroLink.SensorInfo Info, int Timeout, int TransactionNumber)
+        {
+            hydrolinkcomms = Link;
+            sensoraddress = Info.Address;
+            sensortimeout = (uint)Timeout;
+            txnum = TransactionNumber;
+            id = Info.SensorID;
+            sensorname = Info.Name;
+            firmwareversion = Info.FirmwareVersion;
+            producttype = Info.ProductType;
+            SetSensorConfig(firmwareversion, producttype);
+
+            taskqueue = new List<SensorUpdate>();
+            TaskHandler = new BackgroundWorker();
+            TaskHandler.DoWork += TaskHandler_DoWork;
+            TaskHandler.RunWorkerCompleted += TaskHandler_RunWorkerCompleted;
+            running = true;
+            TaskHandler.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Sends a private (binary) message with a one-byte command. Like ActionToSensor, a link
+        /// failure gives "-99" and an exception gives "?".
+        /// </summary>
+        protected object PrivateSensor(int Parameter)
+        {
+            return PrivateSensor(Parameter, "");
+        }
+
+        protected object PrivateSensor(int Parameter, string value)
+        {
+            try
+            {
+                HLStatus = hydrolinkcomms.SendMessage(sensoraddress, txnum, HydroLink.MessageType.BinaryRead, Parameter, value, out data, sensortimeout);
+                if (HLStatus != HydroLink.HLSTATUS.SUCCESS)
+                {
+                    errortext = hydrolinkcomms.ErrorText;
+                    return "-99";
+                }
+                errortext = "";
+                return data;
+            }
+            catch
+            {
+                errortext = "Parameter " + Convert.ToString(Parameter) + " Private Exception";
+                return "?";
+            }
+        }
+
+        /// <summary>
+        /// Reply "!" is success; anything else fails.
+        /// </summary>
+        HS_STATUS PrivateCommand(Parameter Command, string value)
+        {
+            return (string)PrivateSensor((int)Command, value) == "!" ? HS_STATUS.HS_SUCCESS : HS_STATUS.HS_FAIL;
+        }
+
+        /// <summary>
+        /// Writes one 128-byte firmware page; each char of PageData carries one byte.
+        /// </summary>
+        public HS_STATUS PrivateWriteFlash(int PageNumber, string PageData)
+        {
+            return PrivateCommand(Parameter.WRITEFLASH, PageNumber.ToString() + " " + PageData);
+        }
+
+        /// <summary>
+        /// Commits the written pages to the sensor's program flash.
+        /// </summary>
+        public HS_STATUS PrivateUpdateFlash(string Confirmation)
+        {
+            return PrivateCommand(Parameter.UPDATEFLASH, Confirmation);
+        }
+
+        /// <summary>
+        /// Whitespace-separated doubles: raw, filtered and average moisture, the same for
+        /// unscaled, then electronics and resonator temperature.
+        /// </summary>
+        public string PrivateSignalParameters()
+        {
+            signalparameters = (string)PrivateSensor((int)Parameter.SIGNALPARAMETERS);
+            return signalparameters;
+        }
+
+        /// <summary>
+        /// Fixed 10-character columns, read through ResonatorParameters.
+        /// </summary>
+        public string PrivateResonatorParameters()
+        {
+            resonatorparameters = (string)PrivateSensor((int)Parameter.RESONATORPARAMETERS);
+            return resonatorparameters;
+        }
+
+        /// <summary>
+        /// One char per graph sample, read through ResonatorGraph.
+        /// </summary>
+        public string PrivateResonatorGraph(int GraphDefinition)
+        {
+            resonatorgraph = (string)PrivateSensor((int)Parameter.RESONATORGRAPH, GraphDefinition.ToString());
+            return resonatorgraph;
+        }
+
+        /// <summary>
+        /// "min max" temperatures; both also go to MinimumTemperature and MaximumTemperature.
+        /// </summary>
+        public string PrivateReadMinMaxTemp()
+        {
+            minmaxtemp = (string)PrivateSensor((int)Parameter.MINMAXTEMP);
+            string[] temps = Regex.Split(minmaxtemp.Trim(), @"\s+");
+            if (temps.Length >= 2)
+            {
+                double.TryParse(temps[0], NumberStyles.Float, UKDecimalSeperator, out mintemp);
+                double.TryParse(temps[1], NumberStyles.Float, UKDecimalSeperator, out maxtemp);
+            }
+            return minmaxtemp;
+        }
+
+        /// <summary>
+        /// Six integers: VCO Hz, RF level, reference, then the electronics temperature, resonator
+        /// temperature and supply ADC values.
+        /// </summary>
+        public string PrivateReadHardwareStatus()
+        {
+            hardwarestatus = (string)PrivateSensor((int)Parameter.HARDWARESTATUS);
+            return hardwarestatus;
+        }
+
+        /// <summary>
+        /// Gives the sensor with this ID a new address and name.
+        /// </summary>
+        public HS_STATUS PrivateSetStation(string SensorID, int NewAddress, string NewName)
+        {
+            if (PrivateCommand(Parameter.SETSTATION, SensorID + " " + NewAddress.ToString() + " " + NewName) != HS_STATUS.HS_SUCCESS)
+                return HS_STATUS.HS_FAIL;
+            sensoraddress = NewAddress;
+            sensorname = NewName;
+            return HS_STATUS.HS_SUCCESS;
+        }
+
+        /// <summary>
+        /// Keeps the present configuration as the factory one.
+        /// </summary>
+        public HS_STATUS PrivateStoreFactoryConfiguration(string SensorID)
+        {
+            return PrivateCommand(Parameter.STOREFACTORYCONFIG, SensorID);
+        }
+
+        /// <summary>
+        /// Puts the factory configuration back.
+        /// </summary>
+        public HS_STATUS PrivateRestoreFactoryConfiguration(string SensorID)
+        {
+            return PrivateCommand(Parameter.RESTOREFACTORYCONFIG, SensorID);
+        }
+
+        /// <summary>
+        /// Switches the sensor into hardware diagnostic mode once, without the timer that keeps
+        /// it there.
+        /// </summary>
+        public void SetHardwareDiagnosticNoTimer()
+        {
+            hardwarediagnostic = PrivateCommand(Parameter.HARDWAREDIAGNOSTIC, "1") == HS_STATUS.HS_SUCCESS;
+        }
+
+        /// <summary>
+        /// Reads a trend buffer and gives its samples, each a big-endian signed 16-bit value in
+        /// hundredths. A failed read gives an empty list.
+        /// </summary>
+        public List<double> ReadSensorTrendByParameterNumber(int ParameterNumber, Mode ModeRequired)
+        {
+            byte[] trend = ReadSensorByteArray(ParameterNumber, ModeRequired);
+            List<double> values = new List<double>();
+            for (int i = 0; trend.Length > 1 && i + 1 < trend.Length; i += 2)
+            {
+                values.Add((short)((trend[i] << 8) + trend[i + 1]) / 100.0);
+            }
+            return values;
+        }
+    }
+}
