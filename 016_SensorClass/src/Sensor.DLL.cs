@@ -1584,6 +1584,23 @@ namespace SensorClass {
                 }
             }
         }
+        public int ConfigCalibrationRules {
+            get {
+                return configCalibrationRules;
+            }
+            set {
+                if (!demo) {
+                    WriteConfigCalibrationRules(0, value);
+                } else {
+                    configCalibrationRules = value;
+                }
+            }
+        }
+        public int ProductType {
+            get {
+                return producttype;
+            }
+        }
         public string AlarmMode {
             get {
                 return alarmMode;
