@@ -5,7 +5,6 @@ using System.Threading;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-using HydroLink.Protocol;
 
 namespace SensorClass
 {
