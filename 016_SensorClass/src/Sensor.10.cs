@@ -187,8 +187,6 @@ namespace SensorClass
             WRITEFLASH = 121,
             SETSTATION = 122,
             CONFIGAVERAGINGMODE = 123,
-            STOREFACTORYCONFIG = 124,
-            RESTOREFACTORYCONFIG = 125,
         }
 
         /// <summary>

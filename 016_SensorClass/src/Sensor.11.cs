@@ -60,7 +60,10 @@ namespace SensorClass
         }
 
         /// <summary>
-        /// Sends a private (binary) message with a one-byte command. Like ActionToSensor, a link
+        /// Sends a private (binary) message with a one-byte command: 1 resonator parameters,
+        /// 2 resonator graph, 3 signal parameters, 4 hardware status, 5 min/max temperature,
+        /// 6 set station, 7 write flash page, 8 update flash, 9 and 10 store and restore the
+        /// factory configuration, 11 hardware diagnostic mode. Like ActionToSensor, a link
         /// failure gives "-99" and an exception gives "?".
         /// </summary>
         protected object PrivateSensor(int Parameter)
@@ -91,9 +94,9 @@ namespace SensorClass
         /// <summary>
         /// Reply "!" is success; anything else fails.
         /// </summary>
-        HS_STATUS PrivateCommand(Parameter Command, string value)
+        HS_STATUS PrivateCommand(int Command, string value)
         {
-            return (string)PrivateSensor((int)Command, value) == "!" ? HS_STATUS.HS_SUCCESS : HS_STATUS.HS_FAIL;
+            return (string)PrivateSensor(Command, value) == "!" ? HS_STATUS.HS_SUCCESS : HS_STATUS.HS_FAIL;
         }
 
         /// <summary>
@@ -101,7 +104,7 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS PrivateWriteFlash(int PageNumber, string PageData)
         {
-            return PrivateCommand(Parameter.WRITEFLASH, PageNumber.ToString() + " " + PageData);
+            return PrivateCommand(7, PageNumber.ToString() + " " + PageData);
         }
 
         /// <summary>
@@ -109,16 +112,16 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS PrivateUpdateFlash(string Confirmation)
         {
-            return PrivateCommand(Parameter.UPDATEFLASH, Confirmation);
+            return PrivateCommand(8, Confirmation);
         }
 
         /// <summary>
-        /// Whitespace-separated doubles: raw, filtered and average moisture, the same for
-        /// unscaled, then electronics and resonator temperature.
+        /// Whitespace-separated numbers: raw, filtered and average moisture, the same for
+        /// unscaled, then electronics, resonator and material temperature and averaging status.
         /// </summary>
         public string PrivateSignalParameters()
         {
-            signalparameters = (string)PrivateSensor((int)Parameter.SIGNALPARAMETERS);
+            signalparameters = (string)PrivateSensor(3);
             return signalparameters;
         }
 
@@ -127,7 +130,7 @@ namespace SensorClass
         /// </summary>
         public string PrivateResonatorParameters()
         {
-            resonatorparameters = (string)PrivateSensor((int)Parameter.RESONATORPARAMETERS);
+            resonatorparameters = (string)PrivateSensor(1);
             return resonatorparameters;
         }
 
@@ -136,7 +139,7 @@ namespace SensorClass
         /// </summary>
         public string PrivateResonatorGraph(int GraphDefinition)
         {
-            resonatorgraph = (string)PrivateSensor((int)Parameter.RESONATORGRAPH, GraphDefinition.ToString());
+            resonatorgraph = (string)PrivateSensor(2, GraphDefinition.ToString());
             return resonatorgraph;
         }
 
@@ -145,7 +148,7 @@ namespace SensorClass
         /// </summary>
         public string PrivateReadMinMaxTemp()
         {
-            minmaxtemp = (string)PrivateSensor((int)Parameter.MINMAXTEMP);
+            minmaxtemp = (string)PrivateSensor(5);
             string[] temps = Regex.Split(minmaxtemp.Trim(), @"\s+");
             if (temps.Length >= 2)
             {
@@ -161,7 +164,7 @@ namespace SensorClass
         /// </summary>
         public string PrivateReadHardwareStatus()
         {
-            hardwarestatus = (string)PrivateSensor((int)Parameter.HARDWARESTATUS);
+            hardwarestatus = (string)PrivateSensor(4);
             return hardwarestatus;
         }
 
@@ -170,7 +173,7 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS PrivateSetStation(string SensorID, int NewAddress, string NewName)
         {
-            if (PrivateCommand(Parameter.SETSTATION, SensorID + " " + NewAddress.ToString() + " " + NewName) != HS_STATUS.HS_SUCCESS)
+            if (PrivateCommand(6, SensorID + " " + NewAddress.ToString() + " " + NewName) != HS_STATUS.HS_SUCCESS)
                 return HS_STATUS.HS_FAIL;
             sensoraddress = NewAddress;
             sensorname = NewName;
@@ -182,7 +185,7 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS PrivateStoreFactoryConfiguration(string SensorID)
         {
-            return PrivateCommand(Parameter.STOREFACTORYCONFIG, SensorID);
+            return PrivateCommand(9, SensorID);
         }
 
         /// <summary>
@@ -190,7 +193,7 @@ namespace SensorClass
         /// </summary>
         public HS_STATUS PrivateRestoreFactoryConfiguration(string SensorID)
         {
-            return PrivateCommand(Parameter.RESTOREFACTORYCONFIG, SensorID);
+            return PrivateCommand(10, SensorID);
         }
 
         /// <summary>
@@ -199,7 +202,7 @@ namespace SensorClass
         /// </summary>
         public void SetHardwareDiagnosticNoTimer()
         {
-            hardwarediagnostic = PrivateCommand(Parameter.HARDWAREDIAGNOSTIC, "1") == HS_STATUS.HS_SUCCESS;
+            hardwarediagnostic = PrivateCommand(11, "") == HS_STATUS.HS_SUCCESS;
         }
 
         /// <summary>
