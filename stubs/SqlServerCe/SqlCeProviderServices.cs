@@ -51,21 +51,23 @@ namespace System.Data.SqlServerCe
                     List<string> lines = set.ElementType.Properties.Select(p => "[" + p.Name + "] " + p.TypeUsage.EdmType.Name
                         + (p.TypeUsage.Facets.TryGetValue("MaxLength", false, out Facet length) && length.Value is int ? "(" + length.Value + ")" : "")
                         + (p.Nullable ? "" : " NOT NULL")).ToList();
-                    lines.Add("PRIMARY KEY (" + string.Join(", ", set.ElementType.KeyMembers.Select(k => "[" + k.Name + "]")) + ")");
+                    lines.Add("PRIMARY KEY (" + Columns(set.ElementType.KeyMembers) + ")");
                     foreach (AssociationSet association in container.BaseEntitySets.OfType<AssociationSet>())
                     {
                         ReferentialConstraint constraint = association.ElementType.ReferentialConstraints.Single();
-                        if (association.AssociationSetEnds[constraint.ToRole.Name].EntitySet != set)
-                            continue;
-                        lines.Add("FOREIGN KEY (" + string.Join(", ", constraint.ToProperties.Select(p => "[" + p.Name + "]")) + ") REFERENCES ["
-                            + (association.AssociationSetEnds[constraint.FromRole.Name].EntitySet.Table ?? association.AssociationSetEnds[constraint.FromRole.Name].EntitySet.Name)
-                            + "] (" + string.Join(", ", constraint.FromProperties.Select(p => "[" + p.Name + "]")) + ")"
-                            + (((AssociationEndMember)constraint.FromRole).DeleteBehavior == OperationAction.Cascade ? " ON DELETE CASCADE" : ""));
+                        if (association.AssociationSetEnds[constraint.ToRole.Name].EntitySet == set)
+                            lines.Add("FOREIGN KEY (" + Columns(constraint.ToProperties) + ") REFERENCES " + Table(association.AssociationSetEnds[constraint.FromRole.Name].EntitySet)
+                                + " (" + Columns(constraint.FromProperties) + ")"
+                                + (((AssociationEndMember)constraint.FromRole).DeleteBehavior == OperationAction.Cascade ? " ON DELETE CASCADE" : ""));
                     }
-                    new SqlCeCommand("CREATE TABLE [" + (set.Table ?? set.Name) + "] (" + string.Join(", ", lines) + ")", cnn).ExecuteNonQuery();
+                    new SqlCeCommand("CREATE TABLE " + Table(set) + " (" + string.Join(", ", lines) + ")", cnn).ExecuteNonQuery();
                 }
             }
         }
+
+        static string Table(EntitySet set) => "[" + (set.Table ?? set.Name) + "]";
+
+        static string Columns(IEnumerable<EdmMember> members) => string.Join(", ", members.Select(m => "[" + m.Name + "]"));
     }
 
     // The store types that SQL CE 4.0 models use, mapped onto EDM's primitive types.
