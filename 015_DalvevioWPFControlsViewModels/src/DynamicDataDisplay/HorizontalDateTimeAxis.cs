@@ -1,7 +1,6 @@
 using System.Windows;
 using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.Charts;
-using Microsoft.Research.DynamicDataDisplay.Ticks;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 
 namespace Dalvevio.WPF.Controls.ViewModels.DynamicDataDisplay

@@ -1,0 +1,20 @@
+using MVVMFramework;
+using SensorCommunication.SensorLogging;
+
+namespace Dalvevio.WPF.Controls.Models
+{
+    /// <summary>
+    /// A leaf of the sensor display tree: one log option of a sensor.
+    /// </summary>
+    public class LogOptionsItem : TreeViewItemViewModel
+    {
+        public LogOptionsItem(LogOptions logOption, TreeViewItemViewModel parent, AccessLevel requiredAccessLevel)
+            : base(parent, false, requiredAccessLevel)
+        {
+            LogOption = logOption;
+            Name = logOption.ToString();
+        }
+
+        public LogOptions LogOption { get; private set; }
+    }
+}
