@@ -74,6 +74,9 @@ namespace SensorCommunication.SensorLogging
                     case LogRate.TenMinutes:
                         LoggingIntervalString = "10 "+rm.GetString("MinutesText");
                         break;
+                    case LogRate.ThirtyMinutes:
+                        LoggingIntervalString = "30 " + rm.GetString("MinutesText");
+                        break;
                     case LogRate.SixtyMinutes:
                         LoggingIntervalString = "60 " + rm.GetString("MinutesText");
                         break;
@@ -252,6 +255,7 @@ namespace SensorCommunication.SensorLogging
                     String PadRight = String.Empty.PadRight(Sensor.Value.Count + 2, '\t');
                     ProductType = ProductType + rm.GetString("ProductTypeText") + ":\t0x" + Sensor.Key.ProductType.ToString("x4") + PadRight;
                 }
+                Writer.WriteLine(ProductType);
                 // Writes a blank line that separates the settings header from the column headers.
                 Writer.WriteLine();
 
