@@ -52,6 +52,7 @@ namespace SensorCommunication.Contracts
         [EnumMember] ResonatorTemperature,
         [EnumMember] MaterialTemperature,
         [EnumMember] FilteredBrix,
-        [EnumMember] AveragingStatus
+        [EnumMember] AveragingStatus,
+        [EnumMember] None
     }
 }

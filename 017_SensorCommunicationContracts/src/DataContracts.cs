@@ -132,7 +132,9 @@ namespace SensorCommunication.Contracts
         [EnumMember]
         ModeE = 3,
         [EnumMember]
-        ModeI = 4
+        ModeI = 4,
+        [EnumMember]
+        ModeD = 5
     }
 
     /// <summary>
@@ -368,6 +370,10 @@ namespace SensorCommunication.Contracts
         [EnumMember]
         DigitalOutputOn = 1,
         [EnumMember]
-        DigitalInput = 2
+        DigitalInput = 2,
+        // The client's names for the same three settings.
+        Input = DigitalInput,
+        Output_Active_High = DigitalOutputOn,
+        Output_Active_Low = DigitalOutputOff
     }
 }

@@ -12,7 +12,7 @@ namespace MVVMFramework
     {
         private static readonly TreeViewItemViewModel DummyChild = new TreeViewItemViewModel();
 
-        private readonly ObservableCollection<TreeViewItemViewModel> children;
+        private ObservableCollection<TreeViewItemViewModel> children;
         private readonly TreeViewItemViewModel parent;
         private readonly WorkspaceViewModel viewModelToRequest;
         private string name;
@@ -45,6 +45,7 @@ namespace MVVMFramework
         public ObservableCollection<TreeViewItemViewModel> Children
         {
             get { return children; }
+            set { children = value; }
         }
 
         public TreeViewItemViewModel Parent

@@ -3,7 +3,7 @@ using DrWPF.Windows.Data;
 using FenveRia.ViewModels.NavigationTreeView;
 using FenveRia.ViewModels.SensorNetworkServiceProxy;
 using FenveRia.ViewModels.XML;
-using HydroLinkProtocol.HydroLink;
+using static HydroLinkProtocol.HydroLink;
 using MVVMFramework;
 using System;
 using Infralution.Localization.Wpf;

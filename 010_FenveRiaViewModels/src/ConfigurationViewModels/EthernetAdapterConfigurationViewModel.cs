@@ -2,7 +2,7 @@ using FenveRia.ViewModels.Helpers;
 using FenveRia.ViewModels.NavigationTreeView;
 using FenveRia.ViewModels.NetworkConnectionsServiceProxy;
 using FenveRia.ViewModels.XML;
-using HydroLinkProtocol.HydroLink;
+using static HydroLinkProtocol.HydroLink;
 using MVVMFramework;
 using SensorCommunication.Contracts;
 using System;

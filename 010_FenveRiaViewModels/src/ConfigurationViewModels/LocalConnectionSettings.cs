@@ -1,7 +1,7 @@
 using FenveRia.ViewModels.DatabasePersistenceService;
 using FenveRia.ViewModels.NetworkConnectionsServiceProxy;
 using FenveRia.ViewModels.Helpers;
-using HydroLinkProtocol.HydroLink;
+using static HydroLinkProtocol.HydroLink;
 using MVVMFramework;
 using SensorCommunication.Contracts;
 using System.Windows.Controls;

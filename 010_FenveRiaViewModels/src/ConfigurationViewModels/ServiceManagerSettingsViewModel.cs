@@ -1,6 +1,6 @@
 using FenveRia.Contracts;
 using FenveRia.ViewModels.Dialogs;
-using HydroLinkProtocol.HydroLink;
+using static HydroLinkProtocol.HydroLink;
 using MVVMFramework;
 using System;
 using System.Reflection;

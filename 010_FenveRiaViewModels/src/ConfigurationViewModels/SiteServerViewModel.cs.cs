@@ -18,6 +18,7 @@ using FenveRia.ViewModels.Helpers;
 using MVVMFramework;
 using Dalvevio.Cryptography;
 using SensorCommunication.Contracts;
+using EndpointConnectionSettings = SensorCommunication.Contracts.EndpointConnectionSettings;
 using FenveRia.ViewModels.Properties;
 using Infralution.Localization.Wpf;
 using System.Resources;

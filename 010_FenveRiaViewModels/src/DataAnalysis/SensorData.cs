@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Dalvevio.WPF.Controls.ViewModels.DynamicDataDisplay;
 using FenveRia.Contracts;
 using MVVMFramework;
-using MVVMFramework.Dialogs;
 
 namespace FenveRia.ViewModels.DataAnalysis
 {

@@ -15,8 +15,6 @@ using SensorCommunication.Contracts;
 using System.Data;
 using System.Resources;
 using System.Reflection;
-using FenveRia.ViewModels.UpdateService;
-using FenveRia.ViewModels.UserAdminService;
 using MVVMFramework;
 using System.Configuration;
 
@@ -75,13 +73,13 @@ namespace FenveRia.ViewModels.Helpers
         /// <returns>String description of the specified value.</returns>
         public string GetOPConfigStringExtention(int OPConfigValue)
         {
-            // Resources are looked up in the executing assembly under the SensorClass base name,
+            // Resources are looked up in the SensorClass assembly,
             // using the UI culture, except for the Temperature text on line 125, which uses the
             // thread culture.
             string resultString;                         //Value to return
             //ResourceManager b/c we have a value stored in the array, lets covert it.
             System.Resources.ResourceManager son_resourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-            Assembly.GetExecutingAssembly());
+            Assembly.Load("SensorClass"));
             //determine which value is passed, convert it to text
             switch (OPConfigValue)
             {
@@ -201,7 +199,7 @@ namespace FenveRia.ViewModels.Helpers
         public string GetModeString(Sensor.Mode ModeToConvert)
         {
             System.Resources.ResourceManager son_resourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-            Assembly.GetExecutingAssembly());
+            Assembly.Load("SensorClass"));
             string modeString;
 
             // The mode value is shifted up by one before it is compared with the Sensor.Mode

@@ -3,7 +3,6 @@ using Dalvevio.WPF.Controls.Models;
 using MVVMFramework;
 using FenveRia.ViewModels.XML;
 using System.ServiceModel;
-using Dalvevio.Networking;
 using System.Resources;
 using Infralution.Localization.Wpf;
 using FenveRia.ViewModels.DatabasePersistenceService;
@@ -14,7 +13,6 @@ using FenveRia.ViewModels.ConfigurationViewModels;
 using FenveRia.ViewModels.SensorDisplay;
 using FenveRia.ViewModels.TrendingAndLogging;
 using FenveRia.ViewModels.Helpers;
-using FenveRia.ViewModels.Windows;
 using FenveRia.ViewModels.DataAnalysis;
 namespace FenveRia.ViewModels.NavigationTreeView
 {

@@ -5,7 +5,6 @@ using MVVMFramework;
 using FenveRia.ViewModels.XML;
 using System.Windows.Input;
 using System.ServiceModel;
-using Dalvevio.Networking;
 using System.Resources;
 using Infralution.Localization.Wpf;
 using FenveRia.ViewModels.DatabasePersistenceService;
@@ -17,7 +16,6 @@ using FenveRia.ViewModels.SensorDisplay;
 using FenveRia.ViewModels.SensorSetup;
 using FenveRia.ViewModels.TrendingAndLogging;
 using FenveRia.ViewModels.Helpers;
-using FenveRia.ViewModels.Windows;
 namespace FenveRia.ViewModels.NavigationTreeView
 {
     /// <summary>

@@ -7,7 +7,6 @@ using MVVMFramework;
 using FenveRia.ViewModels.XML;
 using System.Windows.Input;
 using System.ServiceModel;
-using Dalvevio.Networking;
 using System.Resources;
 using System.Globalization;
 using Infralution.Localization.Wpf;
@@ -20,7 +19,6 @@ using FenveRia.ViewModels.ConfigurationViewModels;
 using FenveRia.ViewModels.SensorDisplay;
 using FenveRia.ViewModels.TrendingAndLogging;
 using FenveRia.ViewModels.Helpers;
-using FenveRia.ViewModels.Windows;
 
 namespace FenveRia.ViewModels.NavigationTreeView
 {

@@ -4,7 +4,6 @@ using Dalvevio.WPF.Controls.Models;
 using MVVMFramework;
 using FenveRia.ViewModels.XML;
 using System.ServiceModel;
-using Dalvevio.Networking;
 using System.Resources;
 using Infralution.Localization.Wpf;
 using System.Reflection;

@@ -4,10 +4,7 @@ using System.ServiceModel;
 using System.ServiceModel.Security;
 using FenveRia.Contracts;
 using FenveRia.ViewModels.DatabasePersistenceService;
-using FenveRia.ViewModels.ExportImport;
 using FenveRia.ViewModels.Helpers;
-using FenveRia.ViewModels.Menus;
-using FenveRia.ViewModels.RealTime;
 using FenveRia.ViewModels.TrendingAndLogging;
 using Dalvevio.WPF.Controls.Models;
 using MVVMFramework;
@@ -16,7 +13,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Resources;
 using System.Reflection;
-using FenveRia.ViewModels.LogReports;
 using MVVMFramework.Interfaces;
 
 namespace FenveRia.ViewModels.NavigationTreeView

@@ -1,6 +1,5 @@
 using System.Text;
 using MVVMFramework;
-using FenveRia.ViewModels.SensorConfigEditor;
 using FenveRia.ViewModels.Database;
 using FenveRia.ViewModels.DatabasePersistenceService;
 using Infralution.Localization.Wpf;

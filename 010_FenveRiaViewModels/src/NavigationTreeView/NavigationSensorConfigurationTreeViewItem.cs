@@ -4,7 +4,6 @@ using Infralution.Localization.Wpf;
 using MVVMFramework;
 using SensorCommunication.Contracts;
 using FenveRia.ViewModels.SensorConfig;
-using FenveRia.ViewModels.SensorStatus;
 
 
 namespace FenveRia.ViewModels.NavigationTreeView

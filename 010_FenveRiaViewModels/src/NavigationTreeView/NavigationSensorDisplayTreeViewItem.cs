@@ -9,7 +9,6 @@ using Infralution.Localization.Wpf;
 using System.Windows.Input;
 
 using FenveRia.ViewModels.Helpers;
-using FenveRia.ViewModels.SensorStatus;
 using SensorCommunication.Contracts;
 
 using FenveRia.ViewModels.Properties;

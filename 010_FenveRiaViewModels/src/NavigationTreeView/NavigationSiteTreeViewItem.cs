@@ -23,7 +23,6 @@ using System.Globalization;
 using FenveRia.ViewModels.ConfigurationViewModels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Security;
-using SensorCommunication.Services;
 using FenveRia.ViewModels.DatabasePersistenceService;
 using FenveRia.ViewModels.Dialogs;
 using Infralution.Localization.Wpf;

@@ -1,8 +1,4 @@
-using FenveRia.ViewModels.ExportImport;
-using FenveRia.ViewModels.LogReports;
-using FenveRia.ViewModels.Menus;
 using FenveRia.ViewModels.Messaging;
-using FenveRia.ViewModels.RealTime;
 using Dalvevio.WPF.Controls.Models;
 using MVVMFramework;
 

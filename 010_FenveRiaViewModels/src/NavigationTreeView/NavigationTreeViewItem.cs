@@ -5,7 +5,6 @@ using System.Windows.Resources;
 using FenveRia.Contracts;
 using SensorCommunication.Contracts;
 using FenveRia.ViewModels.Database;
-using SensorCommunication.Services;
 
 namespace FenveRia.ViewModels.NavigationTreeView
 {

@@ -1,13 +1,10 @@
 using FenveRia.ViewModels.DatabasePersistenceService;
-using FenveRia.ViewModels.ExportImport;
-using FenveRia.ViewModels.Menus;
 using FenveRia.ViewModels.Users;
 using Dalvevio.WPF.Controls.Models;
 using MVVMFramework;
 using System.Resources;
 using System.Reflection;
 using Infralution.Localization.Wpf;
-using FenveRia.ViewModels.LogReports;
 
 
 namespace FenveRia.ViewModels.NavigationTreeView

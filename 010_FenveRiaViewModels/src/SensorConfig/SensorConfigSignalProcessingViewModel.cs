@@ -21,7 +21,6 @@ using System.ServiceModel.Channels;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 using System.Timers;
 using HelperClasses;
-using Microsoft.Research.DynamicDataDisplay.Filters;
 using System.Linq.Expressions;
 using System.Diagnostics;
 using SensorFiltering;
@@ -1392,6 +1391,11 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             base.loadSensorWorker_RunWorkerCompleted(sender, e);
             this.MediatorProperty.NotifyColleagues<SensorConfiguration>("UpdateSensorConfigSignalProcessingRequest", this.initialSensorConfiguration);
+        }
+
+        private void CultureManager_UICultureChanged(object sender, EventArgs e)
+        {
+            UpdateLanguages();
         }
 
         protected override void OnDispose()

@@ -9,8 +9,6 @@ using SensorCommunication.Contracts;
 using System.Resources;
 using System.Reflection;
 using Infralution.Localization.Wpf;
-using SensorCommunication.Contracts.SensorDefinitions.SpectrePlus;
-using DalvevioMath;
 using System.Timers;
 
 namespace FenveRia.ViewModels.SensorConfig

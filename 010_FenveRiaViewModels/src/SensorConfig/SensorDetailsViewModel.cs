@@ -1096,9 +1096,9 @@ namespace FenveRia.ViewModels.SensorConfig
             SensorAddress = initialSensorConfiguration.SensorAddress;
             // The display name is looked up under "ProductType_" followed by the enum name. For
             // example, Undefined uses the key "ProductType_Undefined".
-            SensorProductType = rm.GetString("ProductType_" + initialSensorConfiguration.ProductType.ToString());
+            SensorProductType = rm.GetString("ProductType_" + ((ProductType)initialSensorConfiguration.ProductType).ToString());
 
-            if (initialSensorConfiguration.ProductType == ProductType.Undefined)
+            if ((ProductType)initialSensorConfiguration.ProductType == ProductType.Undefined)
             {
                 HasProductType = false;
             }
@@ -1544,7 +1544,7 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             string _OPConfigSring;
             #region ResourceManager
-            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.GetExecutingAssembly());
+            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.Load("SensorClass"));
             #endregion
 
             switch (OPConfigValue)

@@ -237,7 +237,7 @@ namespace FenveRia.ViewModels.SensorManagementDisplay
                     SensorManagementDisplayXML ThisSensorDisplay = FenveRiaResourcesXML.GetSensorManagementDisplaySensor(DisplayName, SensorDisplayToAdd.SensorToView.ID);
 
                     //if there is a string then it exists and we should create from it
-                    if (ThisSensorDisplay != new SensorManagementDisplayXML())
+                    if (ThisSensorDisplay.SensorID != null)
                     {
                         // The row takes the acceptance value stored for this sensor in the saved
                         // display.

@@ -3,11 +3,9 @@ namespace FenveRia.ViewModels.SensorSetup
     using FenveRia.Contracts;
     using FenveRia.ViewModels.Database;
     using FenveRia.ViewModels.DatabasePersistenceService;
-    using FenveRia.ViewModels.Resources;
     using FenveRia.ViewModels.SensorConfig;
     using FenveRia.ViewModels.SensorNetworkServiceProxy;
     using HydroLinkProtocol;
-    using Dalvevio.Math.RecursiveLeastSquares;
     using Microsoft.Win32;
     using SensorClass;
     using SensorCommunication.Contracts;
@@ -545,7 +543,7 @@ namespace FenveRia.ViewModels.SensorSetup
         public string GetModeString(Sensor.Mode ModeToConvert)
         {
             ResourceManager sensorResourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-                Assembly.GetExecutingAssembly());
+                Assembly.Load("SensorClass"));
             string ModeString;
             switch (ModeToConvert)
             {
