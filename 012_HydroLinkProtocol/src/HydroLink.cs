@@ -454,7 +454,7 @@ namespace HydroLinkProtocol
                 {
                     CloseChannel();
                     errorText = ex.Message;
-                    return HLSTATUS.COMMS_ERROR;
+                    return HLSTATUS.CHANNEL_CLOSED;
                 }
                 finally
                 {
