@@ -41,6 +41,7 @@
  *   8  update flash           text                    "!"
  *   9  store factory config   "<id>"                  "!"
  *   10 restore factory config "<id>"                  "!"
+ *   11 hardware diagnostic mode -                     "!"
  */
 using System;
 using System.Collections.Generic;
