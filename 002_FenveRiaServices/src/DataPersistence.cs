@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using FenveRia.Contracts;
 using SensorCommunication.Contracts;
+using EndpointConnectionSettings = FenveRia.Contracts.EndpointConnectionSettings;
 using FenveRia.DAL;
 using System.Data.Entity.Core.Metadata.Edm;
 using IsolationLevel = System.Data.IsolationLevel;
@@ -188,7 +189,7 @@ namespace FenveRia.Services
         public List<Site> GetSite(string CompanyName, string SiteName)
         {
             SiteRepository SiteRep = new SiteRepository(Context);
-            List<SiteEntities> Sites = SiteRep.SearchByCompanyName(CompanyName).Where(x => x.SiteName.Contains(SiteName)).ToList();
+            List<SiteEntities> Sites = SiteRep.SearchByCompanyName(CompanyName)?.Where(x => x.SiteName.Contains(SiteName)).ToList();
             if (Sites != null)
             {
                 return SiteRep.GetDataTransferObjectList<Site>(Sites);
@@ -205,7 +206,7 @@ namespace FenveRia.Services
         public List<SensorConfiguration> GetSensors(string CompanyName, string SiteName)
         {
             SiteRepository SiteRep = new SiteRepository(Context);
-            var Result = SiteRep.SearchByCompanyName(CompanyName).Where(x => x.SiteName == SiteName).FirstOrDefault();
+            var Result = SiteRep.SearchByCompanyName(CompanyName)?.Where(x => x.SiteName == SiteName).FirstOrDefault();
             SensorRepository SensorRep = new SensorRepository(Context);
             if (Result != null)
             {
@@ -950,6 +951,20 @@ namespace FenveRia.Services
             foreach (CalibrationEntities cl in CalibrationList)
             {
                 CalibrationRep.Delete(cl);
+            }
+            Context.SaveChanges();
+            SensorCalibrationPointRepository SensorCalibrationPointRep = new SensorCalibrationPointRepository(Context);
+            List<SensorCalibrationPointEntities> SensorCalibrationPointList = SensorCalibrationPointRep.GetAll().ToList();
+            foreach (SensorCalibrationPointEntities scpl in SensorCalibrationPointList)
+            {
+                SensorCalibrationPointRep.Delete(scpl);
+            }
+            Context.SaveChanges();
+            SensorCalibrationRepository SensorCalibrationRep = new SensorCalibrationRepository(Context);
+            List<SensorCalibrationEntities> SensorCalibrationList = SensorCalibrationRep.GetAll().ToList();
+            foreach (SensorCalibrationEntities scl in SensorCalibrationList)
+            {
+                SensorCalibrationRep.Delete(scl);
             }
             Context.SaveChanges();
             SensorRepository SensorRep = new SensorRepository(Context);

@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using FenveRia.Contracts;
 using SensorCommunication.Contracts;
+using EndpointConnectionSettings = FenveRia.Contracts.EndpointConnectionSettings;
 
 namespace FenveRia.Services
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.ServiceModel;
 using DatabaseOperationsLinq;
 using FenveRia.Contracts;
-using SensorCommunication.Contracts;
 
 namespace FenveRia.Services
 {
