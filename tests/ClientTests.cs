@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Xml;
+using FenveRia.Contracts;
 using FenveRia.ViewModels.DatabasePersistenceService;
+using FenveRia.ViewModels.SensorSetup;
 using FenveRia.ViewModels.XML;
 using HydroLinkProtocol;
 using MVVMFramework;
@@ -63,6 +66,44 @@ namespace FenveRia.Tests
         {
             DataPersistenceClient client = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
             Assert.Contains(client.GetAllCompanies(), c => c.CompanyName == "Local Machine");
+            client.Close();
+        }
+
+        [Fact]
+        public void OfflineCalibrationIsFittedStoredAndReadBack()
+        {
+            DataPersistenceClient client = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+            Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Calibration Client Ltd" };
+            client.UpdateOrAddCompany(company);
+            Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Plant" };
+            client.UpdateOrAddSite(site);
+            SensorConfiguration sensor = new SensorConfiguration { ID = "CALVM-1", UnscaledType = 1 };
+            client.UpdateOrAddSensorConfiguration(site.ID, sensor);
+
+            CalibrationViewModel editor = new CalibrationViewModel(site.ID, sensor, client, null, false, true, AccessLevel.Engineer);
+            editor.Initialize();
+            Assert.Empty(editor.Points);
+            // moisture = 0.01·u² + 0.5·u + 2 in mode A; the excluded point and mode F (no readings) are left out.
+            foreach (double u in new[] { 10.0, 20, 40, 80 })
+                editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeA = u, Moisture = 0.01 * u * u + 0.5 * u + 2, Include = true });
+            editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeA = 50, Moisture = 99, Include = false });
+            editor.Calibration.Name = "Sand";
+            editor.Calculate();
+            Assert.Equal(0.01, editor.Calibration.ACoeffModeA, 6);
+            Assert.Equal(0.5, editor.Calibration.BCoeffModeA, 6);
+            Assert.Equal(2, editor.Calibration.CCoeff, 6);
+            Assert.Equal(1, editor.Calibration.R2ErrorModeA, 6);
+            Assert.Equal(0, editor.Calibration.ACoeffModeF);
+            editor.WriteToDatabase();
+
+            CalibrationViewModel reopened = new CalibrationViewModel(site.ID, sensor, client, null, false, true, AccessLevel.Engineer);
+            reopened.Initialize();
+            Calibration calibration = null;
+            List<CalibrationPoint> points = null;
+            reopened.GetSensorCalibration(ref calibration, ref points);
+            Assert.Equal("Sand", calibration.Name);
+            Assert.Equal(0.5, calibration.BCoeffModeA, 6);
+            Assert.Equal(5, points.Count);
             client.Close();
         }
     }
