@@ -543,8 +543,8 @@ namespace SensorClass
 
                 // Restore Sensor Operation
                 if (RestoreSensorProgress != null) RestoreSensorProgress(60);
-                WriteOutputLowMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
-                WriteOutputHighMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
+                WriteAverageIncludeLow(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
+                WriteAverageIncludeHigh(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
                 WriteUnscaledIncludeLow(Convert.ToDouble(sensorConfiguration[resxManager.GetString("UnscaledText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
                 WriteUnscaledIncludeHigh(Convert.ToDouble(sensorConfiguration[resxManager.GetString("UnscaledText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
                 // The strings must match the delay table in BackupSensor exactly. For example,
