@@ -112,6 +112,38 @@ namespace FenveRia.Tests
             Assert.Equal(2, b.ConfigInputUse);
             Assert.Equal(4, b.ConfigIO2Use);
             Assert.Equal(0, b.DigitalInput);
+
+            // Trend buffers are 16-bit samples in hundredths of the unscaled reading.
+            List<double> trend = b.ReadSensorTrendByParameterNumber(80, Sensor.Mode.ModeA);
+            Assert.Equal(64, trend.Count);
+            Assert.All(trend, x => Assert.InRange(x, 41, 63));
+        }
+
+        [Fact]
+        public void PrivateMessagesAreAnswered()
+        {
+            Sensor s = sim.Sensor(2);
+            Assert.Equal(10, s.PrivateSignalParameters().Split(' ').Length);
+            s.PrivateResonatorParameters();
+            Assert.Equal(99, s.ResonatorParameters.Length);
+            s.PrivateResonatorGraph(1);
+            Assert.Equal(100, s.ResonatorGraph.Length);
+            Assert.Equal(6, s.PrivateReadHardwareStatus().Split(' ').Length);
+            Assert.Equal("15.5 35.5", s.PrivateReadMinMaxTemp());
+            Assert.Equal(35.5, s.MaximumTemperature);
+
+            // The factory configuration comes back after a change.
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.PrivateStoreFactoryConfiguration("SIM00002"));
+            s.WriteFrequencyAirCalibration(700);
+            Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.PrivateRestoreFactoryConfiguration("SIM00005"));
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.PrivateRestoreFactoryConfiguration("SIM00002"));
+            Assert.Equal(820, s.ReadFrequencyAirCalibration());
+
+            // A new station address and name; the sensor then answers only there.
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.PrivateSetStation("SIM00002", 7, "Probe 7"));
+            Assert.Equal(7, s.SensorAddress);
+            Assert.Equal("Probe 7", sim.Link.GetSensorInfo(7, 1000).Value.Name);
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.PrivateSetStation("SIM00002", 2, "Probe 2"));
         }
 
         [Fact]
