@@ -51,9 +51,9 @@ namespace SensorClass
             ModeE = 3,
             ModeI = 4,
             // Each mode also has the names below. Enum.ToString picks one of the names that share
-            // a value by a binary search over the sorted names, so this declaration order is the
+            // a value by a binary search over the values sorted, so this declaration order is the
             // one that makes ToString give the letters F, A, V, E and I that the wire and the
-            // property names use.
+            // property names use (SensorTests checks it).
             mode_INVALID = Legacy,
             mode_FREQ = Standard,
             mode_AMP = ModeA,
