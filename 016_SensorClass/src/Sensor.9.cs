@@ -51,9 +51,9 @@ namespace SensorClass
             ModeE = 3,
             ModeI = 4,
             // Each mode also has the names below. Enum.ToString picks one of the names that share
-            // a value by a binary search over the sorted names, so this declaration order is the
+            // a value by a binary search over the values sorted, so this declaration order is the
             // one that makes ToString give the letters F, A, V, E and I that the wire and the
-            // property names use.
+            // property names use (SensorTests checks it).
             mode_INVALID = Legacy,
             mode_FREQ = Standard,
             mode_AMP = ModeA,
@@ -543,8 +543,8 @@ namespace SensorClass
 
                 // Restore Sensor Operation
                 if (RestoreSensorProgress != null) RestoreSensorProgress(60);
-                WriteOutputLowMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
-                WriteOutputHighMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
+                WriteAverageIncludeLow(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
+                WriteAverageIncludeHigh(Convert.ToDouble(sensorConfiguration[resxManager.GetString("MoistureText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
                 WriteUnscaledIncludeLow(Convert.ToDouble(sensorConfiguration[resxManager.GetString("UnscaledText", cultureInfoSensorFile) + " " + resxManager.GetString("LowText", cultureInfoSensorFile)]));
                 WriteUnscaledIncludeHigh(Convert.ToDouble(sensorConfiguration[resxManager.GetString("UnscaledText", cultureInfoSensorFile) + " " + resxManager.GetString("HighText", cultureInfoSensorFile)]));
                 // The strings must match the delay table in BackupSensor exactly. For example,
