@@ -14,7 +14,7 @@ namespace SensorClass
         /// nothing.
         /// </summary>
         bool demo;
-        List<SensorUpdate> taskqueue;
+        TaskQueue taskqueue;
         bool sensorcommandsent;
         BackgroundWorker TaskHandler;
         // Writes always use "." as the decimal separator, whatever the current culture.
@@ -27,7 +27,7 @@ namespace SensorClass
         {
             demo = true;
             SetSensorConfig(firmwareversion, producttype);
-            taskqueue = new List<SensorUpdate>();
+            taskqueue = new TaskQueue(this);
         }
 
         public Sensor(HydroLink Link, HydroLink.SensorInfo Info, int Timeout)
@@ -51,12 +51,39 @@ namespace SensorClass
             producttype = Info.ProductType;
             SetSensorConfig(firmwareversion, producttype);
 
-            taskqueue = new List<SensorUpdate>();
+            taskqueue = new TaskQueue(this);
             TaskHandler = new BackgroundWorker();
             TaskHandler.DoWork += TaskHandler_DoWork;
             TaskHandler.RunWorkerCompleted += TaskHandler_RunWorkerCompleted;
             running = true;
-            TaskHandler.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// The task queue. Adding a task starts the worker when it is idle; the worker restarts
+        /// itself while tasks are left, so an idle sensor costs no thread.
+        /// </summary>
+        class TaskQueue : List<SensorUpdate>
+        {
+            readonly Sensor owner;
+
+            public TaskQueue(Sensor Owner)
+            {
+                owner = Owner;
+            }
+
+            public new void Add(SensorUpdate Task)
+            {
+                base.Add(Task);
+                try
+                {
+                    if (owner.TaskHandler != null && owner.running && !owner.TaskHandler.IsBusy)
+                        owner.TaskHandler.RunWorkerAsync();
+                }
+                catch (InvalidOperationException)
+                {
+                    // Another thread started it first.
+                }
+            }
         }
 
         /// <summary>

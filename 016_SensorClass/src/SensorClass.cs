@@ -24,8 +24,7 @@ namespace SensorClass
             try
             {
                 // With an empty queue the worker does nothing and finishes at once; the completion
-                // handler then restarts it while running is set, so the queue is polled
-                // continuously.
+                // handler restarts it only while tasks are left, and adding a task starts it again.
                 if (taskqueue.Count > 0)                   //if there is anything in the Task queue
                 {
                     object ThisReturnValue = null;
@@ -600,9 +599,9 @@ namespace SensorClass
                     }
                 }
 
-                // The loop continues only while running is set; clearing it lets the current pass
-                // finish and stops the restarts.
-                if (running) //If this is running...let us make it restart
+                // The loop continues only while running is set and tasks are left; clearing it lets
+                // the current pass finish and stops the restarts.
+                if (running && taskqueue.Count > 0) //If this is running...let us make it restart
                 {
                     // RunWorkerAsync throws InvalidOperationException while the worker is still
                     // busy. Inside DoWork it is always busy, so the restart can only be made from
