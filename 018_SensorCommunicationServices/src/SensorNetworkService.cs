@@ -12,7 +12,7 @@ using System.Windows;
 
 using SensorCommunication.Contracts;
 using System.ServiceModel.Channels;
-using SensorCommunications.DALayer;
+using SensorCommunication.DALayer;
 
 namespace SensorCommunication.Services
 {
