@@ -12,6 +12,7 @@ using System.Threading;
 using System.Xml;
 using Dalvevio.Cryptography;
 using HydroLinkProtocol;
+using SensorClass;
 using SensorCommunication.Contracts;
 using SensorCommunication.DALayer;
 using SensorCommunication.Services;
@@ -233,7 +234,8 @@ namespace FenveRia.Tests
                     setns(open("/run/netns/" + ns, 0), 0x40000000);
                     while (true)
                     {
-                        TcpClient outer = forwarder.AcceptTcpClient(), inner = new TcpClient();
+                        TcpClient outer, inner = new TcpClient();
+                        try { outer = forwarder.AcceptTcpClient(); } catch (Exception) { return; }
                         try { inner.Connect(IPAddress.Loopback, 8732); } catch (SocketException) { outer.Close(); continue; }
                         outer.GetStream().CopyToAsync(inner.GetStream());
                         inner.GetStream().CopyToAsync(outer.GetStream());
@@ -282,42 +284,37 @@ namespace FenveRia.Tests
             return port;
         }
 
-        // The sensor network: stubs/SensorNetworkSimulator on a free port of 127.0.0.1, reached over an ETHERNET link.
-        static Process StartSimulator(out string address)
-        {
-            int port = FreePort();
-            address = "127.0.0.1:" + port;
-            Process simulator = Run("mono", Path.Combine(Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location), "SensorNetworkSimulator.exe") + " --port " + port);
-            for (int i = 0; ; i++)
-            {
-                try { new TcpClient("127.0.0.1", port).Close(); return simulator; }
-                catch (SocketException) when (i < 50) { Thread.Sleep(200); }
-            }
-        }
-
         static HydroLink.CommObject Ethernet(string address)
         {
             return new HydroLink.CommObject { Address = address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 };
         }
 
         // Starts simulator and service, opens the link and finds the sensors, then runs body with the first sensor's ID.
-        static void WithSensor(Action<ISensorNetworkService, string, string> body)
+        static void WithSensor(Action<ISensorNetworkService, string, string> body, SimulatorFixture simulatorToUse = null)
         {
-            string address;
-            Process simulator = StartSimulator(out address);
-            var service = Start();
-            try
+            using (var simulator = simulatorToUse ?? new SimulatorFixture())
             {
-                var sensors = Client<ISensorNetworkService>(SensorUrl);
-                Assert.NotNull(sensors.CreateHydroLink(Ethernet(address)));
-                string id = sensors.FastSearch(address, 500).First(x => x.Address != 0).SensorID;
-                body(sensors, address, id);
-            }
-            finally
-            {
-                service.Stop();
-                simulator.Kill();
-                simulator.WaitForExit();
+                // Each call builds a Sensor whose queue worker never stops, so the service runs under mono-service, in a process of its own.
+                File.Delete(SettingsFile);
+                string dir = Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location);
+                Process service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock") + " -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe") { UseShellExecute = false });
+                try
+                {
+                    var sensors = Client<ISensorNetworkService>(SensorUrl);
+                    for (int i = 0; ; i++)
+                    {
+                        try { sensors.TestLink(); break; }
+                        catch (Exception) when (i < 50) { Thread.Sleep(200); sensors = Client<ISensorNetworkService>(SensorUrl); }
+                    }
+                    Assert.NotNull(sensors.CreateHydroLink(Ethernet(simulator.Address)));
+                    string id = sensors.FastSearch(simulator.Address, 300).First(x => x.Address != 0).SensorID;
+                    body(sensors, simulator.Address, id);
+                }
+                finally
+                {
+                    service.Kill();
+                    service.WaitForExit();
+                }
             }
         }
 
@@ -327,17 +324,17 @@ namespace FenveRia.Tests
             WithSensor((sensors, network, id) =>
             {
                 Assert.Equal(network, sensors.GetNetworkChannelAddressForSensor(id));
-                HydroLink.SensorInfo info = sensors.GetSensorInfo(network, sensors.FastSearch(network, 500).First(x => x.SensorID == id).Address, 500).Value;
+                HydroLink.SensorInfo info = sensors.GetSensorInfo(network, sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address, 500).Value;
                 Assert.Equal(id, info.SensorID);
-                Assert.Contains(sensors.SearchNetwork(network, 500, false), x => x.SensorID == id);
-                Assert.Single(sensors.SearchNetwork(network, 500, true));
+                Assert.Contains(sensors.SearchNetwork(network, 300, false), x => x.SensorID == id);
+                Assert.Single(sensors.SearchNetwork(network, 300, true));
 
                 Assert.True(sensors.SetBaudRate(network, HydroLink.BaudRate.BAUD_19200));
                 Assert.Equal(HydroLink.BaudRate.BAUD_19200, sensors.GetBaudRate(network));
 
                 sensors.CloseHydroLink(network);
                 Assert.Equal("", sensors.GetNetworkChannelAddressForSensor(id));
-                Assert.Null(sensors.SearchNetwork(network, 500, false));
+                Assert.Null(sensors.SearchNetwork(network, 300, false));
                 // A sensor on a closed link reopens it.
                 Assert.NotEqual("", sensors.GetCalibrationName(id) ?? "");
                 Assert.Equal(network, sensors.GetNetworkChannelAddressForSensor(id));
@@ -365,7 +362,7 @@ namespace FenveRia.Tests
         {
             WithSensor((sensors, network, id) =>
             {
-                int address = sensors.FastSearch(network, 500).First(x => x.SensorID == id).Address;
+                int address = sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address;
                 byte[] reply = sensors.SendRawMessage(network, Frame(address, "R33"), 1000);
                 Assert.Contains(id, Encoding.ASCII.GetString(reply));
                 Assert.Empty(sensors.SendRawMessage(network, Frame(address, "R33", badChecksum: true), 500));
@@ -384,42 +381,232 @@ namespace FenveRia.Tests
         [Fact]
         public void EthernetRelayPassesGoodFramesToTheSensorNetworkAndBack()
         {
-            string address;
-            Process simulator = StartSimulator(out address);
+            var simulator = new SimulatorFixture();
             int port = FreePort();
             // The relay's own sensor side is a serial port, which Mono cannot open here; its link is replaced by the simulator's.
             var relay = new HydroLinkSocketRelayService("127.0.0.1", port, "COM9");
             try
             {
-                relay.HydrolinkComms = new HydroLink(Ethernet(address));
-                relay.HydrolinkComms.OpenChannel();
-                var link = new HydroLink(Ethernet(address));
-                link.OpenChannel();
-                int sensorAddress = link.FastSearch(500).First(x => x.Address != 0).Address;
-                link.CloseChannel();
+                relay.HydrolinkComms = simulator.OpenLink();
 
                 using (var controlSystem = new TcpClient("127.0.0.1", port))
                 {
                     NetworkStream stream = controlSystem.GetStream();
-                    byte[] bad = Frame(sensorAddress, "R33", badChecksum: true);
+                    byte[] bad = Frame(1, "R33", badChecksum: true);
                     stream.Write(bad, 0, bad.Length);
                     Thread.Sleep(1500);
                     Assert.Equal(0, controlSystem.Available);
 
-                    byte[] good = Frame(sensorAddress, "R33");
+                    byte[] good = Frame(1, "R33");
                     stream.Write(good, 0, good.Length);
                     stream.ReadTimeout = 3000;
                     byte[] buffer = new byte[1024];
                     stream.Read(buffer, 0, buffer.Length);
                     Assert.Equal(2, buffer[0]);
-                    Assert.Equal(0x40 + sensorAddress, buffer[1]);
+                    Assert.Equal(0x40 + 1, buffer[1]);
                 }
             }
             finally
             {
                 relay.CloseConnection();
-                simulator.Kill();
-                simulator.WaitForExit();
+                simulator.Dispose();
+            }
+        }
+
+        [Fact]
+        public void ConfigurationIsReadAndWrittenWholeAndByGroup()
+        {
+            WithSensor((sensors, network, id) =>
+            {
+                SensorConfiguration config = sensors.GetSensorConfiguration(id);
+                Assert.Equal(id, config.ID);
+                Assert.Equal("HS0102 v2.14", config.FirmwareVersion);
+
+                config.ConfigOutputHighMoisture = 25.5;
+                config.SmoothingTime = 3;
+                config.AverageHoldDelay = 5;
+                config.FrequencyAirCalibration = 812;
+                config.ConfigSecondaryProtocolAddress = 7;
+                sensors.SetSensorIOConfiguration(config);
+                sensors.SetSensorFilterSettings(config);
+                sensors.SetSensorAveragingAndAutotrackSettings(config);
+                sensors.SetSensorCalibrationSettings(config);
+                sensors.SetSensorModbusSettings(config);
+                var read = new SensorConfiguration { ID = id };
+                sensors.GetSensorIOConfiguration(ref read);
+                sensors.GetSensorFilterSettings(ref read);
+                sensors.GetSensorAveragingAndAutotrackSettings(ref read);
+                sensors.GetSensorSignalCalibrationSettings(ref read);
+                sensors.GetSensorModbusSettings(ref read);
+                Assert.Equal(25.5, read.ConfigOutputHighMoisture);
+                Assert.Equal(3, read.SmoothingTime);
+                Assert.Equal(5, read.AverageHoldDelay);
+                Assert.Equal(812, read.FrequencyAirCalibration);
+                Assert.Equal(7, read.ConfigSecondaryProtocolAddress);
+
+                config.ConfigOutputLowMoisture = 4.5;
+                Assert.Equal(4.5, sensors.SetSensorConfiguration(config).ConfigOutputLowMoisture);
+                Assert.Equal(4.5, sensors.GetSensorConfiguration(id).ConfigOutputLowMoisture);
+
+                Assert.True(sensors.SetSensorNameAndAddress(id, 9, "Mixer 9"));
+                HydroLink.SensorInfo moved = sensors.GetSensorInfo(network, 9, 1000).Value;
+                Assert.Equal(id, moved.SensorID);
+                Assert.Equal("Mixer 9", moved.Name);
+                Assert.Equal(9, sensors.GetSensorConfiguration(id).SensorAddress);
+            });
+        }
+
+        [Fact]
+        public void CalibrationIsRunAndItsDataKept()
+        {
+            WithSensor((sensors, network, id) =>
+            {
+                // A multi-mode sensor (SIM00001) is not calibrated by this action; a single-mode probe is.
+                Assert.Equal(Sensor.HS_STATUS.HS_FAIL, sensors.ActionCalibrate(id));
+                Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, sensors.ActionCalibrate("SIM00003"));
+                Assert.Equal("0", sensors.ActionCalibrateStatus("SIM00003"));
+                Assert.Equal(Sensor.HS_STATUS.Other, sensors.ActionCalibrate("NO-SUCH-ID"));
+
+                Assert.True(sensors.SetCalibrationName(id, "Sand 0-4"));
+                Assert.Equal("Sand 0-4", sensors.GetCalibrationName(id));
+                Guid calibration = Guid.NewGuid();
+                Assert.True(sensors.SetCurrentCalibrationInUseID(id, calibration));
+                Assert.Equal(calibration, sensors.GetCurrentCalibrationInUseID(id));
+
+                SensorConfiguration coefficients = sensors.GetCalibrationCoefficients(id);
+                coefficients.CalibrationCoefficientAModeF = 1.5;
+                coefficients.CalibrationCoefficientBModeF = 0.25;
+                Assert.True(sensors.SetCalibrationCoefficients(coefficients, false));
+                Assert.Equal(1.5, sensors.GetCalibrationCoefficients(id).CalibrationCoefficientAModeF);
+                Assert.Equal(0.25, sensors.GetCalibrationCoefficients(id).CalibrationCoefficientBModeF);
+                Assert.Equal(id, sensors.GetCalibrationCoefficientsBrix(id).ID);
+
+                var point = new CalibrationRecord { ModeF = 51.25, ModeA = 52, ModeV = 53, ModeE = 54, ModeI = 55, Moisture = 7.5, SampleTime = 30, Include = true, Note = "dry sand" };
+                Assert.True(sensors.SetCalibrationPoint(id, 3, point, 1));
+                CalibrationRecord back = sensors.GetCalibrationPoint(id, 3, 1);
+                Assert.Equal(51.25, back.ModeF);
+                Assert.Equal(7.5, back.Moisture);
+                Assert.True(back.Include);
+                Assert.Equal("dry sand", back.Note);
+                List<CalibrationRecord> all = sensors.GetAllCalibrationPoints(id, 1);
+                Assert.Equal(20, all.Count);
+                Assert.Equal(51.25, all[3].ModeF);
+                // Calibration points belong to multi-mode sensors only.
+                Assert.Empty(sensors.GetAllCalibrationPoints("SIM00003", 1));
+
+                Assert.Equal("SIM00003", sensors.ReadSensorAirReadings("SIM00003").ID);
+                Assert.Equal("SIM00003", sensors.ReadSensorWaterReadings("SIM00003").ID);
+            }, new ThreeSensorSimulator());
+        }
+
+        [Fact]
+        public void LiveDataAndDiagnosticsAreRead()
+        {
+            WithSensor((sensors, network, id) =>
+            {
+                DiagnosticsData resonator = sensors.GetSensorResonatorParameters(id);
+                Assert.Equal(12.5, resonator.UncompensatedBandwidth);
+                Assert.Equal(21.5, resonator.MaterialTemperature);
+                DiagnosticsData diagnostics = sensors.GetSensorDiagnostics(id, 1);
+                Assert.Equal(100, diagnostics.ResonatorGraphData.Count);
+                Assert.Equal(200, diagnostics.ResonatorGraphData[50].Y);
+
+                SensorLiveData live = sensors.GetSensorLiveData(id, new List<Sensor.LiveDataType> { Sensor.LiveDataType.RawUnscaled });
+                Assert.InRange(live.RawUnscaled, 30, 70);
+                Assert.NotNull(sensors.GetSensorStatus(id));
+                sensors.ActivateHardwareDiagnosticsMode(id);
+                HardwareStatus hardware = sensors.GetHardwareStatus(id);
+                Assert.Equal(123456, hardware.CurrentVCOFrequencyHz);
+                Assert.Equal(820, hardware.SupplyVoltageADCValue);
+
+                sensors.WriteDACLoop1mA(id, 12);
+                sensors.WriteDACLoop2mA(id, 4);
+                sensors.SetVCOControlValue(id, 100);
+                sensors.SetRFAttenuatorValue(id, 3);
+                sensors.SetDigitalIO2Status(id, 1);
+                Assert.Equal(1, sensors.ReadDigitalIO2Status(id));
+                Assert.Equal(0, sensors.ReadDigitalInput1Status(id));
+                Assert.Equal(0, sensors.GetDigitalInputConfiguration(id));
+                Assert.True(sensors.GetRunTimeInMinutes(id) >= 0);
+                Assert.Equal("15.5 35.5", sensors.GetMinMaxTemp(id));
+
+                sensors.StartAveraging(id);
+                Assert.True(sensors.GetAveragingStatus(id));
+                sensors.StopAveraging(id);
+                Assert.False(sensors.GetAveragingStatus(id));
+                Assert.InRange(sensors.GetAverageUnscaledValues(id).ModeF, 30, 70);
+                Assert.InRange(sensors.GetFilteredUnscaledValues(id).ModeF, 30, 70);
+            });
+        }
+
+        [Fact]
+        public void TrendsMeasurementsAndLogsAreRead()
+        {
+            WithSensor((sensors, network, id) =>
+            {
+                Dictionary<DateTime, double> trend = sensors.GetTrendData(id, 80, Sensor.Mode.A);
+                Assert.Equal(64, trend.Count);
+                Assert.All(trend.Values, x => Assert.InRange(x, 30, 70));
+
+                KeyValuePair<DateTime, CommonLiveParameters> common = sensors.GetCommonLiveParameters(id, true, true);
+                Assert.InRange(common.Value.RawUnscaledModeF, 30, 70);
+                Assert.NotEmpty(sensors.GetModeAnalysisParameters(id, true));
+                Assert.NotEmpty(sensors.GetModeAnalysisParametersFilteredUnscaled(id, false));
+                Assert.NotNull(sensors.GetEventLogEvent(id, 2));
+
+                Assert.Equal(8, sensors.GetFullMeasurements(id).Value.Count);
+                // The simulator answers every log with a 128-byte trend, a whole number of 16-byte full measurements only.
+                Assert.NotNull(sensors.GetShortMeasurements(id).Value);
+                Assert.NotNull(sensors.GetDataLog(id).Value);
+                Assert.NotNull(sensors.GetDataLogExtended(id).Value);
+                Assert.NotNull(sensors.GetDataLogDoubleExtended(id).Value);
+                Assert.InRange(sensors.GetAllUnscaledData(id).RawUnscaledModeF, 30, 70);
+                Assert.InRange(sensors.GetAllMoistureData(id).RawMoistureModeF, 0, 100);
+                Assert.NotNull(sensors.GetAllAutoTrackData(id));
+            });
+        }
+
+        [Fact]
+        public void FlashBackupsRestoresAndUpgrade()
+        {
+            WithSensor((sensors, network, id) =>
+            {
+                Assert.True(sensors.SetCalibrationName(id, "Before"));
+                Assert.True(sensors.BackupFlash(id));
+                Assert.True(sensors.BackupFactory(id));
+                Assert.True(sensors.SetCalibrationName(id, "After"));
+                Assert.True(sensors.RestoreFlash(id));
+                Assert.Equal("Before", sensors.GetCalibrationName(id));
+                Assert.True(sensors.SetCalibrationName(id, "After"));
+                Assert.True(sensors.RestoreFactory(id));
+                Assert.Equal("Before", sensors.GetCalibrationName(id));
+
+                Assert.True(sensors.CommitToFlash(id));
+                Assert.True(sensors.WriteFlash(id, 2, "0123456789ABCDEF"));
+                Assert.True(sensors.UpdateFlash(id));
+                // The sensor reports a failed upgrade itself; the service only tells an unknown ID.
+                Assert.True(sensors.UpgradeSensor(id, Path.Combine(Path.GetTempPath(), "no-such-upgrade.hex")));
+                Assert.False(sensors.UpgradeSensor("NO-SUCH-ID", Path.Combine(Path.GetTempPath(), "no-such-upgrade.hex")));
+
+                // BackupSensor takes a CultureInfo, which on Mono arrives from WCF unable to format dates; it is followed through the code.
+                string file = Path.GetTempFileName();
+                try
+                {
+                    Assert.True(sensors.RestoreSensor(id, file));
+                    Assert.ThrowsAny<FaultException>(() => sensors.RestoreSensor("NO-SUCH-ID", file));
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
+            });
+        }
+
+        // The default two sensors and a single-mode probe at address 3.
+        class ThreeSensorSimulator : SimulatorFixture
+        {
+            public ThreeSensorSimulator() : base(Sensor1, Sensor5, "3,SIM00003,Probe 3,HS0089 v1.30,40")
+            {
             }
         }
     }
