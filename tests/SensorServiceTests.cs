@@ -142,10 +142,8 @@ namespace FenveRia.Tests
 
                 string[] calls = File.ReadAllLines(netshLog);
                 Assert.Equal(8, calls.Length);
-                Assert.StartsWith("advfirewall firewall delete rule name=Dalvevio Sensor Networks Port (WS Http) ", calls[2]);
-                Assert.EndsWith("localport=8734", calls[2]);
-                Assert.StartsWith("advfirewall firewall add rule name=Dalvevio Sensor Networks Port (WS Http) ", calls[6]);
-                Assert.EndsWith("localport=9734", calls[6]);
+                Assert.Contains("advfirewall firewall delete rule name=Dalvevio Sensor Networks Port (WS Http) protocol=TCP localport=8734", calls);
+                Assert.Contains("advfirewall firewall add rule name=Dalvevio Sensor Networks Port (WS Http) dir=in action=allow protocol=TCP localport=9734", calls);
 
                 if (ownConfigFile)
                 {
@@ -382,33 +380,46 @@ namespace FenveRia.Tests
         public void EthernetRelayPassesGoodFramesToTheSensorNetworkAndBack()
         {
             var simulator = new SimulatorFixture();
+            var sensorNetwork = new TcpListener(IPAddress.Loopback, 0);
+            sensorNetwork.Start();
             int port = FreePort();
-            // The relay's own sensor side is a serial port, which Mono cannot open here; its link is replaced by the simulator's.
+            // The relay's own sensor side is a serial port, which Mono cannot open here; its link is replaced by an ETHERNET one.
             var relay = new HydroLinkSocketRelayService("127.0.0.1", port, "COM9");
             try
             {
-                relay.HydrolinkComms = simulator.OpenLink();
+                byte[] good = Frame(1, "R33"), bad = Frame(1, "R33", badChecksum: true);
+                // First the sensor side is a listener of the test's own, which sees what is handed on.
+                relay.HydrolinkComms = new HydroLink(Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
+                relay.HydrolinkComms.OpenChannel();
+                using (TcpClient sensorSide = sensorNetwork.AcceptTcpClient())
+                using (var controlSystem = new TcpClient("127.0.0.1", port))
+                {
+                    controlSystem.GetStream().Write(bad, 0, bad.Length);
+                    Thread.Sleep(1000);
+                    Assert.Equal(0, sensorSide.Available);
+                    controlSystem.GetStream().Write(good, 0, good.Length);
+                    Thread.Sleep(1000);
+                    byte[] handedOn = new byte[sensorSide.Available];
+                    sensorSide.GetStream().Read(handedOn, 0, handedOn.Length);
+                    Assert.Equal(good, handedOn);
+                }
 
+                relay.HydrolinkComms = simulator.OpenLink();
                 using (var controlSystem = new TcpClient("127.0.0.1", port))
                 {
                     NetworkStream stream = controlSystem.GetStream();
-                    byte[] bad = Frame(1, "R33", badChecksum: true);
-                    stream.Write(bad, 0, bad.Length);
-                    Thread.Sleep(1500);
-                    Assert.Equal(0, controlSystem.Available);
-
-                    byte[] good = Frame(1, "R33");
                     stream.Write(good, 0, good.Length);
                     stream.ReadTimeout = 3000;
                     byte[] buffer = new byte[1024];
-                    stream.Read(buffer, 0, buffer.Length);
-                    Assert.Equal(2, buffer[0]);
+                    int n = stream.Read(buffer, 0, buffer.Length);
                     Assert.Equal(0x40 + 1, buffer[1]);
+                    Assert.Contains("SIM00001", Encoding.ASCII.GetString(buffer, 0, n));
                 }
             }
             finally
             {
                 relay.CloseConnection();
+                sensorNetwork.Stop();
                 simulator.Dispose();
             }
         }

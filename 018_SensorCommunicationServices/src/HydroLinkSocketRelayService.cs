@@ -302,6 +302,9 @@ namespace SensorCommunication.Services
                     case State.IDLE:
                         if (currentByte == STX) //Start of Packet
                         {
+                            // The frame is handed on from its STX: earlier bytes (idle or a rejected frame) are dropped
+                            incomingMessage[0] = currentByte;
+                            messagePosition = 1;
                             RxState = State.ADDRESS;
                             ReceiveMessage.CalcChecksum = 0;
                             ReceiveMessage.Parameters = string.Empty;
