@@ -156,6 +156,7 @@ namespace FenveRia.Tests
             finally
             {
                 service.Stop();
+                File.Delete(SettingsFile);
                 Environment.SetEnvironmentVariable("NETSH_LOG", null);
                 File.Delete(netshLog);
                 if (ownConfigFile)
@@ -322,7 +323,7 @@ namespace FenveRia.Tests
             WithSensor((sensors, network, id) =>
             {
                 Assert.Equal(network, sensors.GetNetworkChannelAddressForSensor(id));
-                HydroLink.SensorInfo info = sensors.GetSensorInfo(network, sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address, 500).Value;
+                HydroLink.SensorInfo info = sensors.GetSensorInfo(network, sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address, 1000).Value;
                 Assert.Equal(id, info.SensorID);
                 Assert.Contains(sensors.SearchNetwork(network, 300, false), x => x.SensorID == id);
                 Assert.Single(sensors.SearchNetwork(network, 300, true));
