@@ -158,6 +158,7 @@ namespace FenveRia.ServiceManagerService {
             string ProductVersion = Assembly.GetExecutingAssembly().GetName().Version.Major.ToString() + "." + Assembly.GetExecutingAssembly().GetName().Version.Minor.ToString();
 
             if (File.Exists(filename) == false | overwrite == true) {
+                Directory.CreateDirectory(datapath);
                 using (FileStream fs = File.Create(filename)) {
                     XmlWriterSettings settings = new XmlWriterSettings();
                     settings.Indent = true;

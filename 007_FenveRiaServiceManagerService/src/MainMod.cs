@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using System.ServiceProcess;
 using FenveRia.ServiceManagerService.NetworkConnectionsRef;
 using SensorCommunication.Contracts;
-using HydroLinkProtocol.HydroLink;
+using static HydroLinkProtocol.HydroLink;
 using FenveRia.ServiceManagerService.SensorNetworkConnectionRef;
 using FenveRia.ServiceManagerService.Models;
 using Nancy.ModelBinding;
@@ -88,6 +88,7 @@ namespace FenveRia.ServiceManagerService
 
                 FenveRia.ServiceManagerService.ServiceManagerRef.FenveRiaServiceManagerClient Client = new FenveRia.ServiceManagerService.ServiceManagerRef.FenveRiaServiceManagerClient("BasicHttpBinding_IFenveRiaServiceManager", "http://localhost:8775/FenveRia/Services/");
                 Client.StopSensorCommunicationsService();
+                Client.StartSensorCommunicationsService();
 
                 return this.Response.AsJson(serviceConfiguration, HttpStatusCode.OK);
             };

@@ -39,13 +39,13 @@ namespace FenveRia.ServiceManagerService.ServiceManagerRef {
         [System.ServiceModel.OperationContractAttribute(Action="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/GetConfigurati" +
             "on", ReplyAction="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/GetConfiguratio" +
             "nResponse")]
-        FenveRia.ServiceManagerService.ServiceManagerRef.EndpointConnectionSettings GetConfiguration();
+        FenveRia.Contracts.EndpointConnectionSettings GetConfiguration();
         
         /// <remarks/>
         [System.ServiceModel.OperationContractAttribute(Action="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/SetConfigurati" +
             "on", ReplyAction="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/SetConfiguratio" +
             "nResponse")]
-        void SetConfiguration(FenveRia.ServiceManagerService.ServiceManagerRef.EndpointConnectionSettings updatedSettings);
+        void SetConfiguration(FenveRia.Contracts.EndpointConnectionSettings updatedSettings);
         
         /// <remarks/>
         [System.ServiceModel.OperationContractAttribute(Action="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/SetUserNamesAn" +
@@ -94,5 +94,89 @@ namespace FenveRia.ServiceManagerService.ServiceManagerRef {
             "tRelaySensorNetworkPort", ReplyAction="http://schemas.dalvevio.com/FenveRiaServices/IFenveRiaServiceManager/ChangeEthernetRel" +
             "aySensorNetworkPortResponse")]
         bool ChangeEthernetRelaySensorNetworkPort(string newComPort);
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class FenveRiaServiceManagerClient : System.ServiceModel.ClientBase<FenveRia.ServiceManagerService.ServiceManagerRef.IFenveRiaServiceManager>, FenveRia.ServiceManagerService.ServiceManagerRef.IFenveRiaServiceManager {
+        
+        public FenveRiaServiceManagerClient() {
+        }
+        
+        public FenveRiaServiceManagerClient(string endpointConfigurationName) : 
+                base(endpointConfigurationName) {
+        }
+        
+        public FenveRiaServiceManagerClient(string endpointConfigurationName, string remoteAddress) : 
+                base(endpointConfigurationName, remoteAddress) {
+        }
+        
+        public FenveRiaServiceManagerClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(endpointConfigurationName, remoteAddress) {
+        }
+        
+        public FenveRiaServiceManagerClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(binding, remoteAddress) {
+        }
+        
+        public bool TestConnection() {
+            return base.Channel.TestConnection();
+        }
+        
+        public void StartDatabaseService() {
+            base.Channel.StartDatabaseService();
+        }
+        
+        public void StopDatabaseService() {
+            base.Channel.StopDatabaseService();
+        }
+        
+        public void StartSensorCommunicationsService() {
+            base.Channel.StartSensorCommunicationsService();
+        }
+        
+        public void StopSensorCommunicationsService() {
+            base.Channel.StopSensorCommunicationsService();
+        }
+        
+        public FenveRia.Contracts.EndpointConnectionSettings GetConfiguration() {
+            return base.Channel.GetConfiguration();
+        }
+        
+        public void SetConfiguration(FenveRia.Contracts.EndpointConnectionSettings updatedSettings) {
+            base.Channel.SetConfiguration(updatedSettings);
+        }
+        
+        public void SetUserNamesAndPasswords(string username, string password) {
+            base.Channel.SetUserNamesAndPasswords(username, password);
+        }
+        
+        public bool SetComPortRelayEnabled(bool EnableRelay) {
+            return base.Channel.SetComPortRelayEnabled(EnableRelay);
+        }
+        
+        public bool SetEthernetRelayEnabled(bool EnableRelay) {
+            return base.Channel.SetEthernetRelayEnabled(EnableRelay);
+        }
+        
+        public bool ChangeControlSystemSerialPort(string newPortName) {
+            return base.Channel.ChangeControlSystemSerialPort(newPortName);
+        }
+        
+        public bool ChangeSensorNetworkSerialPort(string newPortName) {
+            return base.Channel.ChangeSensorNetworkSerialPort(newPortName);
+        }
+        
+        public bool ChangeEthernetRelayIPAddress(string newIPAddress) {
+            return base.Channel.ChangeEthernetRelayIPAddress(newIPAddress);
+        }
+        
+        public bool ChangeEthernetRelayPort(int newPort) {
+            return base.Channel.ChangeEthernetRelayPort(newPort);
+        }
+        
+        public bool ChangeEthernetRelaySensorNetworkPort(string newComPort) {
+            return base.Channel.ChangeEthernetRelaySensorNetworkPort(newComPort);
+        }
     }
 }
