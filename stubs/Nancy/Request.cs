@@ -7,7 +7,6 @@ using System.Dynamic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Web;
 using Nancy.Extensions;
 
 namespace Nancy
@@ -24,7 +23,22 @@ namespace Nancy
             Body = body;
             Query = new DynamicDictionary(request.QueryString);
             Form = new DynamicDictionary(ContentType.StartsWith("application/x-www-form-urlencoded")
-                ? HttpUtility.ParseQueryString(Body.AsString()) : new NameValueCollection());
+                ? ParseForm(Body.AsString()) : new NameValueCollection());
+        }
+
+        /// <summary>
+        /// Not System.Web's HttpUtility: on Mono it switches the configuration system to the web one,
+        /// and in an application domain with its own config file WCF clients then find no endpoints.
+        /// </summary>
+        private static NameValueCollection ParseForm(string body)
+        {
+            NameValueCollection form = new NameValueCollection();
+            foreach (string pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                form.Add(WebUtility.UrlDecode(parts[0]), parts.Length > 1 ? WebUtility.UrlDecode(parts[1]) : string.Empty);
+            }
+            return form;
         }
 
         public string Method { get; private set; }
