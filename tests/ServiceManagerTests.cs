@@ -334,12 +334,10 @@ namespace FenveRia.Tests
             Assert.True((double)water["amplitude"] > 0);
 
             Dictionary<string, string> form = ServiceManagerFixture.Form(page.Substring(page.IndexOf("action=\"/WriteToSensor\"")));
-            form["SensorName"] = "Bin five";
+            string smoothing = form["SmoothingTime"] == "4" ? "2" : "4";
+            form["SmoothingTime"] = smoothing;
             Assert.Contains("<td>SIM00005</td>", ServiceManagerFixture.Post("WriteToSensor", form));
-            // The sensor holds the new name; the service keeps the name it found when searching.
-            HydroLink link = fixture.OpenLink();
-            Assert.Equal("Bin five", link.GetSensorInfo(5, 1000).Value.Name);
-            link.CloseChannel();
+            Assert.Equal(smoothing, (string)JObject.Parse(ServiceManagerFixture.Get("sensor-configuration/SIM00005"))["smoothingTime"]);
         }
     }
 }
