@@ -37,8 +37,6 @@ namespace FenveRia.Tests
 
         public ServiceManagerFixture()
         {
-            File.Delete(SensorServiceFile);
-            sensorService.TestStart();
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
             AppDomain domain = AppDomain.CreateDomain("FenveRia.ServiceManagerService", null, new AppDomainSetup
             {
@@ -46,6 +44,9 @@ namespace FenveRia.Tests
                 ConfigurationFile = Path.Combine(root, "007_FenveRiaServiceManagerService", "App.config")
             });
             ((FenveRiaServiceManagerService)domain.CreateInstanceAndUnwrap("FenveRia.ServiceManagerService", typeof(FenveRiaServiceManagerService).FullName)).TestStart();
+            // On a fresh machine 007 has made the settings folder by now.
+            if (File.Exists(SensorServiceFile)) { File.Delete(SensorServiceFile); }
+            sensorService.TestStart();
         }
 
         public FenveRiaServiceManagerClient Client()
