@@ -23,7 +23,7 @@ namespace FenveRia.ViewModels.Behavoirs
         public static readonly DependencyProperty SelectItemOnLeftClickProperty =
             DependencyProperty.RegisterAttached("SelectItemOnLeftClick", typeof(bool), typeof(TreeViewSelectedBehavoir), new UIPropertyMetadata(false, OnSelectItemOnLeftClickChanged));
 
-        public static bool GetSelectItemOnRightClick(DependencyObject d)
+        public static bool GetSelectItemOnLeftClick(DependencyObject d)
         {
             return (bool)d.GetValue(SelectItemOnLeftClickProperty);
         }

@@ -147,7 +147,7 @@ namespace FenveRia.ViewModels.Client
                             SizeToContent = SizeToContent.WidthAndHeight 
                         };
 
-                        view.OnRequestClose += (s, e) => connectionDialog.Close();
+                        view.OnRequestClose += (s, e) => connectionDialog.DialogResult = true;
 
                         //check results
                         bool? result = connectionDialog.ShowDialog();
@@ -652,7 +652,7 @@ namespace FenveRia.ViewModels.Client
                                 SizeToContent = SizeToContent.WidthAndHeight
                             };
 
-                            view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                            view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                             //check results
                             dialogResult = connectionDialog.ShowDialog().GetValueOrDefault();
@@ -736,7 +736,7 @@ namespace FenveRia.ViewModels.Client
                                             SizeToContent = SizeToContent.WidthAndHeight
                                         };
 
-                                        view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                                        view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                                         //check results
                                         dialogResult = connectionDialog.ShowDialog().GetValueOrDefault();
@@ -828,7 +828,7 @@ namespace FenveRia.ViewModels.Client
                                         SizeToContent = SizeToContent.WidthAndHeight
                                     };
 
-                                    view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                                    view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                                     //check result
                                     dialogResult = connectionDialog.ShowDialog().GetValueOrDefault();
@@ -858,7 +858,7 @@ namespace FenveRia.ViewModels.Client
                                             SizeToContent = SizeToContent.WidthAndHeight
                                         };
 
-                                        view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                                        view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                                         //check result
                                         innerDialogResult = connectionDialog.ShowDialog().GetValueOrDefault();
@@ -1072,7 +1072,7 @@ namespace FenveRia.ViewModels.Client
                             SizeToContent = SizeToContent.WidthAndHeight
                         };
 
-                        view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                        view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                         //check results
                         dialogResult = connectionDialog.ShowDialog().GetValueOrDefault();
@@ -1150,7 +1150,7 @@ namespace FenveRia.ViewModels.Client
                             SizeToContent = SizeToContent.WidthAndHeight
                         };
 
-                        view.OnRequestClose += (s, ev) => connectionDialog.Close();
+                        view.OnRequestClose += (s, ev) => connectionDialog.DialogResult = true;
 
                         //check results
                         innerDialogResult = connectionDialog.ShowDialog().GetValueOrDefault();

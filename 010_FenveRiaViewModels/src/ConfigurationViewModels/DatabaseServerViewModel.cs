@@ -345,7 +345,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
                     SizeToContent = SizeToContent.WidthAndHeight
                 };
 
-                vm.OnRequestClose += (s, e) => connectionDialog.Close();
+                vm.OnRequestClose += (s, e) => connectionDialog.DialogResult = true;
 
                 connectionDialog.ShowDialog();
 

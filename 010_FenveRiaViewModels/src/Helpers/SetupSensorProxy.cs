@@ -107,7 +107,7 @@ namespace FenveRia.ViewModels.Helpers
                             Owner = Application.Current.MainWindow,
                             SizeToContent = SizeToContent.WidthAndHeight
                         };
-                        EndpointLogonVM.OnRequestClose += (s, e) => { connectionDialog.Close(); };
+                        EndpointLogonVM.OnRequestClose += (s, e) => { connectionDialog.DialogResult = true; };
                         
                         // Show the dialog synchronously
                         connectionDialog.ShowDialog(); 

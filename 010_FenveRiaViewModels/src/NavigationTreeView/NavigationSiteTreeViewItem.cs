@@ -368,7 +368,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     Owner = Application.Current.MainWindow,
                     SizeToContent = SizeToContent.WidthAndHeight
                 };
-                logon.OnRequestClose += (s, e) => connectionDialog.Close();
+                logon.OnRequestClose += (s, e) => connectionDialog.DialogResult = true;
                 connectionDialog.ShowDialog();
             }
             //Send message with site
@@ -461,7 +461,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                             Owner = Application.Current.MainWindow,
                             SizeToContent = SizeToContent.WidthAndHeight
                         };
-                        logon.OnRequestClose += (s, e) => connectionDialog.Close();
+                        logon.OnRequestClose += (s, e) => connectionDialog.DialogResult = true;
                         connectionDialog.ShowDialog();
                     }
                     else
