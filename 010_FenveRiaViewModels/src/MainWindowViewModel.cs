@@ -47,13 +47,16 @@ namespace FenveRia.ViewModels
 
         public ObservableCollection<WorkspaceViewModel> Workspaces { get; private set; }
 
+        /// <summary>
+        /// The root of the navigation tree, built when first read after a change.
+        /// </summary>
         public NavigationBaseNode NavigationRoot
         {
-            get { return navigationRoot; }
-            private set
+            get
             {
-                navigationRoot = value;
-                OnPropertyChanged("NavigationRoot");
+                if (navigationRoot == null)
+                    navigationRoot = LoadNavigationTree();
+                return navigationRoot;
             }
         }
 
@@ -84,9 +87,16 @@ namespace FenveRia.ViewModels
         }
 
         /// <summary>
-        /// Builds the navigation roots for the current user's access level.
+        /// Drops the navigation tree, so that it is built again for the current user's access
+        /// level, settings and connection.
         /// </summary>
-        private void LoadNavigationTree()
+        private void RefreshNavigationTree()
+        {
+            navigationRoot = null;
+            OnPropertyChanged("NavigationRoot");
+        }
+
+        private NavigationBaseNode LoadNavigationTree()
         {
             NavigationBaseNode root = new NavigationBaseNode(UserAccessLevel);
             root.Children.Clear();
@@ -109,7 +119,7 @@ namespace FenveRia.ViewModels
             }
             foreach (BookmarkXML bookmark in FenveRiaResourcesXML.GetAllBookmarks())
                 root.Children.Add(new NavigationBookmarkTreeviewItem(root, dataProxy, bookmark.Name, bookmark, false, UserAccessLevel));
-            NavigationRoot = root;
+            return root;
         }
 
         #region Mediator messages
@@ -141,7 +151,7 @@ namespace FenveRia.ViewModels
         {
             User stored = dataProxy.GetUserByUserName(user.UserName).FirstOrDefault();
             UserAccessLevel = stored != null && stored.Password == user.Password.ToSecureString().EncryptString() ? (AccessLevel)stored.AccessLevel : AccessLevelState.PUBLIC;
-            LoadNavigationTree();
+            RefreshNavigationTree();
             foreach (WorkspaceViewModel workspace in Workspaces)
             {
                 workspace.UserAccessLevel = UserAccessLevel;
@@ -152,14 +162,14 @@ namespace FenveRia.ViewModels
         [MediatorMessageSink("RefreshTreeRequest", ParameterType = typeof(NavigationTreeViewItem))]
         public void RefreshTreeRequest(NavigationTreeViewItem item)
         {
-            LoadNavigationTree();
+            RefreshNavigationTree();
         }
 
         [MediatorMessageSink("EnableRemoteConnections", ParameterType = typeof(bool))]
         public void EnableRemoteConnections(bool enable)
         {
             enableRemoteSites = enable;
-            LoadNavigationTree();
+            RefreshNavigationTree();
         }
 
         /// <summary>
@@ -175,7 +185,7 @@ namespace FenveRia.ViewModels
                 dataProxy = new DataPersistenceClient(BindingHelper.CreateSecureMessageBinding(), new EndpointAddress(new Uri(address + "/secure"), EndpointIdentity.CreateDnsIdentity(settings.DatabaseDNSIdentity)));
             else
                 dataProxy = new DataPersistenceClient(BindingHelper.CreateBasicBinding(), new EndpointAddress(address));
-            LoadNavigationTree();
+            RefreshNavigationTree();
         }
 
         /// <summary>
