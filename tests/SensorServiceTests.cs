@@ -289,7 +289,7 @@ namespace FenveRia.Tests
         }
 
         // Starts simulator and service, opens the link and finds the sensors, then runs body with the first sensor's ID.
-        static void WithSensor(Action<ISensorNetworkService, string, string> body, SimulatorFixture simulatorToUse = null)
+        internal static void WithSensor(Action<ISensorNetworkService, string, string> body, SimulatorFixture simulatorToUse = null)
         {
             using (var simulator = simulatorToUse ?? new SimulatorFixture())
             {

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ServiceModel;
 using Dalvevio.Cryptography;
 using FenveRia.Contracts;
 using FenveRia.ViewModels;
-using FenveRia.ViewModels.NavigationTreeView;
+using FenveRia.ViewModels.DatabasePersistenceService;
+using FenveRia.ViewModels.SensorNetworkServiceProxy;
+using FenveRia.ViewModels.SensorSetup;
+using SensorCommunication.Contracts;
 using MVVMFramework;
 using Xunit;
 
@@ -12,7 +16,8 @@ namespace FenveRia.Tests
 {
     /// <summary>
     /// The client's shell, MainWindowViewModel, against the database service: workspaces opened
-    /// and closed through the mediator, and the user's logon.
+    /// and closed through the mediator, and the user's logon; the calibration editor against a
+    /// simulated sensor.
     /// </summary>
     public class ShellTests : IClassFixture<DatabaseServiceFixture>
     {
@@ -77,6 +82,52 @@ namespace FenveRia.Tests
             Mediator.Instance.NotifyColleagues("UserLogon", new User { UserName = "shell engineer", Password = "Secret" });
             Assert.Equal(AccessLevel.None, shell.UserAccessLevel);
             Assert.Equal(AccessLevel.None, screen.UserAccessLevel);
+        }
+
+        [Fact]
+        public void CalibrationIsAveragedFittedAndWrittenToTheSensorAndTheDatabase()
+        {
+            SensorServiceTests.WithSensor((sensors, network, id) =>
+            {
+                DataPersistenceClient data = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+                SensorNetworkServiceClient proxy = new SensorNetworkServiceClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, new EndpointAddress("http://localhost:8733/SensorCommunication/Services/"));
+                Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Shell Calibration Ltd" };
+                data.UpdateOrAddCompany(company);
+                Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Quarry" };
+                data.UpdateOrAddSite(site);
+                SensorConfiguration sensor = sensors.GetCalibrationCoefficients(id);
+                data.UpdateOrAddSensorConfiguration(site.ID, sensor);
+
+                CalibrationViewModel editor = new CalibrationViewModel(site.ID, sensor, data, proxy, true, true, AccessLevel.Engineer);
+                editor.Initialize();
+                editor.Points.Clear();
+                editor.StartAveragingCommand.Execute(null);
+                editor.StopAveraging();
+                double u = Assert.Single(editor.Points).ModeF;
+                Assert.InRange(u, 30, 70);
+                // moisture = 0.2·u + 1 in mode F through the averaged reading and two more
+                editor.Points[0].Moisture = 0.2 * u + 1;
+                editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeF = u + 20, Moisture = 0.2 * (u + 20) + 1, Include = true });
+                editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeF = u + 40, Moisture = 0.2 * (u + 40) + 1, Include = true });
+                editor.Calibration.Name = "Gravel";
+                editor.Calculate();
+                Assert.Equal(0.2, editor.Calibration.BCoeffModeF, 6);
+                Assert.Equal(1, editor.Calibration.CCoeffModeF, 6);
+
+                editor.WriteToSensor();
+                Assert.Equal(0.2, sensors.GetCalibrationCoefficients(id).CalibrationCoefficientBModeF, 4);
+                Assert.Equal("Gravel", sensors.GetCalibrationName(id));
+                Assert.Equal(editor.Calibration.ID, sensors.GetCurrentCalibrationInUseID(id));
+                editor.WriteToDatabase();
+
+                CalibrationViewModel reopened = new CalibrationViewModel(site.ID, sensor, data, proxy, true, true, AccessLevel.Engineer);
+                reopened.Initialize();
+                Assert.Equal("Gravel", reopened.Calibration.Name);
+                Assert.Equal(0.2 * (u + 40) + 1, reopened.Points[2].Moisture, 4);
+                reopened.LoadCalibration(Assert.Single(reopened.Calibrations));
+                Assert.Equal(3, reopened.Points.Count);
+                Assert.Equal(1, reopened.Calibration.CCoeffModeF, 6);
+            });
         }
     }
 }

@@ -290,5 +290,21 @@ namespace FenveRia.ViewModels.SensorNetworkServiceProxy
         {
             return base.Channel.SetCalibrationPoint(SensorID, RecordNumber, RecordToWrite, TableNumber);
         }
+    
+
+        public void StartAveraging(string SensorID)
+        {
+            base.Channel.StartAveraging(SensorID);
+        }
+
+        public void StopAveraging(string SensorID)
+        {
+            base.Channel.StopAveraging(SensorID);
+        }
+
+        public FullMeasurement GetAverageUnscaledValues(string SensorID)
+        {
+            return base.Channel.GetAverageUnscaledValues(SensorID);
+        }
     }
 }

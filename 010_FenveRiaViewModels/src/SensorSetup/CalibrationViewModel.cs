@@ -58,10 +58,17 @@ namespace FenveRia.ViewModels.SensorSetup
         public Calibration Calibration { get; private set; }
         public ObservableCollection<CalibrationPoint> Points { get; private set; }
         public CommonLiveParameters LiveValues { get; private set; }
+        /// <summary>The sensor's calibrations kept in the database, to choose from.</summary>
+        public Calibration[] Calibrations { get; private set; }
 
         public ICommand CalculateCommand { get { return new RelayCommand(param => Calculate(), param => isEditable); } }
         public ICommand WriteToSensorCommand { get { return new RelayCommand(param => WriteToSensor(), param => isEditable && isOnline); } }
         public ICommand WriteToDatabaseCommand { get { return new RelayCommand(param => WriteToDatabase(), param => isEditable); } }
+        public ICommand LoadCalibrationCommand { get { return new RelayCommand(param => LoadCalibration((Calibration)param), param => param is Calibration); } }
+        public ICommand AddPointCommand { get { return new RelayCommand(param => Points.Add(new CalibrationPoint(Calibration.ID) { Include = true, Date = DateTime.Now }), param => isEditable); } }
+        public ICommand DeletePointCommand { get { return new RelayCommand(param => Points.Remove((CalibrationPoint)param), param => isEditable && param is CalibrationPoint); } }
+        public ICommand StartAveragingCommand { get { return new RelayCommand(param => sensorProxy.StartAveraging(sensor.ID), param => isOnline); } }
+        public ICommand StopAveragingCommand { get { return new RelayCommand(param => StopAveraging(), param => isOnline); } }
 
         /// <summary>
         /// Reads the calibration: name, coefficients and points from the sensor when online, the
@@ -103,14 +110,39 @@ namespace FenveRia.ViewModels.SensorSetup
                     Points = new ObservableCollection<CalibrationPoint>(dataProxy.GetSensorCalibrationPoints(stored.ID, 0));
                 }
             }
+            Calibrations = dataProxy.GetCalibrationsForSensor(sensor.ID);
+            OnPropertyChanged("Calibrations");
             OnPropertyChanged("Calibration");
             OnPropertyChanged("Points");
         }
 
         /// <summary>
+        /// Takes a calibration kept in the database, with its points, into the editor.
+        /// </summary>
+        public void LoadCalibration(Calibration stored)
+        {
+            Calibration = stored;
+            Points = new ObservableCollection<CalibrationPoint>(dataProxy.GetCalibrationPoints(stored.ID));
+            OnPropertyChanged("Calibration");
+            OnPropertyChanged("Points");
+        }
+
+        /// <summary>
+        /// Ends the sensor's averaging and adds its averaged readings as a new point, whose
+        /// moisture the user enters.
+        /// </summary>
+        public void StopAveraging()
+        {
+            sensorProxy.StopAveraging(sensor.ID);
+            FullMeasurement average = sensorProxy.GetAverageUnscaledValues(sensor.ID);
+            Points.Add(new CalibrationPoint(Calibration.ID) { ModeF = average.ModeF, ModeA = average.ModeA, ModeV = average.ModeV, ModeE = average.ModeE, ModeI = average.ModeI, Include = true, Date = DateTime.Now });
+        }
+
+        /// <summary>
         /// Fits, for each mode, moisture = A·u² + B·u + C through the included points that carry a
-        /// reading in that mode, and keeps the coefficients and their R². The mode-less
-        /// coefficients follow the sensor's unscaled type.
+        /// reading in that mode, and keeps the coefficients and their R². A calibration with a
+        /// rule set is fitted as a line under those rules, an exponential one (type 2) by the BRIX
+        /// method. The mode-less coefficients follow the sensor's unscaled type.
         /// </summary>
         public void Calculate()
         {
@@ -119,8 +151,8 @@ namespace FenveRia.ViewModels.SensorSetup
                 List<Point> points = Points.Where(p => p.Include).Select(p => new Point((double)Get(p, "Mode" + mode), p.Moisture)).Where(p => p.X != 0).ToList();
                 if (points.Count < 2)
                     continue;
-                QuadraticRegressionCalculator fit = new QuadraticRegressionCalculator();
-                fit.CalculateBestFitCoefficients(points);
+                RegressionCalculator fit = Calibration.RuleType != 0 ? new LinearRegressionCalculator() : Calibration.CalibrationType == 2 ? (RegressionCalculator)new BRIXRegressionCalculator() : new QuadraticRegressionCalculator();
+                fit.CalculateBestFitCoefficients(points, (CalibrationRuleSet)Calibration.RuleType);
                 Set(Calibration, "ACoeffMode" + mode, fit.CoeffA);
                 Set(Calibration, "BCoeffMode" + mode, fit.CoeffB);
                 Set(Calibration, "CCoeffMode" + mode, fit.CoeffC);
@@ -162,15 +194,18 @@ namespace FenveRia.ViewModels.SensorSetup
         }
 
         /// <summary>
-        /// Stores the calibration and its points as the sensor's calibration in the database.
+        /// Stores the calibration and its points as the sensor's calibration in the database, and
+        /// keeps them among the sensor's calibrations.
         /// </summary>
         public void WriteToDatabase()
         {
             Calibration.SensorIdentity = dataProxy.GetSensorEntityID(sensor.ID);
             dataProxy.UpdateOrAddSensorCalibration(Calibration);
+            dataProxy.UpdateOrAddCalibration(Calibration);
             foreach (CalibrationPoint point in Points)
                 point.CalibrationID = Calibration.ID;
             dataProxy.UpdateOrAddSensorCalibrationPoints(Points.ToArray());
+            dataProxy.UpdateOrAddCalibrationPoints(Points.ToArray());
         }
 
         /// <summary>
