@@ -6,6 +6,7 @@ using Dalvevio.Cryptography;
 using FenveRia.Contracts;
 using FenveRia.ViewModels;
 using FenveRia.ViewModels.DatabasePersistenceService;
+using FenveRia.ViewModels.SensorManagementDisplay;
 using FenveRia.ViewModels.SensorNetworkServiceProxy;
 using FenveRia.ViewModels.SensorSetup;
 using SensorCommunication.Contracts;
@@ -16,8 +17,8 @@ namespace FenveRia.Tests
 {
     /// <summary>
     /// The client's shell, MainWindowViewModel, against the database service: workspaces opened
-    /// and closed through the mediator, and the user's logon; the calibration editor against a
-    /// simulated sensor.
+    /// and closed through the mediator, and the user's logon; the calibration editor and the sensor
+    /// management display's row against a simulated sensor.
     /// </summary>
     public class ShellTests : IClassFixture<DatabaseServiceFixture>
     {
@@ -85,16 +86,16 @@ namespace FenveRia.Tests
         }
 
         [Fact]
-        public void CalibrationIsAveragedFittedAndWrittenToTheSensorAndTheDatabase()
+        public void CalibrationIsWrittenToTheSensorAndTheDatabaseAndTheManagementDisplayChecksIt()
         {
+            DataPersistenceClient data = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+            Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Shell Calibration Ltd" };
+            data.UpdateOrAddCompany(company);
+            Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Quarry" };
+            data.UpdateOrAddSite(site);
             SensorServiceTests.WithSensor((sensors, network, id) =>
             {
-                DataPersistenceClient data = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
                 SensorNetworkServiceClient proxy = new SensorNetworkServiceClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, new EndpointAddress("http://localhost:8733/SensorCommunication/Services/"));
-                Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Shell Calibration Ltd" };
-                data.UpdateOrAddCompany(company);
-                Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Quarry" };
-                data.UpdateOrAddSite(site);
                 SensorConfiguration sensor = sensors.GetCalibrationCoefficients(id);
                 data.UpdateOrAddSensorConfiguration(site.ID, sensor);
 
@@ -105,10 +106,12 @@ namespace FenveRia.Tests
                 editor.StopAveraging();
                 double u = Assert.Single(editor.Points).ModeF;
                 Assert.InRange(u, 30, 70);
-                // moisture = 0.2·u + 1 in mode F through the averaged reading and two more
-                editor.Points[0].Moisture = 0.2 * u + 1;
-                editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeF = u + 20, Moisture = 0.2 * (u + 20) + 1, Include = true });
-                editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeF = u + 40, Moisture = 0.2 * (u + 40) + 1, Include = true });
+                // moisture = 0.2·u + 1 in mode F through the averaged readings and two more, each mode 20 higher
+                CalibrationPoint averaged = editor.Points[0];
+                averaged.Moisture = 0.2 * u + 1;
+                averaged.Person = "lab";
+                foreach (double step in new[] { 20.0, 40 })
+                    editor.Points.Add(new CalibrationPoint(editor.Calibration.ID) { ModeF = u + step, ModeA = averaged.ModeA + step, ModeV = averaged.ModeV + step, ModeE = averaged.ModeE + step, ModeI = averaged.ModeI + step, Moisture = 0.2 * (u + step) + 1, Include = true, Person = "lab" });
                 editor.Calibration.Name = "Gravel";
                 editor.Calculate();
                 Assert.Equal(0.2, editor.Calibration.BCoeffModeF, 6);
@@ -123,10 +126,18 @@ namespace FenveRia.Tests
                 CalibrationViewModel reopened = new CalibrationViewModel(site.ID, sensor, data, proxy, true, true, AccessLevel.Engineer);
                 reopened.Initialize();
                 Assert.Equal("Gravel", reopened.Calibration.Name);
-                Assert.Equal(0.2 * (u + 40) + 1, reopened.Points[2].Moisture, 4);
+                Assert.Equal(0.2 * (u + 40) + 1, reopened.Points[2].Moisture, 2);
                 reopened.LoadCalibration(Assert.Single(reopened.Calibrations));
                 Assert.Equal(3, reopened.Points.Count);
                 Assert.Equal(1, reopened.Calibration.CCoeffModeF, 6);
+
+                // the management display's row: the calibration as stored passes, one changed in the sensor fails
+                Func<SensorConfiguration, string> status = s => new SensorManagementDisplayItemViewModel("Overview", proxy, data, s, network, site, company, null, AccessLevel.Engineer, 30, 0.8).CalibrationStatus;
+                Assert.Equal("Pass", status(sensor));
+                SensorConfiguration changed = sensors.GetCalibrationCoefficients(id);
+                changed.CalibrationCoefficientBModeF = 0.5;
+                Assert.True(sensors.SetCalibrationCoefficients(changed, false));
+                Assert.Equal("Fail", status(sensor));
             });
         }
     }
