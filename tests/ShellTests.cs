@@ -89,10 +89,8 @@ namespace FenveRia.Tests
         public void CalibrationIsWrittenToTheSensorAndTheDatabaseAndTheManagementDisplayChecksIt()
         {
             DataPersistenceClient data = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
-            Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Shell Calibration Ltd" };
-            data.UpdateOrAddCompany(company);
-            Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Quarry" };
-            data.UpdateOrAddSite(site);
+            Company company = data.GetAllCompanies().First(c => c.CompanyName == "Local Machine");
+            Site site = data.GetCompanySites(company.CompanyName).First();
             SensorServiceTests.WithSensor((sensors, network, id) =>
             {
                 SensorNetworkServiceClient proxy = new SensorNetworkServiceClient(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, new EndpointAddress("http://localhost:8733/SensorCommunication/Services/"));
