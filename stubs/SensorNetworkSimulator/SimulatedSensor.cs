@@ -156,7 +156,8 @@ namespace SensorNetworkSimulator
                 if (tokens.Count < 3)
                     return "?";
                 key = tokens[0] + " " + tokens[1];
-                value = string.Join(" ", tokens.Skip(2));
+                // The record is kept as sent, so a note of spaces stays a field of its own.
+                value = System.Text.RegularExpressions.Regex.Match(Message, @"^\s*\S+\s+\S+ (.*)$", System.Text.RegularExpressions.RegexOptions.Singleline).Groups[1].Value;
             }
             else
             {
