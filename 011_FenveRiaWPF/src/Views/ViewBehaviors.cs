@@ -5,14 +5,15 @@ using System.Windows.Input;
 namespace FenveRia.WPF
 {
 	/// <summary>
-	/// What the views need beyond bindings: a view model's load command run when its view is
-	/// loaded, and a PasswordBox that hands its SecurePassword to the view model the way
-	/// UserLoginView does (a PasswordBox's password cannot be bound).
+	/// What the views need beyond bindings: a view model's command run when its view is loaded
+	/// or unloaded (a tab opened or left), and a PasswordBox that hands its SecurePassword to the
+	/// view model the way UserLoginView does (a PasswordBox's password cannot be bound).
 	/// </summary>
 	public static class ViewBehaviors
 	{
-		public static readonly DependencyProperty LoadedCommandProperty =
-			DependencyProperty.RegisterAttached("LoadedCommand", typeof(ICommand), typeof(ViewBehaviors), new PropertyMetadata(null, OnLoadedCommandChanged));
+		public static readonly DependencyProperty LoadedCommandProperty = RegisterEventCommand("LoadedCommand", FrameworkElement.LoadedEvent);
+
+		public static readonly DependencyProperty UnloadedCommandProperty = RegisterEventCommand("UnloadedCommand", FrameworkElement.UnloadedEvent);
 
 		public static readonly DependencyProperty SetsSecurePasswordProperty =
 			DependencyProperty.RegisterAttached("SetsSecurePassword", typeof(bool), typeof(ViewBehaviors), new PropertyMetadata(false, OnSetsSecurePasswordChanged));
@@ -21,24 +22,35 @@ namespace FenveRia.WPF
 
 		public static void SetLoadedCommand(DependencyObject d, ICommand value) { d.SetValue(LoadedCommandProperty, value); }
 
+		public static ICommand GetUnloadedCommand(DependencyObject d) { return (ICommand)d.GetValue(UnloadedCommandProperty); }
+
+		public static void SetUnloadedCommand(DependencyObject d, ICommand value) { d.SetValue(UnloadedCommandProperty, value); }
+
 		public static bool GetSetsSecurePassword(DependencyObject d) { return (bool)d.GetValue(SetsSecurePasswordProperty); }
 
 		public static void SetSetsSecurePassword(DependencyObject d, bool value) { d.SetValue(SetsSecurePasswordProperty, value); }
 
-		static void OnLoadedCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		/// <summary>
+		/// The handler is attached once, when the first command arrives; it runs whichever command
+		/// is bound when the event comes, with no parameter.
+		/// </summary>
+		static DependencyProperty RegisterEventCommand(string name, RoutedEvent routedEvent)
 		{
-			FrameworkElement element = d as FrameworkElement;
-			// The handler is attached once, when the first command arrives; it runs whichever
-			// command is bound when the view loads.
-			if (element != null && e.OldValue == null)
+			DependencyProperty property = null;
+			property = DependencyProperty.RegisterAttached(name, typeof(ICommand), typeof(ViewBehaviors), new PropertyMetadata(null, (d, e) =>
 			{
-				element.Loaded += (s, a) =>
+				UIElement element = d as UIElement;
+				if (element != null && e.OldValue == null)
 				{
-					ICommand command = GetLoadedCommand(element);
-					if (command != null && command.CanExecute(null))
-						command.Execute(null);
-				};
-			}
+					element.AddHandler(routedEvent, new RoutedEventHandler((s, a) =>
+					{
+						ICommand command = (ICommand)element.GetValue(property);
+						if (command != null && command.CanExecute(null))
+							command.Execute(null);
+					}));
+				}
+			}));
+			return property;
 		}
 
 		static void OnSetsSecurePasswordChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
