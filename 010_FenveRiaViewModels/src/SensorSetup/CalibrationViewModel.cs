@@ -26,7 +26,6 @@ namespace FenveRia.ViewModels.SensorSetup
     {
         private static readonly string[] modes = { "F", "A", "V", "E", "I" };
         private ResourceManager rm = new ResourceManager("FenveRia.ViewModels.Resources.LanguageStrings", Assembly.GetExecutingAssembly());
-        private Guid siteID;
         private SensorConfiguration sensor;
         private DataPersistenceClient dataProxy;
         private SensorNetworkServiceClient sensorProxy;
@@ -38,7 +37,6 @@ namespace FenveRia.ViewModels.SensorSetup
         public CalibrationViewModel(Guid SiteID, SensorConfiguration Sensor, DataPersistenceClient DataProxy, SensorNetworkServiceClient SensorProxy, bool IsOnline, bool IsEditable, AccessLevel UserAccess)
             : base(UserAccess)
         {
-            this.siteID = SiteID;
             this.sensor = Sensor;
             this.dataProxy = DataProxy;
             this.sensorProxy = SensorProxy;
