@@ -11,10 +11,7 @@ namespace Dalvevio.WPF.Controls.Models
         public LogOptionsItem(LogOptions logOption, TreeViewItemViewModel parent, AccessLevel requiredAccessLevel)
             : base(parent, false, requiredAccessLevel)
         {
-            LogOption = logOption;
             Name = logOption.ToString();
         }
-
-        public LogOptions LogOption { get; private set; }
     }
 }
