@@ -30,13 +30,6 @@ namespace DrWPF.Windows.Data
         /// <summary>Replaces the value of a key, or adds the key at the end.</summary>
         public TValue this[TKey key]
         {
-            get
-            {
-                int index = IndexOf(key);
-                if (index < 0)
-                    throw new KeyNotFoundException();
-                return entries[index].Value;
-            }
             set
             {
                 int index = IndexOf(key);
