@@ -21,36 +21,28 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
     }
 
     /// <summary>
-    /// A growing list of points of type T, with the mappings that turn a point into chart
-    /// coordinates and into values of point marker properties.
+    /// A growing list of points of type T. The mappings tell a chart how to draw a point; this
+    /// stand-in draws no chart, so it does not keep them.
     /// </summary>
     public class ObservableDataSource<T>
     {
         private readonly PointCollection<T> collection = new PointCollection<T>();
-        private readonly Dictionary<DependencyProperty, Func<T, object>> mappings = new Dictionary<DependencyProperty, Func<T, object>>();
 
         public PointCollection<T> Collection
         {
             get { return collection; }
         }
 
-        public Func<T, double> XMapping { get; private set; }
-
-        public Func<T, double> YMapping { get; private set; }
-
         public void SetXMapping(Func<T, double> mapping)
         {
-            XMapping = mapping;
         }
 
         public void SetYMapping(Func<T, double> mapping)
         {
-            YMapping = mapping;
         }
 
         public void AddMapping(DependencyProperty property, Func<T, object> mapping)
         {
-            mappings[property] = mapping;
         }
 
         public void AppendMany(IEnumerable<T> items)
