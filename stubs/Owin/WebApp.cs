@@ -25,7 +25,7 @@ namespace Microsoft.Owin.Hosting
                     HttpListenerContext context;
                     try { context = listener.GetContext(); }
                     catch (Exception) { return; }
-                    ThreadPool.QueueUserWorkItem(_ => app.Handle(context));
+                    ThreadPool.QueueUserWorkItem(_ => app.Middleware(context));
                 }
             });
             thread.IsBackground = true;
@@ -35,23 +35,12 @@ namespace Microsoft.Owin.Hosting
 
         private class ListenerAppBuilder : IAppBuilder
         {
-            private Action<HttpListenerContext> middleware;
+            public Action<HttpListenerContext> Middleware;
 
             public IAppBuilder Use(object middleware)
             {
-                this.middleware = (Action<HttpListenerContext>)middleware;
+                Middleware = (Action<HttpListenerContext>)middleware;
                 return this;
-            }
-
-            public void Handle(HttpListenerContext context)
-            {
-                if (middleware != null)
-                {
-                    middleware(context);
-                    return;
-                }
-                context.Response.StatusCode = 404;
-                context.Response.Close();
             }
         }
 
