@@ -22,8 +22,6 @@ namespace Infralution.Localization.Wpf
             get { return uiCulture ?? Thread.CurrentThread.CurrentUICulture; }
             set
             {
-                if (value == null)
-                    throw new ArgumentNullException("value");
                 uiCulture = value;
                 Thread.CurrentThread.CurrentUICulture = value;
                 EventHandler handler = UICultureChanged;
