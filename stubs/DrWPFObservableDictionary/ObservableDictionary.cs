@@ -3,7 +3,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.ComponentModel;
 
 namespace DrWPF.Windows.Data
 {
@@ -11,12 +10,11 @@ namespace DrWPF.Windows.Data
     /// A dictionary that keeps its entries in the order they were added and reports changes, so
     /// it can be bound to a list control.
     /// </summary>
-    public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged, INotifyPropertyChanged
+    public class ObservableDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged
     {
         private readonly List<KeyValuePair<TKey, TValue>> entries = new List<KeyValuePair<TKey, TValue>>();
 
         public event NotifyCollectionChangedEventHandler CollectionChanged;
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public void Add(TKey key, TValue value)
         {
@@ -69,11 +67,6 @@ namespace DrWPF.Windows.Data
         {
             if (CollectionChanged != null)
                 CollectionChanged(this, e);
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs("Count"));
-                PropertyChanged(this, new PropertyChangedEventArgs("Item[]"));
-            }
         }
     }
 }
