@@ -33,7 +33,7 @@ namespace System.Data.SqlServerCe
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree) =>
             new SqlCeCommandDefinition(Sqlite.CreateCommandDefinition(SqliteManifest, commandTree));
 
-        // SQLite makes the file on open, so a database exists when its file does.
+        // A database exists when its file does; opening never makes one (FailIfMissing).
         protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection) =>
             File.Exists(((SqlCeConnection)connection).FilePath);
 
