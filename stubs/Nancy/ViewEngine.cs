@@ -1,12 +1,11 @@
 // Stands in for Nancy's Razor view engine (Nancy.ViewEngines.Razor). It renders plain .cshtml views
 // with these forms only: @Model.Prop, @Model.A.B, @foreach (var x in Model.List) { ... @x.Prop ... }
-// and @if (Model.Flag) { ... }; a leading @model, @inherits or @using line is skipped. Output is HTML-encoded.
+// and @if (Model.Flag) { ... }; a leading @model line is skipped. Output is HTML-encoded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -14,7 +13,7 @@ namespace Nancy.ViewEngines
 {
     internal static class ViewEngine
     {
-        private static readonly Regex Directive = new Regex(@"\G(?:model|inherits|using)\s[^\n]*\n?");
+        private static readonly Regex Directive = new Regex(@"\Gmodel\s[^\n]*\n?");
         private static readonly Regex Block = new Regex(@"\G(?:foreach\s*\(\s*var\s+(\w+)\s+in\s+([\w.]+)\s*\)|if\s*\(\s*([\w.]+)\s*\))\s*\{");
         private static readonly Regex Value = new Regex(@"\G[A-Za-z_]\w*(?:\.[A-Za-z_]\w*)*");
 
@@ -93,8 +92,7 @@ namespace Nancy.ViewEngines
             object value = scope[names[0]];
             for (int i = 1; i < names.Length && value != null; i++)
             {
-                PropertyInfo property = value.GetType().GetProperty(names[i]);
-                value = property != null ? property.GetValue(value) : value.GetType().GetField(names[i]).GetValue(value);
+                value = value.GetType().GetProperty(names[i]).GetValue(value);
             }
             return value;
         }
