@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
@@ -194,83 +193,30 @@ namespace FenveRia.Tests
             }
         }
 
-        [DllImport("libc", SetLastError = true)]
-        static extern int setns(int fd, int nstype);
-        [DllImport("libc", SetLastError = true)]
-        static extern int open(string path, int flags);
-
-        static Process Run(string file, string args)
-        {
-            var start = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true };
-            return Process.Start(start);
-        }
-
         // The search broadcasts, so the service, the device stand-in and the client run in a network namespace of their own.
         [Fact]
         public void LantronixDeviceIsFoundAndConfiguredInsideANetworkNamespace()
         {
-            string ns = "fenveria-lantronix-" + Process.GetCurrentProcess().Id;
-            string dir = Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location);
-            foreach (string command in new[] { "netns add " + ns, "-n " + ns + " link set lo up", "-n " + ns + " link add v0 type veth peer name v1", "-n " + ns + " addr add 10.213.0.1/24 dev v0", "-n " + ns + " link set v0 up", "-n " + ns + " link set v1 up" })
+            using (var ns = new NetworkNamespace("fenveria-lantronix", "10.213.0.1/24"))
             {
-                Process ip = Run("ip", command);
-                ip.WaitForExit();
-                Assert.Equal(0, ip.ExitCode);
-            }
-            Process device = null, service = null;
-            try
-            {
-                device = Run("ip", "netns exec " + ns + " mono " + dir + "/LantronixDevice.exe --address 10.213.0.1 --gateway 10.213.0.254 --port 10001");
+                Process device = ns.Start("mono " + Programs.Dir + "LantronixDevice.exe --address 10.213.0.1 --gateway 10.213.0.254 --port 10001");
                 Assert.Equal("ready", device.StandardOutput.ReadLine());
-                service = Run("ip", "netns exec " + ns + " mono-service --no-daemon -l:" + Path.GetTempPath() + ns + ".lock -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe");
+                ns.Start("mono-service " + Programs.MonoService("SensorCommunication.WinService.exe"));
+                // The test's own 127.0.0.1:8732 is forwarded to the service's inside the namespace.
+                ns.Forward(8732, 8732);
 
-                // The test's own 127.0.0.1:8732 is forwarded to the service's inside the namespace: a thread moved
-                // there makes each inner connection.
-                var forwarder = new TcpListener(IPAddress.Loopback, 8732);
-                forwarder.Start();
-                new Thread(() =>
-                {
-                    setns(open("/run/netns/" + ns, 0), 0x40000000);
-                    while (true)
-                    {
-                        TcpClient outer, inner = new TcpClient();
-                        try { outer = forwarder.AcceptTcpClient(); } catch (Exception) { return; }
-                        try { inner.Connect(IPAddress.Loopback, 8732); } catch (SocketException) { outer.Close(); continue; }
-                        outer.GetStream().CopyToAsync(inner.GetStream());
-                        inner.GetStream().CopyToAsync(outer.GetStream());
-                    }
-                }) { IsBackground = true }.Start();
-                try
-                {
-                    var network = Client<INetworkConnections>(NetworkUrl);
-                    List<LantronixEthernetDevice> found = null;
-                    for (int i = 0; found == null; i++)
-                    {
-                        try { found = network.GetLocalLantronixEthernetIPAddresses(); }
-                        catch (Exception) when (i < 40) { Thread.Sleep(500); }
-                    }
-                    LantronixEthernetDevice before = Assert.Single(found);
-                    Assert.Equal("10.213.0.1", before.Address);
-                    Assert.Equal(10001, before.Port);
-                    Assert.Equal("10.213.0.254", before.Gateway);
-                    Assert.False(before.DHCP);
+                var network = Client<INetworkConnections>(NetworkUrl);
+                LantronixEthernetDevice before = Assert.Single(Programs.Retry(() => network.GetLocalLantronixEthernetIPAddresses(), 40, 500));
+                Assert.Equal("10.213.0.1", before.Address);
+                Assert.Equal(10001, before.Port);
+                Assert.Equal("10.213.0.254", before.Gateway);
+                Assert.False(before.DHCP);
 
-                    Assert.True(network.ConfigureLantronixEthernetDevice("10.213.0.1", new LantronixEthernetDevice("10.213.0.1:10002", true) { DHCP = true, Gateway = "10.213.0.9" }));
-                    LantronixEthernetDevice after = Assert.Single(network.GetLocalLantronixEthernetIPAddresses());
-                    Assert.Equal(10002, after.Port);
-                    Assert.Equal("10.213.0.9", after.Gateway);
-                    Assert.True(after.DHCP);
-                }
-                finally
-                {
-                    forwarder.Stop();
-                }
-            }
-            finally
-            {
-                foreach (Process p in new[] { service, device })
-                    if (p != null && !p.HasExited) { p.Kill(); p.WaitForExit(); }
-                Run("ip", "netns del " + ns).WaitForExit();
+                Assert.True(network.ConfigureLantronixEthernetDevice("10.213.0.1", new LantronixEthernetDevice("10.213.0.1:10002", true) { DHCP = true, Gateway = "10.213.0.9" }));
+                LantronixEthernetDevice after = Assert.Single(network.GetLocalLantronixEthernetIPAddresses());
+                Assert.Equal(10002, after.Port);
+                Assert.Equal("10.213.0.9", after.Gateway);
+                Assert.True(after.DHCP);
             }
         }
 
@@ -295,16 +241,15 @@ namespace FenveRia.Tests
             {
                 // Each call builds a Sensor whose queue worker never stops, so the service runs under mono-service, in a process of its own.
                 File.Delete(SettingsFile);
-                string dir = Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location);
-                Process service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock") + " -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe") { UseShellExecute = false });
+                Process service = Process.Start(new ProcessStartInfo("mono-service", Programs.MonoService("SensorCommunication.WinService.exe")) { UseShellExecute = false });
                 try
                 {
-                    var sensors = Client<ISensorNetworkService>(SensorUrl);
-                    for (int i = 0; ; i++)
+                    var sensors = Programs.Retry(() =>
                     {
-                        try { sensors.TestLink(); break; }
-                        catch (Exception) when (i < 50) { Thread.Sleep(200); sensors = Client<ISensorNetworkService>(SensorUrl); }
-                    }
+                        var client = Client<ISensorNetworkService>(SensorUrl);
+                        client.TestLink();
+                        return client;
+                    }, 50, 200);
                     Assert.NotNull(sensors.CreateHydroLink(Ethernet(simulator.Address)));
                     string id = sensors.FastSearch(simulator.Address, 300).First(x => x.Address != 0).SensorID;
                     body(sensors, simulator.Address, id);

@@ -6,7 +6,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -345,11 +344,6 @@ namespace FenveRia.Tests
             Assert.Equal(smoothing, (string)JObject.Parse(ServiceManagerFixture.Get("sensor-configuration/SIM00005"))["smoothingTime"]);
         }
 
-        [DllImport("libc")]
-        private static extern int setns(int fd, int nstype);
-        [DllImport("libc")]
-        private static extern int open(string path, int flags);
-
         /// <summary>
         /// The Lantronix search broadcasts, so the device stand-in, the sensor service and the service
         /// manager run as programs in a network namespace of their own, and the dashboard is reached
@@ -358,55 +352,20 @@ namespace FenveRia.Tests
         [Fact]
         public void EthernetAdaptersAreFoundInsideANetworkNamespace()
         {
-            string ns = "fenveria-dashboard-" + Process.GetCurrentProcess().Id;
-            string dir = Path.GetDirectoryName(typeof(ServiceManagerTests).Assembly.Location) + "/";
-            List<Process> programs = new List<Process>();
-            TcpListener forwarder = new TcpListener(IPAddress.Loopback, 0);
-            try
+            using (NetworkNamespace ns = new NetworkNamespace("fenveria-dashboard", "10.214.0.1/24"))
             {
-                foreach (string command in new[] { "netns add " + ns, "-n " + ns + " link set lo up", "-n " + ns + " link add v0 type veth peer name v1", "-n " + ns + " addr add 10.214.0.1/24 dev v0", "-n " + ns + " link set v0 up", "-n " + ns + " link set v1 up" })
-                {
-                    Process ip = Process.Start("ip", command);
-                    ip.WaitForExit();
-                    Assert.Equal(0, ip.ExitCode);
-                }
-                foreach (string program in new[] { "mono " + dir + "LantronixDevice.exe --address 10.214.0.1 --gateway 10.214.0.254 --port 10001", "mono-service --no-daemon -l:" + Path.GetTempPath() + ns + "-019.lock -d:" + dir + " " + dir + "SensorCommunication.WinService.exe", "mono-service --no-daemon -l:" + Path.GetTempPath() + ns + "-007.lock -d:" + dir + " " + dir + "FenveRia.ServiceManagerService.exe" })
-                {
-                    programs.Add(Process.Start(new ProcessStartInfo("ip", "netns exec " + ns + " " + program) { UseShellExecute = false, RedirectStandardOutput = true }));
-                }
-                forwarder.Start();
-                new Thread(() =>
-                {
-                    setns(open("/run/netns/" + ns, 0), 0x40000000);
-                    while (true)
-                    {
-                        TcpClient outer = forwarder.AcceptTcpClient(), inner = new TcpClient();
-                        try { inner.Connect(IPAddress.Loopback, 8736); } catch (SocketException) { outer.Close(); continue; }
-                        outer.GetStream().CopyToAsync(inner.GetStream());
-                        inner.GetStream().CopyToAsync(outer.GetStream());
-                    }
-                }) { IsBackground = true }.Start();
-                string url = "http://127.0.0.1:" + ((IPEndPoint)forwarder.LocalEndpoint).Port + "/";
+                ns.Start("mono " + Programs.Dir + "LantronixDevice.exe --address 10.214.0.1 --gateway 10.214.0.254 --port 10001");
+                ns.Start("mono-service " + Programs.MonoService("SensorCommunication.WinService.exe"));
+                ns.Start("mono-service " + Programs.MonoService("FenveRia.ServiceManagerService.exe"));
+                string url = "http://127.0.0.1:" + ns.Forward(0, 8736) + "/";
 
-                JArray adapters = null;
-                for (int i = 0; adapters == null; i++)
-                {
-                    try { adapters = JArray.Parse(new WebClient().DownloadString(url + "adapters/ethernet")); }
-                    catch (Exception) when (i < 60) { Thread.Sleep(500); }
-                }
-                JToken adapter = Assert.Single(adapters);
+                JToken adapter = Assert.Single(Programs.Retry(() => JArray.Parse(new WebClient().DownloadString(url + "adapters/ethernet")), 60, 500));
                 Assert.Equal("10.214.0.1", (string)adapter["address"]);
                 Assert.Equal(10001, (int)adapter["port"]);
                 Assert.Equal("10.214.0.254", (string)adapter["gateway"]);
                 WebClient client = new WebClient();
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 Assert.Contains("<option>10.214.0.1:10001</option>", client.UploadString(url + "SensorNetworks", "SelectedNetwork=ETHERNET"));
-            }
-            finally
-            {
-                forwarder.Stop();
-                programs.ForEach(p => { if (!p.HasExited) { p.Kill(); p.WaitForExit(); } });
-                Process.Start("ip", "netns del " + ns).WaitForExit();
             }
         }
     }
