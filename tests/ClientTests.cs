@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.ServiceModel;
-using System.Threading;
 using System.Xml;
 using FenveRia.Contracts;
 using FenveRia.ViewModels.DatabasePersistenceService;
@@ -76,32 +73,15 @@ namespace FenveRia.Tests
         [Fact]
         public void SensorNetworkServiceClientFindsTheSimulatorsSensorsThroughTheService()
         {
-            using (SimulatorFixture simulator = new SimulatorFixture())
+            SensorServiceTests.WithSensor((sensors, network, id) =>
             {
-                string dir = Path.GetDirectoryName(typeof(ClientTests).Assembly.Location);
-                File.Delete(Path.Combine(DatabaseServiceFixture.Folder, "SensorServiceSettings.xml"));
-                Process service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock") + " -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe") { UseShellExecute = false });
-                try
-                {
-                    // The endpoint as the client's network tree builds it (SetupSensorProxy also shows WPF dialogs).
-                    EndpointAddress address = new EndpointAddress("http://127.0.0.1:8733/SensorCommunication/Services/");
-                    SensorNetworkServiceClient client = new SensorNetworkServiceClient(BindingHelper.CreateBasicBinding(), address);
-                    HydroLink.CommObject adapter = new HydroLink.CommObject { Address = simulator.Address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 };
-                    for (int i = 0; ; i++)
-                    {
-                        try { client.CreateHydroLink(adapter); break; }
-                        catch (Exception) when (i < 50) { Thread.Sleep(200); client = new SensorNetworkServiceClient(BindingHelper.CreateBasicBinding(), address); }
-                    }
-                    HydroLink.SensorInfo[] found = client.FastSearch(simulator.Address, 300);
-                    Assert.Equal(new[] { "SIM00001", "SIM00005" }, found.Select(x => x.SensorID).Where(x => x.StartsWith("SIM")).OrderBy(x => x));
-                    Assert.Equal("Bin 5", client.GetSensorInfo(simulator.Address, 5, 1000).Value.Name);
-                }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                }
-            }
+                // The endpoint as the client's network tree builds it (SetupSensorProxy also shows WPF dialogs).
+                SensorNetworkServiceClient client = new SensorNetworkServiceClient(BindingHelper.CreateBasicBinding(), new EndpointAddress("http://127.0.0.1:8733/SensorCommunication/Services/"));
+                client.CreateHydroLink(new HydroLink.CommObject { Address = network, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 });
+                HydroLink.SensorInfo[] found = client.FastSearch(network, 300);
+                Assert.Equal(new[] { "SIM00001", "SIM00005" }, found.Select(x => x.SensorID).Where(x => x.StartsWith("SIM")).OrderBy(x => x));
+                Assert.Equal("Bin 5", client.GetSensorInfo(network, 5, 1000).Value.Name);
+            });
         }
 
         [Fact]
