@@ -22,14 +22,13 @@ namespace FenveRia.Tests
     /// </summary>
     public class DatabaseServiceFixture : IDisposable
     {
-        public static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
         public readonly FenveRiaDatabaseService Service = new FenveRiaDatabaseService();
         public readonly IDataPersistence Client;
 
         public DatabaseServiceFixture()
         {
-            File.Delete(Path.Combine(Folder, "FenveRiaDB.sdf"));
-            File.Delete(Path.Combine(Folder, "DatabaseServiceSettings.xml"));
+            File.Delete(Path.Combine(SettingsFiles.Folder, "FenveRiaDB.sdf"));
+            File.Delete(Path.Combine(SettingsFiles.Folder, "DatabaseServiceSettings.xml"));
             Service.TestStart();
             Client = new ChannelFactory<IDataPersistence>(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "http://localhost:8770/FenveRia/Services").CreateChannel();
         }
@@ -186,7 +185,7 @@ namespace FenveRia.Tests
         public void ServerConfigurationRoundTripsAndStoresTheServiceAccount()
         {
             // SetServerConfiguration also opens the service manager's settings file.
-            string managerSettings = Path.Combine(DatabaseServiceFixture.Folder, "ConfigurationServiceSettings.xml");
+            string managerSettings = Path.Combine(SettingsFiles.Folder, "ConfigurationServiceSettings.xml");
             bool ownManagerSettings = !File.Exists(managerSettings);
             if (ownManagerSettings)
                 File.WriteAllText(managerSettings, "<ConfigurationServiceSetup><Accounts><Username>dalvevio</Username></Accounts></ConfigurationServiceSetup>");
@@ -241,7 +240,7 @@ namespace FenveRia.Tests
         /// </summary>
         static void DropSiteColumn(string column)
         {
-            using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + Path.Combine(DatabaseServiceFixture.Folder, "FenveRiaDB.sdf")))
+            using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + Path.Combine(SettingsFiles.Folder, "FenveRiaDB.sdf")))
             {
                 connection.Open();
                 SQLiteCommand command = connection.CreateCommand();

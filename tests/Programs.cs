@@ -5,7 +5,10 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
+using System.Xml;
+using Dalvevio.Cryptography;
 using Xunit;
 
 namespace FenveRia.Tests
@@ -35,6 +38,30 @@ namespace FenveRia.Tests
                 try { return call(); }
                 catch (Exception) when (i < retries) { Thread.Sleep(ms); }
             }
+        }
+    }
+
+    /// <summary>
+    /// The folder of the services' settings files and the database, and what tests read from those files.
+    /// </summary>
+    public static class SettingsFiles
+    {
+        public static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
+
+        public static string Node(string file, string xpath)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(file);
+            return doc.SelectSingleNode(xpath).InnerText;
+        }
+
+        /// <summary>
+        /// The account's password under root, decrypted with the file's salt as the services do.
+        /// </summary>
+        public static string DecryptedPassword(string file, string root)
+        {
+            byte[] salt = Encoding.UTF8.GetBytes(Node(file, root + "/Accounts/Salt"));
+            return StringCryptography.DecryptStringWithSalt(Node(file, root + "/Accounts/Password"), salt).ToInsecureString();
         }
     }
 

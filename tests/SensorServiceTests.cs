@@ -9,7 +9,6 @@ using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using Dalvevio.Cryptography;
 using HydroLinkProtocol;
 using SensorClass;
 using SensorCommunication.Contracts;
@@ -22,13 +21,12 @@ namespace FenveRia.Tests
 {
     public class SensorServiceTests
     {
-        static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
-        static readonly string SettingsFile = Path.Combine(Folder, "SensorServiceSettings.xml");
+        static readonly string SettingsFile = Path.Combine(SettingsFiles.Folder, "SensorServiceSettings.xml");
         const string NetworkUrl = "http://localhost:8732/SensorCommunication/Services/";
         const string SensorUrl = "http://localhost:8733/SensorCommunication/Services/";
 
         // Starts the service in-process on a fresh SensorServiceSettings.xml; edit changes the default file first.
-        static DalvevioSensorCommService Start(Action<XmlDocument> edit = null)
+        internal static DalvevioSensorCommService Start(Action<XmlDocument> edit = null)
         {
             File.Delete(SettingsFile);
             if (edit != null)
@@ -52,15 +50,9 @@ namespace FenveRia.Tests
             return new ChannelFactory<T>(binding, new EndpointAddress(url)).CreateChannel();
         }
 
-        static string Node(XmlDocument doc, string path)
+        static string Node(string path)
         {
-            return doc.SelectSingleNode("/SensorCommunicationSetup/" + path).InnerText;
-        }
-
-        static string Decrypt(XmlDocument doc, string root)
-        {
-            byte[] salt = Encoding.UTF8.GetBytes(doc.SelectSingleNode(root + "/Accounts/Salt").InnerText);
-            return StringCryptography.DecryptStringWithSalt(doc.SelectSingleNode(root + "/Accounts/Password").InnerText, salt).ToInsecureString();
+            return SettingsFiles.Node(SettingsFile, "/SensorCommunicationSetup/" + path);
         }
 
         [Fact]
@@ -69,12 +61,10 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var doc = new XmlDocument();
-                doc.Load(SettingsFile);
-                Assert.Equal("dalvevio", Node(doc, "Accounts/Username"));
-                Assert.NotEqual("DEFAULT_PASSWORD", Node(doc, "Accounts/Password"));
-                Assert.Equal("DEFAULT_PASSWORD", Decrypt(doc, "/SensorCommunicationSetup"));
-                Assert.Equal("False", Node(doc, "HydroLinkRelay/EthernetRelayEnabled"));
+                Assert.Equal("dalvevio", Node("Accounts/Username"));
+                Assert.NotEqual("DEFAULT_PASSWORD", Node("Accounts/Password"));
+                Assert.Equal("DEFAULT_PASSWORD", SettingsFiles.DecryptedPassword(SettingsFile, "/SensorCommunicationSetup"));
+                Assert.Equal("False", Node("HydroLinkRelay/EthernetRelayEnabled"));
 
                 EndpointConnectionSettings settings = Client<INetworkConnections>(NetworkUrl).GetServerConfiguration();
                 Assert.True(settings.BasicHttpConnectionEnabled);
@@ -111,7 +101,7 @@ namespace FenveRia.Tests
         public void NetworkConnectionsListPortsAndRewriteServerConfiguration()
         {
             string netshLog = Path.GetTempFileName();
-            string configFile = Path.Combine(Folder, "ConfigurationServiceSettings.xml");
+            string configFile = Path.Combine(SettingsFiles.Folder, "ConfigurationServiceSettings.xml");
             // The configuration service's file is written here only when it is missing, and removed afterwards.
             bool ownConfigFile = !File.Exists(configFile);
             if (ownConfigFile)
@@ -131,12 +121,10 @@ namespace FenveRia.Tests
                 settings.Password = "n3w pass";
                 network.SetServerConfiguration(settings);
 
-                var doc = new XmlDocument();
-                doc.Load(SettingsFile);
-                Assert.Equal("9734", Node(doc, "EndpointConfiguration/WSHttpNetworkDiscoveryPort"));
-                Assert.Equal("SensorHost", Node(doc, "EndpointConfiguration/DNSIdentity"));
-                Assert.Equal("operator", Node(doc, "Accounts/Username"));
-                Assert.Equal("n3w pass", Decrypt(doc, "/SensorCommunicationSetup"));
+                Assert.Equal("9734", Node("EndpointConfiguration/WSHttpNetworkDiscoveryPort"));
+                Assert.Equal("SensorHost", Node("EndpointConfiguration/DNSIdentity"));
+                Assert.Equal("operator", Node("Accounts/Username"));
+                Assert.Equal("n3w pass", SettingsFiles.DecryptedPassword(SettingsFile, "/SensorCommunicationSetup"));
                 Assert.Equal(9734, network.GetServerConfiguration().WSHttpNetworkDiscoveryPort);
 
                 string[] calls = File.ReadAllLines(netshLog);
@@ -146,10 +134,9 @@ namespace FenveRia.Tests
 
                 if (ownConfigFile)
                 {
-                    doc.Load(configFile);
-                    Assert.Equal("operator", doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText);
-                    Assert.Equal("True", doc.SelectSingleNode("/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText);
-                    Assert.Equal("n3w pass", Decrypt(doc, "/ConfigurationServiceSetup"));
+                    Assert.Equal("operator", SettingsFiles.Node(configFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                    Assert.Equal("True", SettingsFiles.Node(configFile, "/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled"));
+                    Assert.Equal("n3w pass", SettingsFiles.DecryptedPassword(configFile, "/ConfigurationServiceSetup"));
                 }
             }
             finally

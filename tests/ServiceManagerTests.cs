@@ -11,7 +11,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
-using Dalvevio.Cryptography;
 using FenveRia.ServiceManagerService;
 using FenveRia.ServiceManagerService.ServiceManagerRef;
 using HydroLinkProtocol;
@@ -28,11 +27,10 @@ namespace FenveRia.Tests
     /// </summary>
     public class ServiceManagerFixture : SimulatorFixture, IDisposable
     {
-        public static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
-        public static readonly string ConfigurationFile = Path.Combine(Folder, "ConfigurationServiceSettings.xml");
-        public static readonly string SensorServiceFile = Path.Combine(Folder, "SensorServiceSettings.xml");
-        public static readonly string DatabaseFile = Path.Combine(Folder, "DatabaseServiceSettings.xml");
-        private readonly DalvevioSensorCommService sensorService = new DalvevioSensorCommService();
+        public static readonly string ConfigurationFile = Path.Combine(SettingsFiles.Folder, "ConfigurationServiceSettings.xml");
+        public static readonly string SensorServiceFile = Path.Combine(SettingsFiles.Folder, "SensorServiceSettings.xml");
+        public static readonly string DatabaseFile = Path.Combine(SettingsFiles.Folder, "DatabaseServiceSettings.xml");
+        private readonly DalvevioSensorCommService sensorService;
 
         public ServiceManagerFixture()
         {
@@ -44,8 +42,7 @@ namespace FenveRia.Tests
             });
             ((FenveRiaServiceManagerService)domain.CreateInstanceAndUnwrap("FenveRia.ServiceManagerService", typeof(FenveRiaServiceManagerService).FullName)).TestStart();
             // On a fresh machine 007 has made the settings folder by now.
-            if (File.Exists(SensorServiceFile)) { File.Delete(SensorServiceFile); }
-            sensorService.TestStart();
+            sensorService = SensorServiceTests.Start();
         }
 
         public FenveRiaServiceManagerClient Client()
@@ -102,13 +99,6 @@ namespace FenveRia.Tests
                 .Where(m => !m.Groups[1].Success || m.Groups[4].Success).ToDictionary(m => m.Groups[2].Value, m => WebUtility.HtmlDecode(m.Groups[3].Value));
         }
 
-        public static string Node(string file, string xpath)
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.Load(file);
-            return doc.SelectSingleNode(xpath).InnerText;
-        }
-
         /// <summary>
         /// Runs a job that changes the settings files, and puts them back afterwards.
         /// </summary>
@@ -140,12 +130,6 @@ namespace FenveRia.Tests
             this.fixture = fixture;
         }
 
-        private static string DecryptedPassword(string file, string root)
-        {
-            byte[] salt = Encoding.UTF8.GetBytes(ServiceManagerFixture.Node(file, root + "/Accounts/Salt"));
-            return StringCryptography.DecryptStringWithSalt(ServiceManagerFixture.Node(file, root + "/Accounts/Password"), salt).ToInsecureString();
-        }
-
         [Fact]
         public void ServiceManagerAnswersAndKeepsItsConfiguration()
         {
@@ -165,8 +149,8 @@ namespace FenveRia.Tests
                 Assert.True(settings.WSHttpConnectionEnabled);
                 Assert.Equal(8790, settings.WSHttpDatabaseServicePort);
                 Assert.Equal("ServerA", settings.DNSIdentity);
-                Assert.Equal("operator", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 1", DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
+                Assert.Equal("operator", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 1", SettingsFiles.DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
                 string[] netsh = File.ReadAllLines(log);
                 Assert.StartsWith("advfirewall firewall delete rule", netsh[0]);
                 Assert.EndsWith("localport=8775", netsh[0]);
@@ -174,7 +158,7 @@ namespace FenveRia.Tests
 
                 // Without both a user name and a password the account stays as it is.
                 client.SetConfiguration(new FenveRia.Contracts.EndpointConnectionSettings { WSHttpDatabaseServicePort = 8775, DNSIdentity = "DalvevioTest", UserName = "other" });
-                Assert.Equal("operator", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("operator", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
             }, ServiceManagerFixture.ConfigurationFile);
             Environment.SetEnvironmentVariable("NETSH_LOG", null);
             File.Delete(log);
@@ -200,12 +184,12 @@ namespace FenveRia.Tests
 
                 fixture.Client().SetUserNamesAndPasswords("service", "pw 2");
 
-                Assert.Equal("service", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 2", DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
-                Assert.Equal("service", ServiceManagerFixture.Node(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 2", DecryptedPassword(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup"));
+                Assert.Equal("service", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 2", SettingsFiles.DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
+                Assert.Equal("service", SettingsFiles.Node(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 2", SettingsFiles.DecryptedPassword(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup"));
                 // The sensor service wrote its default account, so it stays.
-                Assert.Equal("dalvevio", ServiceManagerFixture.Node(ServiceManagerFixture.SensorServiceFile, "/SensorCommunicationSetup/Accounts/Username"));
+                Assert.Equal("dalvevio", SettingsFiles.Node(ServiceManagerFixture.SensorServiceFile, "/SensorCommunicationSetup/Accounts/Username"));
             }, ServiceManagerFixture.ConfigurationFile, ServiceManagerFixture.DatabaseFile);
         }
 
@@ -224,7 +208,7 @@ namespace FenveRia.Tests
                 Assert.False(client.ChangeEthernetRelayPort(10009));
                 Assert.False(client.ChangeEthernetRelaySensorNetworkPort("COM9"));
                 string file = ServiceManagerFixture.SensorServiceFile;
-                Assert.Equal(new[] { "True", "True", "COM7", "COM8", "127.0.0.2", "10009", "COM9" }, new[] { "SerialPortRelayEnabled", "EthernetRelayEnabled", "ControlSystemSerialPort", "SensorNetworkSerialPort", "EthernetRelayIPAddress", "EthernetRelayPort", "EthernetRelaySensorNetworkPort" }.Select(n => ServiceManagerFixture.Node(file, Relay + n)));
+                Assert.Equal(new[] { "True", "True", "COM7", "COM8", "127.0.0.2", "10009", "COM9" }, new[] { "SerialPortRelayEnabled", "EthernetRelayEnabled", "ControlSystemSerialPort", "SensorNetworkSerialPort", "EthernetRelayIPAddress", "EthernetRelayPort", "EthernetRelaySensorNetworkPort" }.Select(n => SettingsFiles.Node(file, Relay + n)));
             }, ServiceManagerFixture.SensorServiceFile);
         }
 
@@ -236,7 +220,7 @@ namespace FenveRia.Tests
                 string file = ServiceManagerFixture.SensorServiceFile;
                 JObject config = JObject.Parse(ServiceManagerFixture.Get("SensorServiceConfiguration"));
                 Assert.Equal(8733, (int)config["basicHTTPSensorCommunicationPort"]);
-                Assert.Equal(ServiceManagerFixture.Node(file, Relay + "ControlSystemSerialPort"), (string)config["controlSystemSerialPort"]);
+                Assert.Equal(SettingsFiles.Node(file, Relay + "ControlSystemSerialPort"), (string)config["controlSystemSerialPort"]);
 
                 config["dnsIdentity"] = "ServerB";
                 config["ethernetRelayPort"] = 10005;
@@ -244,9 +228,9 @@ namespace FenveRia.Tests
                 HttpWebResponse put = ServiceManagerFixture.Send("PUT", "SensorServiceConfiguration", "application/json", config.ToString());
                 // The settings are saved; restarting the sensor service then fails (no service manager here).
                 Assert.Equal(HttpStatusCode.InternalServerError, put.StatusCode);
-                Assert.Equal("ServerB", ServiceManagerFixture.Node(file, Endpoints + "DNSIdentity"));
-                Assert.Equal("10005", ServiceManagerFixture.Node(file, Relay + "EthernetRelayPort"));
-                Assert.Equal("", ServiceManagerFixture.Node(file, Relay + "EthernetRelayIPAddress"));
+                Assert.Equal("ServerB", SettingsFiles.Node(file, Endpoints + "DNSIdentity"));
+                Assert.Equal("10005", SettingsFiles.Node(file, Relay + "EthernetRelayPort"));
+                Assert.Equal("", SettingsFiles.Node(file, Relay + "EthernetRelayIPAddress"));
 
                 // A cross-origin preflight is answered, with the CORS headers.
                 HttpWebResponse preflight = ServiceManagerFixture.Send("OPTIONS", "SensorServiceConfiguration");
@@ -280,9 +264,9 @@ namespace FenveRia.Tests
 
                 // Saved; restarting the sensor service then fails (no service manager here), and the page says so.
                 Assert.Contains("<p>Sensor communications service update failed</p>", ServiceManagerFixture.Post("SensorServiceConfiguration/SaveSettings", form));
-                Assert.Equal("ServerC", ServiceManagerFixture.Node(file, Endpoints + "DNSIdentity"));
-                Assert.Equal("COM3", ServiceManagerFixture.Node(file, Relay + "EthernetRelaySensorNetworkPort"));
-                Assert.Equal("False", ServiceManagerFixture.Node(file, Endpoints + "WSHttpConnectionEnabled"));
+                Assert.Equal("ServerC", SettingsFiles.Node(file, Endpoints + "DNSIdentity"));
+                Assert.Equal("COM3", SettingsFiles.Node(file, Relay + "EthernetRelaySensorNetworkPort"));
+                Assert.Equal("False", SettingsFiles.Node(file, Endpoints + "WSHttpConnectionEnabled"));
             }, ServiceManagerFixture.SensorServiceFile);
         }
 
