@@ -77,7 +77,7 @@ namespace FenveRia.Tests
             {
                 // The endpoint as the client's network tree builds it (SetupSensorProxy also shows WPF dialogs).
                 SensorNetworkServiceClient client = new SensorNetworkServiceClient(BindingHelper.CreateBasicBinding(), new EndpointAddress("http://127.0.0.1:8733/SensorCommunication/Services/"));
-                client.CreateHydroLink(new HydroLink.CommObject { Address = network, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 });
+                client.CreateHydroLink(SimulatorFixture.Ethernet(network));
                 HydroLink.SensorInfo[] found = client.FastSearch(network, 300);
                 Assert.Equal(new[] { "SIM00001", "SIM00005" }, found.Select(x => x.SensorID).Where(x => x.StartsWith("SIM")).OrderBy(x => x));
                 Assert.Equal("Bin 5", client.GetSensorInfo(network, 5, 1000).Value.Name);

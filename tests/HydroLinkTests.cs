@@ -148,12 +148,10 @@ namespace FenveRia.Tests
                 Assert.Equal("02 41 40 41 50 05 78 79 7A 03 46 4E", Received(far));
 
                 // 'X' reply: data out of range, still handed over
-                Answer(far, Frame(0x41, "X61 150"));
+                Answer(far, SimulatorFixture.Frame(1, "X61 150"));
                 Assert.Equal(HydroLink.HLSTATUS.INVALID_DATA, link.SendMessage(1, 0, HydroLink.MessageType.READ, 61, out data, 2000));
                 Assert.Equal("150", data);
-                byte[] bad = Frame(0x41, "D61 150");
-                bad[bad.Length - 1] ^= 1;
-                Answer(far, bad);
+                Answer(far, SimulatorFixture.Frame(1, "D61 150", badChecksum: true));
                 Assert.Equal(HydroLink.HLSTATUS.BAD_CHECKSUM, link.SendMessage(1, 0, HydroLink.MessageType.READ, 61, out data, 2000));
 
                 far.Close();
@@ -184,19 +182,6 @@ namespace FenveRia.Tests
                 Received(far);
                 far.Send(reply);
             });
-        }
-
-        /// <summary>
-        /// A reply frame at the address, transaction 0: type, parameter, space, data.
-        /// </summary>
-        static byte[] Frame(byte address, string body)
-        {
-            byte[] text = Encoding.ASCII.GetBytes(body);
-            byte checksum = (byte)(address ^ 0x40 ^ 0x40);
-            foreach (byte b in text)
-                checksum ^= b;
-            return new byte[] { 0x02, address, 0x40, 0x40 }.Concat(text)
-                .Concat(new byte[] { 0x03, (byte)(0x40 + (checksum >> 4)), (byte)(0x40 + (checksum & 0x0F)) }).ToArray();
         }
     }
 }

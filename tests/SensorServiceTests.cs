@@ -216,11 +216,6 @@ namespace FenveRia.Tests
             return port;
         }
 
-        static HydroLink.CommObject Ethernet(string address)
-        {
-            return new HydroLink.CommObject { Address = address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 };
-        }
-
         // Starts simulator and service, opens the link and finds the sensors, then runs body with the first sensor's ID.
         internal static void WithSensor(Action<ISensorNetworkService, string, string> body, SimulatorFixture simulatorToUse = null)
         {
@@ -237,7 +232,7 @@ namespace FenveRia.Tests
                         client.TestLink();
                         return client;
                     }, 50, 200);
-                    Assert.NotNull(sensors.CreateHydroLink(Ethernet(simulator.Address)));
+                    Assert.NotNull(sensors.CreateHydroLink(SimulatorFixture.Ethernet(simulator.Address)));
                     string id = sensors.FastSearch(simulator.Address, 300).First(x => x.Address != 0).SensorID;
                     body(sensors, simulator.Address, id);
                 }
@@ -278,7 +273,7 @@ namespace FenveRia.Tests
                 Assert.False(sensors.SetBaudRate("127.0.0.1:1", HydroLink.BaudRate.BAUD_9600));
                 Assert.Throws<FaultException>(() => sensors.GetBaudRate("127.0.0.1:1"));
                 Assert.Throws<FaultException>(() => sensors.FastSearch("127.0.0.1:1", 500));
-                Assert.Null(sensors.CreateHydroLink(Ethernet("127.0.0.1:" + FreePort())));
+                Assert.Null(sensors.CreateHydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + FreePort())));
                 Assert.Equal("", sensors.GetNetworkChannelAddressForSensor("NO-SUCH-ID"));
                 Assert.False(sensors.CommitToFlash("NO-SUCH-ID"));
                 Assert.Null(sensors.GetSensorConfiguration("NO-SUCH-ID").ID);
@@ -294,19 +289,10 @@ namespace FenveRia.Tests
             WithSensor((sensors, network, id) =>
             {
                 int address = sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address;
-                byte[] reply = sensors.SendRawMessage(network, Frame(address, "R33"), 1000);
+                byte[] reply = sensors.SendRawMessage(network, SimulatorFixture.Frame(address, "R33"), 1000);
                 Assert.Contains(id, Encoding.ASCII.GetString(reply));
-                Assert.Empty(sensors.SendRawMessage(network, Frame(address, "R33", badChecksum: true), 500));
+                Assert.Empty(sensors.SendRawMessage(network, SimulatorFixture.Frame(address, "R33", badChecksum: true), 500));
             });
-        }
-
-        // A HydroLink read frame: STX, address, transaction number 0, type and parameter, ETX, checksum.
-        static byte[] Frame(int address, string typeAndParameter, bool badChecksum = false)
-        {
-            var body = new List<byte> { (byte)(0x40 + address), 0x40, 0x40 };
-            body.AddRange(Encoding.ASCII.GetBytes(typeAndParameter));
-            byte checksum = (byte)(body.Aggregate(0, (x, b) => x ^ b) ^ (badChecksum ? 1 : 0));
-            return new byte[] { 2 }.Concat(body).Concat(new byte[] { 3, (byte)(0x40 + (checksum >> 4)), (byte)(0x40 + (checksum & 15)) }).ToArray();
         }
 
         [Fact]
@@ -320,9 +306,9 @@ namespace FenveRia.Tests
             var relay = new HydroLinkSocketRelayService("127.0.0.1", port, "COM9");
             try
             {
-                byte[] good = Frame(1, "R33"), bad = Frame(1, "R33", badChecksum: true);
+                byte[] good = SimulatorFixture.Frame(1, "R33"), bad = SimulatorFixture.Frame(1, "R33", badChecksum: true);
                 // First the sensor side is a listener of the test's own, which sees what is handed on.
-                relay.HydrolinkComms = new HydroLink(Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
+                relay.HydrolinkComms = new HydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
                 relay.HydrolinkComms.OpenChannel();
                 using (TcpClient sensorSide = sensorNetwork.AcceptTcpClient())
                 using (var controlSystem = new TcpClient("127.0.0.1", port))

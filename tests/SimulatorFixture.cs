@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
 using HydroLinkProtocol;
 
 namespace FenveRia.Tests
@@ -45,11 +48,30 @@ namespace FenveRia.Tests
         }
 
         /// <summary>
+        /// The settings of an ETHERNET link to address.
+        /// </summary>
+        public static HydroLink.CommObject Ethernet(string address)
+        {
+            return new HydroLink.CommObject { Address = address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 };
+        }
+
+        /// <summary>
+        /// A HydroLink frame: STX, address, transaction number 0, type, parameter and data, ETX, checksum.
+        /// </summary>
+        public static byte[] Frame(int address, string typeAndParameter, bool badChecksum = false)
+        {
+            var body = new List<byte> { (byte)(0x40 + address), 0x40, 0x40 };
+            body.AddRange(Encoding.ASCII.GetBytes(typeAndParameter));
+            byte checksum = (byte)(body.Aggregate(0, (x, b) => x ^ b) ^ (badChecksum ? 1 : 0));
+            return new byte[] { 2 }.Concat(body).Concat(new byte[] { 3, (byte)(0x40 + (checksum >> 4)), (byte)(0x40 + (checksum & 15)) }).ToArray();
+        }
+
+        /// <summary>
         /// An open ETHERNET link to the simulator.
         /// </summary>
         public HydroLink OpenLink()
         {
-            HydroLink link = new HydroLink(new HydroLink.CommObject { Address = Address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 });
+            HydroLink link = new HydroLink(Ethernet(Address));
             link.OpenChannel();
             return link;
         }
