@@ -11,29 +11,16 @@ namespace FenveRia.Tests
     public class CryptographyTests
     {
         [Fact]
-        public void PasswordDecryptsOnlyWithItsOwnSalt()
-        {
-            // Callers pass the UTF-8 bytes of the Base64 salt text, as the settings files hold it.
-            byte[] salt = Encoding.UTF8.GetBytes(Convert.ToBase64String(StringCryptography.GenerateSalt()));
-            byte[] otherSalt = Encoding.UTF8.GetBytes(Convert.ToBase64String(StringCryptography.GenerateSalt()));
-            string encrypted = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString("s3cret pässword"), salt);
-
-            Assert.Equal("s3cret pässword", StringCryptography.ToInsecureString(StringCryptography.DecryptStringWithSalt(encrypted, salt)));
-            string withOther;
-            try { withOther = StringCryptography.DecryptStringWithSalt(encrypted, otherSalt).ToInsecureString(); }
-            catch (CryptographicException) { withOther = null; }
-            Assert.NotEqual("s3cret pässword", withOther);
-        }
-
-        [Fact]
-        public void EncryptedPasswordIsNotPlainAndSurvivesXmlFile()
+        public void PasswordDecryptsOnlyWithItsOwnSaltAndSurvivesAnXmlFile()
         {
             string file = Path.GetTempFileName();
             try
             {
+                // Callers pass the UTF-8 bytes of the Base64 salt text, as the settings files hold it.
                 string saltText = Convert.ToBase64String(StringCryptography.GenerateSalt());
-                string encrypted = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString("<pass&word>"), Encoding.UTF8.GetBytes(saltText));
-                Assert.NotEqual("<pass&word>", encrypted);
+                byte[] otherSalt = Encoding.UTF8.GetBytes(Convert.ToBase64String(StringCryptography.GenerateSalt()));
+                string encrypted = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString("<s3cret pass&wörd>"), Encoding.UTF8.GetBytes(saltText));
+                Assert.NotEqual("<s3cret pass&wörd>", encrypted);
                 Assert.DoesNotContain("pass", encrypted);
 
                 XmlDocument doc = new XmlDocument();
@@ -41,11 +28,12 @@ namespace FenveRia.Tests
                 doc.SelectSingleNode("/Accounts/Password").InnerText = encrypted;
                 doc.SelectSingleNode("/Accounts/Salt").InnerText = saltText;
                 doc.Save(file);
+                Assert.Equal("<s3cret pass&wörd>", SettingsFiles.DecryptedPassword(file, ""));
 
-                XmlDocument read = new XmlDocument();
-                read.Load(file);
-                byte[] salt = Encoding.UTF8.GetBytes(read.SelectSingleNode("/Accounts/Salt").InnerText);
-                Assert.Equal("<pass&word>", StringCryptography.DecryptStringWithSalt(read.SelectSingleNode("/Accounts/Password").InnerText, salt).ToInsecureString());
+                string withOther;
+                try { withOther = StringCryptography.DecryptStringWithSalt(encrypted, otherSalt).ToInsecureString(); }
+                catch (CryptographicException) { withOther = null; }
+                Assert.NotEqual("<s3cret pass&wörd>", withOther);
             }
             finally
             {
