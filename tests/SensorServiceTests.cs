@@ -310,23 +310,23 @@ namespace FenveRia.Tests
                 // First the sensor side is a listener of the test's own, which sees what is handed on.
                 relay.HydrolinkComms = new HydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
                 relay.HydrolinkComms.OpenChannel();
-                using (TcpClient sensorSide = sensorNetwork.AcceptTcpClient())
+                TcpClient sensorSide = sensorNetwork.AcceptTcpClient();
+                // One control-system connection throughout: the relay answers on the socket that last received, so a
+                // closed first connection whose receive ends late could take the reply meant for a second one.
                 using (var controlSystem = new TcpClient("127.0.0.1", port))
                 {
-                    controlSystem.GetStream().Write(bad, 0, bad.Length);
+                    NetworkStream stream = controlSystem.GetStream();
+                    stream.Write(bad, 0, bad.Length);
                     Thread.Sleep(1000);
                     Assert.Equal(0, sensorSide.Available);
-                    controlSystem.GetStream().Write(good, 0, good.Length);
+                    stream.Write(good, 0, good.Length);
                     Thread.Sleep(1000);
                     byte[] handedOn = new byte[sensorSide.Available];
                     sensorSide.GetStream().Read(handedOn, 0, handedOn.Length);
                     Assert.Equal(good, handedOn);
-                }
+                    sensorSide.Close();
 
-                relay.HydrolinkComms = simulator.OpenLink();
-                using (var controlSystem = new TcpClient("127.0.0.1", port))
-                {
-                    NetworkStream stream = controlSystem.GetStream();
+                    relay.HydrolinkComms = simulator.OpenLink();
                     stream.Write(good, 0, good.Length);
                     stream.ReadTimeout = 3000;
                     byte[] buffer = new byte[1024];
