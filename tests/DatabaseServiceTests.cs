@@ -30,7 +30,7 @@ namespace FenveRia.Tests
             File.Delete(Path.Combine(SettingsFiles.Folder, "FenveRiaDB.sdf"));
             File.Delete(Path.Combine(SettingsFiles.Folder, "DatabaseServiceSettings.xml"));
             Service.TestStart();
-            Client = new ChannelFactory<IDataPersistence>(new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue }, "http://localhost:8770/FenveRia/Services").CreateChannel();
+            Client = Programs.Client<IDataPersistence>("http://localhost:8770/FenveRia/Services");
         }
 
         public void Dispose()

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -26,6 +27,15 @@ namespace FenveRia.Tests
         public static string MonoService(string exe)
         {
             return "--no-daemon -l:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock") + " -d:" + Dir + " " + Dir + exe;
+        }
+
+        /// <summary>
+        /// A channel to a service's BasicHttp endpoint.
+        /// </summary>
+        public static T Client<T>(string url)
+        {
+            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
+            return new ChannelFactory<T>(binding, new EndpointAddress(url)).CreateChannel();
         }
 
         /// <summary>

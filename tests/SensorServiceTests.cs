@@ -44,12 +44,6 @@ namespace FenveRia.Tests
             return service;
         }
 
-        static T Client<T>(string url)
-        {
-            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
-            return new ChannelFactory<T>(binding, new EndpointAddress(url)).CreateChannel();
-        }
-
         static string Node(string path)
         {
             return SettingsFiles.Node(SettingsFile, "/SensorCommunicationSetup/" + path);
@@ -66,18 +60,18 @@ namespace FenveRia.Tests
                 Assert.Equal("DEFAULT_PASSWORD", SettingsFiles.DecryptedPassword(SettingsFile, "/SensorCommunicationSetup"));
                 Assert.Equal("False", Node("HydroLinkRelay/EthernetRelayEnabled"));
 
-                EndpointConnectionSettings settings = Client<INetworkConnections>(NetworkUrl).GetServerConfiguration();
+                EndpointConnectionSettings settings = Programs.Client<INetworkConnections>(NetworkUrl).GetServerConfiguration();
                 Assert.True(settings.BasicHttpConnectionEnabled);
                 Assert.Equal(8733, settings.BasicHttpSensorCommunicationPort);
                 Assert.Equal("DalvevioTest", settings.DNSIdentity);
-                Assert.True(Client<ISensorNetworkService>(SensorUrl).TestLink());
+                Assert.True(Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
             }
             finally
             {
                 service.Stop();
             }
-            Assert.ThrowsAny<CommunicationException>(() => Client<ISensorNetworkService>(SensorUrl).TestLink());
-            Assert.ThrowsAny<CommunicationException>(() => Client<INetworkConnections>(NetworkUrl).GetComPortNames());
+            Assert.ThrowsAny<CommunicationException>(() => Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
+            Assert.ThrowsAny<CommunicationException>(() => Programs.Client<INetworkConnections>(NetworkUrl).GetComPortNames());
         }
 
         [Fact]
@@ -86,7 +80,7 @@ namespace FenveRia.Tests
             var service = Start(doc => doc.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText = "True");
             try
             {
-                Assert.True(Client<ISensorNetworkService>(SensorUrl).TestLink());
+                Assert.True(Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
                 EventLogEntry entry = new EventLog("DalvevioSensorCommEventLog").Entries.Cast<EventLogEntry>().Last(e => e.Message.StartsWith("Secure connection failed to open"));
                 Assert.Equal(EventLogEntryType.Error, entry.EntryType);
                 Assert.True(DateTime.Now - entry.TimeGenerated < TimeSpan.FromMinutes(1));
@@ -110,7 +104,7 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var network = Client<INetworkConnections>(NetworkUrl);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
                 Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().ToList(), network.GetComPortNames());
                 Assert.DoesNotContain(network.GetUSBDeviceNames(), name => name.Contains("SIM01"));
 
@@ -162,7 +156,7 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var network = Client<INetworkConnections>(NetworkUrl);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
                 string address = "10.77.1.2";
                 network.AddRemoteLantronixEthernetDevice(new LantronixEthernetDevice(address + ":10001", false) { DHCP = false, Gateway = "10.77.0.1" });
 
@@ -192,7 +186,7 @@ namespace FenveRia.Tests
                 // The test's own 127.0.0.1:8732 is forwarded to the service's inside the namespace.
                 ns.Forward(8732, 8732);
 
-                var network = Client<INetworkConnections>(NetworkUrl);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
                 LantronixEthernetDevice before = Assert.Single(Programs.Retry(() => network.GetLocalLantronixEthernetIPAddresses(), 40, 500));
                 Assert.Equal("10.213.0.1", before.Address);
                 Assert.Equal(10001, before.Port);
@@ -228,7 +222,7 @@ namespace FenveRia.Tests
                 {
                     var sensors = Programs.Retry(() =>
                     {
-                        var client = Client<ISensorNetworkService>(SensorUrl);
+                        var client = Programs.Client<ISensorNetworkService>(SensorUrl);
                         client.TestLink();
                         return client;
                     }, 50, 200);
