@@ -65,7 +65,7 @@ namespace FenveRia.Tests
         [Fact]
         public void DataPersistenceClientListsTheCompaniesOfTheDatabaseService()
         {
-            DataPersistenceClient client = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+            DataPersistenceClient client = DatabaseServiceFixture.ProgramClient();
             Assert.Contains(client.GetAllCompanies(), c => c.CompanyName == "Local Machine");
             client.Close();
         }
@@ -87,7 +87,7 @@ namespace FenveRia.Tests
         [Fact]
         public void OfflineCalibrationIsFittedStoredAndReadBack()
         {
-            DataPersistenceClient client = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+            DataPersistenceClient client = DatabaseServiceFixture.ProgramClient();
             Company company = new Company { ID = Guid.NewGuid(), CompanyName = "Calibration Client Ltd" };
             client.UpdateOrAddCompany(company);
             Site site = new Site { ID = Guid.NewGuid(), CompanyID = company.ID, SiteName = "Plant" };

@@ -22,6 +22,7 @@ namespace FenveRia.Tests
     /// </summary>
     public class DatabaseServiceFixture : IDisposable
     {
+        const string Url = "http://localhost:8770/FenveRia/Services";
         public readonly FenveRiaDatabaseService Service = new FenveRiaDatabaseService();
         public readonly IDataPersistence Client;
 
@@ -30,7 +31,15 @@ namespace FenveRia.Tests
             File.Delete(Path.Combine(SettingsFiles.Folder, "FenveRiaDB.sdf"));
             File.Delete(Path.Combine(SettingsFiles.Folder, "DatabaseServiceSettings.xml"));
             Service.TestStart();
-            Client = Programs.Client<IDataPersistence>("http://localhost:8770/FenveRia/Services");
+            Client = Programs.Client<IDataPersistence>(Url);
+        }
+
+        /// <summary>
+        /// The proxy that the client program itself uses, 010's DataPersistenceClient.
+        /// </summary>
+        public static FenveRia.ViewModels.DatabasePersistenceService.DataPersistenceClient ProgramClient()
+        {
+            return new FenveRia.ViewModels.DatabasePersistenceService.DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress(Url));
         }
 
         public void Dispose()

@@ -88,7 +88,7 @@ namespace FenveRia.Tests
         [Fact]
         public void CalibrationIsWrittenToTheSensorAndTheDatabaseAndTheManagementDisplayChecksIt()
         {
-            DataPersistenceClient data = new DataPersistenceClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:8770/FenveRia/Services"));
+            DataPersistenceClient data = DatabaseServiceFixture.ProgramClient();
             Company company = data.GetAllCompanies().First(c => c.CompanyName == "Local Machine");
             Site site = data.GetCompanySites(company.CompanyName).First();
             SensorServiceTests.WithSensor((sensors, network, id) =>
