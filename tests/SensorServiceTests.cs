@@ -5,12 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Xml;
-using Dalvevio.Cryptography;
 using HydroLinkProtocol;
 using SensorClass;
 using SensorCommunication.Contracts;
@@ -23,13 +21,12 @@ namespace FenveRia.Tests
 {
     public class SensorServiceTests
     {
-        static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
-        static readonly string SettingsFile = Path.Combine(Folder, "SensorServiceSettings.xml");
+        static readonly string SettingsFile = Path.Combine(SettingsFiles.Folder, "SensorServiceSettings.xml");
         const string NetworkUrl = "http://localhost:8732/SensorCommunication/Services/";
         const string SensorUrl = "http://localhost:8733/SensorCommunication/Services/";
 
         // Starts the service in-process on a fresh SensorServiceSettings.xml; edit changes the default file first.
-        static DalvevioSensorCommService Start(Action<XmlDocument> edit = null)
+        internal static DalvevioSensorCommService Start(Action<XmlDocument> edit = null)
         {
             File.Delete(SettingsFile);
             if (edit != null)
@@ -47,21 +44,9 @@ namespace FenveRia.Tests
             return service;
         }
 
-        static T Client<T>(string url)
+        static string Node(string path)
         {
-            var binding = new BasicHttpBinding { MaxReceivedMessageSize = int.MaxValue };
-            return new ChannelFactory<T>(binding, new EndpointAddress(url)).CreateChannel();
-        }
-
-        static string Node(XmlDocument doc, string path)
-        {
-            return doc.SelectSingleNode("/SensorCommunicationSetup/" + path).InnerText;
-        }
-
-        static string Decrypt(XmlDocument doc, string root)
-        {
-            byte[] salt = Encoding.UTF8.GetBytes(doc.SelectSingleNode(root + "/Accounts/Salt").InnerText);
-            return StringCryptography.DecryptStringWithSalt(doc.SelectSingleNode(root + "/Accounts/Password").InnerText, salt).ToInsecureString();
+            return SettingsFiles.Node(SettingsFile, "/SensorCommunicationSetup/" + path);
         }
 
         [Fact]
@@ -70,25 +55,23 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var doc = new XmlDocument();
-                doc.Load(SettingsFile);
-                Assert.Equal("dalvevio", Node(doc, "Accounts/Username"));
-                Assert.NotEqual("DEFAULT_PASSWORD", Node(doc, "Accounts/Password"));
-                Assert.Equal("DEFAULT_PASSWORD", Decrypt(doc, "/SensorCommunicationSetup"));
-                Assert.Equal("False", Node(doc, "HydroLinkRelay/EthernetRelayEnabled"));
+                Assert.Equal("dalvevio", Node("Accounts/Username"));
+                Assert.NotEqual("DEFAULT_PASSWORD", Node("Accounts/Password"));
+                Assert.Equal("DEFAULT_PASSWORD", SettingsFiles.DecryptedPassword(SettingsFile, "/SensorCommunicationSetup"));
+                Assert.Equal("False", Node("HydroLinkRelay/EthernetRelayEnabled"));
 
-                EndpointConnectionSettings settings = Client<INetworkConnections>(NetworkUrl).GetServerConfiguration();
+                EndpointConnectionSettings settings = Programs.Client<INetworkConnections>(NetworkUrl).GetServerConfiguration();
                 Assert.True(settings.BasicHttpConnectionEnabled);
                 Assert.Equal(8733, settings.BasicHttpSensorCommunicationPort);
                 Assert.Equal("DalvevioTest", settings.DNSIdentity);
-                Assert.True(Client<ISensorNetworkService>(SensorUrl).TestLink());
+                Assert.True(Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
             }
             finally
             {
                 service.Stop();
             }
-            Assert.ThrowsAny<CommunicationException>(() => Client<ISensorNetworkService>(SensorUrl).TestLink());
-            Assert.ThrowsAny<CommunicationException>(() => Client<INetworkConnections>(NetworkUrl).GetComPortNames());
+            Assert.ThrowsAny<CommunicationException>(() => Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
+            Assert.ThrowsAny<CommunicationException>(() => Programs.Client<INetworkConnections>(NetworkUrl).GetComPortNames());
         }
 
         [Fact]
@@ -97,7 +80,7 @@ namespace FenveRia.Tests
             var service = Start(doc => doc.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText = "True");
             try
             {
-                Assert.True(Client<ISensorNetworkService>(SensorUrl).TestLink());
+                Assert.True(Programs.Client<ISensorNetworkService>(SensorUrl).TestLink());
                 EventLogEntry entry = new EventLog("DalvevioSensorCommEventLog").Entries.Cast<EventLogEntry>().Last(e => e.Message.StartsWith("Secure connection failed to open"));
                 Assert.Equal(EventLogEntryType.Error, entry.EntryType);
                 Assert.True(DateTime.Now - entry.TimeGenerated < TimeSpan.FromMinutes(1));
@@ -112,7 +95,7 @@ namespace FenveRia.Tests
         public void NetworkConnectionsListPortsAndRewriteServerConfiguration()
         {
             string netshLog = Path.GetTempFileName();
-            string configFile = Path.Combine(Folder, "ConfigurationServiceSettings.xml");
+            string configFile = Path.Combine(SettingsFiles.Folder, "ConfigurationServiceSettings.xml");
             // The configuration service's file is written here only when it is missing, and removed afterwards.
             bool ownConfigFile = !File.Exists(configFile);
             if (ownConfigFile)
@@ -121,7 +104,7 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var network = Client<INetworkConnections>(NetworkUrl);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
                 Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().ToList(), network.GetComPortNames());
                 Assert.DoesNotContain(network.GetUSBDeviceNames(), name => name.Contains("SIM01"));
 
@@ -132,12 +115,10 @@ namespace FenveRia.Tests
                 settings.Password = "n3w pass";
                 network.SetServerConfiguration(settings);
 
-                var doc = new XmlDocument();
-                doc.Load(SettingsFile);
-                Assert.Equal("9734", Node(doc, "EndpointConfiguration/WSHttpNetworkDiscoveryPort"));
-                Assert.Equal("SensorHost", Node(doc, "EndpointConfiguration/DNSIdentity"));
-                Assert.Equal("operator", Node(doc, "Accounts/Username"));
-                Assert.Equal("n3w pass", Decrypt(doc, "/SensorCommunicationSetup"));
+                Assert.Equal("9734", Node("EndpointConfiguration/WSHttpNetworkDiscoveryPort"));
+                Assert.Equal("SensorHost", Node("EndpointConfiguration/DNSIdentity"));
+                Assert.Equal("operator", Node("Accounts/Username"));
+                Assert.Equal("n3w pass", SettingsFiles.DecryptedPassword(SettingsFile, "/SensorCommunicationSetup"));
                 Assert.Equal(9734, network.GetServerConfiguration().WSHttpNetworkDiscoveryPort);
 
                 string[] calls = File.ReadAllLines(netshLog);
@@ -147,10 +128,9 @@ namespace FenveRia.Tests
 
                 if (ownConfigFile)
                 {
-                    doc.Load(configFile);
-                    Assert.Equal("operator", doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText);
-                    Assert.Equal("True", doc.SelectSingleNode("/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText);
-                    Assert.Equal("n3w pass", Decrypt(doc, "/ConfigurationServiceSetup"));
+                    Assert.Equal("operator", SettingsFiles.Node(configFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                    Assert.Equal("True", SettingsFiles.Node(configFile, "/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled"));
+                    Assert.Equal("n3w pass", SettingsFiles.DecryptedPassword(configFile, "/ConfigurationServiceSetup"));
                 }
             }
             finally
@@ -176,7 +156,7 @@ namespace FenveRia.Tests
             var service = Start();
             try
             {
-                var network = Client<INetworkConnections>(NetworkUrl);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
                 string address = "10.77.1.2";
                 network.AddRemoteLantronixEthernetDevice(new LantronixEthernetDevice(address + ":10001", false) { DHCP = false, Gateway = "10.77.0.1" });
 
@@ -194,83 +174,30 @@ namespace FenveRia.Tests
             }
         }
 
-        [DllImport("libc", SetLastError = true)]
-        static extern int setns(int fd, int nstype);
-        [DllImport("libc", SetLastError = true)]
-        static extern int open(string path, int flags);
-
-        static Process Run(string file, string args)
-        {
-            var start = new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true };
-            return Process.Start(start);
-        }
-
         // The search broadcasts, so the service, the device stand-in and the client run in a network namespace of their own.
         [Fact]
         public void LantronixDeviceIsFoundAndConfiguredInsideANetworkNamespace()
         {
-            string ns = "fenveria-lantronix-" + Process.GetCurrentProcess().Id;
-            string dir = Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location);
-            foreach (string command in new[] { "netns add " + ns, "-n " + ns + " link set lo up", "-n " + ns + " link add v0 type veth peer name v1", "-n " + ns + " addr add 10.213.0.1/24 dev v0", "-n " + ns + " link set v0 up", "-n " + ns + " link set v1 up" })
+            using (var ns = new NetworkNamespace("fenveria-lantronix", "10.213.0.1/24"))
             {
-                Process ip = Run("ip", command);
-                ip.WaitForExit();
-                Assert.Equal(0, ip.ExitCode);
-            }
-            Process device = null, service = null;
-            try
-            {
-                device = Run("ip", "netns exec " + ns + " mono " + dir + "/LantronixDevice.exe --address 10.213.0.1 --gateway 10.213.0.254 --port 10001");
+                Process device = ns.Start("mono " + Programs.Dir + "LantronixDevice.exe --address 10.213.0.1 --gateway 10.213.0.254 --port 10001");
                 Assert.Equal("ready", device.StandardOutput.ReadLine());
-                service = Run("ip", "netns exec " + ns + " mono-service --no-daemon -l:" + Path.GetTempPath() + ns + ".lock -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe");
+                ns.Start("mono-service " + Programs.MonoService("SensorCommunication.WinService.exe"));
+                // The test's own 127.0.0.1:8732 is forwarded to the service's inside the namespace.
+                ns.Forward(8732, 8732);
 
-                // The test's own 127.0.0.1:8732 is forwarded to the service's inside the namespace: a thread moved
-                // there makes each inner connection.
-                var forwarder = new TcpListener(IPAddress.Loopback, 8732);
-                forwarder.Start();
-                new Thread(() =>
-                {
-                    setns(open("/run/netns/" + ns, 0), 0x40000000);
-                    while (true)
-                    {
-                        TcpClient outer, inner = new TcpClient();
-                        try { outer = forwarder.AcceptTcpClient(); } catch (Exception) { return; }
-                        try { inner.Connect(IPAddress.Loopback, 8732); } catch (SocketException) { outer.Close(); continue; }
-                        outer.GetStream().CopyToAsync(inner.GetStream());
-                        inner.GetStream().CopyToAsync(outer.GetStream());
-                    }
-                }) { IsBackground = true }.Start();
-                try
-                {
-                    var network = Client<INetworkConnections>(NetworkUrl);
-                    List<LantronixEthernetDevice> found = null;
-                    for (int i = 0; found == null; i++)
-                    {
-                        try { found = network.GetLocalLantronixEthernetIPAddresses(); }
-                        catch (Exception) when (i < 40) { Thread.Sleep(500); }
-                    }
-                    LantronixEthernetDevice before = Assert.Single(found);
-                    Assert.Equal("10.213.0.1", before.Address);
-                    Assert.Equal(10001, before.Port);
-                    Assert.Equal("10.213.0.254", before.Gateway);
-                    Assert.False(before.DHCP);
+                var network = Programs.Client<INetworkConnections>(NetworkUrl);
+                LantronixEthernetDevice before = Assert.Single(Programs.Retry(() => network.GetLocalLantronixEthernetIPAddresses(), 40, 500));
+                Assert.Equal("10.213.0.1", before.Address);
+                Assert.Equal(10001, before.Port);
+                Assert.Equal("10.213.0.254", before.Gateway);
+                Assert.False(before.DHCP);
 
-                    Assert.True(network.ConfigureLantronixEthernetDevice("10.213.0.1", new LantronixEthernetDevice("10.213.0.1:10002", true) { DHCP = true, Gateway = "10.213.0.9" }));
-                    LantronixEthernetDevice after = Assert.Single(network.GetLocalLantronixEthernetIPAddresses());
-                    Assert.Equal(10002, after.Port);
-                    Assert.Equal("10.213.0.9", after.Gateway);
-                    Assert.True(after.DHCP);
-                }
-                finally
-                {
-                    forwarder.Stop();
-                }
-            }
-            finally
-            {
-                foreach (Process p in new[] { service, device })
-                    if (p != null && !p.HasExited) { p.Kill(); p.WaitForExit(); }
-                Run("ip", "netns del " + ns).WaitForExit();
+                Assert.True(network.ConfigureLantronixEthernetDevice("10.213.0.1", new LantronixEthernetDevice("10.213.0.1:10002", true) { DHCP = true, Gateway = "10.213.0.9" }));
+                LantronixEthernetDevice after = Assert.Single(network.GetLocalLantronixEthernetIPAddresses());
+                Assert.Equal(10002, after.Port);
+                Assert.Equal("10.213.0.9", after.Gateway);
+                Assert.True(after.DHCP);
             }
         }
 
@@ -283,11 +210,6 @@ namespace FenveRia.Tests
             return port;
         }
 
-        static HydroLink.CommObject Ethernet(string address)
-        {
-            return new HydroLink.CommObject { Address = address, InterfaceType = HydroLink.IfaceType.ETHERNET, BaudRate = HydroLink.BaudRate.BAUD_9600 };
-        }
-
         // Starts simulator and service, opens the link and finds the sensors, then runs body with the first sensor's ID.
         internal static void WithSensor(Action<ISensorNetworkService, string, string> body, SimulatorFixture simulatorToUse = null)
         {
@@ -295,17 +217,16 @@ namespace FenveRia.Tests
             {
                 // Each call builds a Sensor whose queue worker never stops, so the service runs under mono-service, in a process of its own.
                 File.Delete(SettingsFile);
-                string dir = Path.GetDirectoryName(typeof(SensorServiceTests).Assembly.Location);
-                Process service = Process.Start(new ProcessStartInfo("mono-service", "--no-daemon -l:" + Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock") + " -d:" + dir + " " + dir + "/SensorCommunication.WinService.exe") { UseShellExecute = false });
+                Process service = Process.Start(new ProcessStartInfo("mono-service", Programs.MonoService("SensorCommunication.WinService.exe")) { UseShellExecute = false });
                 try
                 {
-                    var sensors = Client<ISensorNetworkService>(SensorUrl);
-                    for (int i = 0; ; i++)
+                    var sensors = Programs.Retry(() =>
                     {
-                        try { sensors.TestLink(); break; }
-                        catch (Exception) when (i < 50) { Thread.Sleep(200); sensors = Client<ISensorNetworkService>(SensorUrl); }
-                    }
-                    Assert.NotNull(sensors.CreateHydroLink(Ethernet(simulator.Address)));
+                        var client = Programs.Client<ISensorNetworkService>(SensorUrl);
+                        client.TestLink();
+                        return client;
+                    }, 50, 200);
+                    Assert.NotNull(sensors.CreateHydroLink(SimulatorFixture.Ethernet(simulator.Address)));
                     string id = sensors.FastSearch(simulator.Address, 300).First(x => x.Address != 0).SensorID;
                     body(sensors, simulator.Address, id);
                 }
@@ -346,7 +267,7 @@ namespace FenveRia.Tests
                 Assert.False(sensors.SetBaudRate("127.0.0.1:1", HydroLink.BaudRate.BAUD_9600));
                 Assert.Throws<FaultException>(() => sensors.GetBaudRate("127.0.0.1:1"));
                 Assert.Throws<FaultException>(() => sensors.FastSearch("127.0.0.1:1", 500));
-                Assert.Null(sensors.CreateHydroLink(Ethernet("127.0.0.1:" + FreePort())));
+                Assert.Null(sensors.CreateHydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + FreePort())));
                 Assert.Equal("", sensors.GetNetworkChannelAddressForSensor("NO-SUCH-ID"));
                 Assert.False(sensors.CommitToFlash("NO-SUCH-ID"));
                 Assert.Null(sensors.GetSensorConfiguration("NO-SUCH-ID").ID);
@@ -362,19 +283,10 @@ namespace FenveRia.Tests
             WithSensor((sensors, network, id) =>
             {
                 int address = sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address;
-                byte[] reply = sensors.SendRawMessage(network, Frame(address, "R33"), 1000);
+                byte[] reply = sensors.SendRawMessage(network, SimulatorFixture.Frame(address, "R33"), 1000);
                 Assert.Contains(id, Encoding.ASCII.GetString(reply));
-                Assert.Empty(sensors.SendRawMessage(network, Frame(address, "R33", badChecksum: true), 500));
+                Assert.Empty(sensors.SendRawMessage(network, SimulatorFixture.Frame(address, "R33", badChecksum: true), 500));
             });
-        }
-
-        // A HydroLink read frame: STX, address, transaction number 0, type and parameter, ETX, checksum.
-        static byte[] Frame(int address, string typeAndParameter, bool badChecksum = false)
-        {
-            var body = new List<byte> { (byte)(0x40 + address), 0x40, 0x40 };
-            body.AddRange(Encoding.ASCII.GetBytes(typeAndParameter));
-            byte checksum = (byte)(body.Aggregate(0, (x, b) => x ^ b) ^ (badChecksum ? 1 : 0));
-            return new byte[] { 2 }.Concat(body).Concat(new byte[] { 3, (byte)(0x40 + (checksum >> 4)), (byte)(0x40 + (checksum & 15)) }).ToArray();
         }
 
         [Fact]
@@ -388,27 +300,27 @@ namespace FenveRia.Tests
             var relay = new HydroLinkSocketRelayService("127.0.0.1", port, "COM9");
             try
             {
-                byte[] good = Frame(1, "R33"), bad = Frame(1, "R33", badChecksum: true);
+                byte[] good = SimulatorFixture.Frame(1, "R33"), bad = SimulatorFixture.Frame(1, "R33", badChecksum: true);
                 // First the sensor side is a listener of the test's own, which sees what is handed on.
-                relay.HydrolinkComms = new HydroLink(Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
+                relay.HydrolinkComms = new HydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
                 relay.HydrolinkComms.OpenChannel();
-                using (TcpClient sensorSide = sensorNetwork.AcceptTcpClient())
+                TcpClient sensorSide = sensorNetwork.AcceptTcpClient();
+                // One control-system connection throughout: the relay answers on the socket that last received, so a
+                // closed first connection whose receive ends late could take the reply meant for a second one.
                 using (var controlSystem = new TcpClient("127.0.0.1", port))
                 {
-                    controlSystem.GetStream().Write(bad, 0, bad.Length);
+                    NetworkStream stream = controlSystem.GetStream();
+                    stream.Write(bad, 0, bad.Length);
                     Thread.Sleep(1000);
                     Assert.Equal(0, sensorSide.Available);
-                    controlSystem.GetStream().Write(good, 0, good.Length);
+                    stream.Write(good, 0, good.Length);
                     Thread.Sleep(1000);
                     byte[] handedOn = new byte[sensorSide.Available];
                     sensorSide.GetStream().Read(handedOn, 0, handedOn.Length);
                     Assert.Equal(good, handedOn);
-                }
+                    sensorSide.Close();
 
-                relay.HydrolinkComms = simulator.OpenLink();
-                using (var controlSystem = new TcpClient("127.0.0.1", port))
-                {
-                    NetworkStream stream = controlSystem.GetStream();
+                    relay.HydrolinkComms = simulator.OpenLink();
                     stream.Write(good, 0, good.Length);
                     stream.ReadTimeout = 3000;
                     byte[] buffer = new byte[1024];

@@ -6,13 +6,11 @@ using System.IO.Ports;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
-using Dalvevio.Cryptography;
 using FenveRia.ServiceManagerService;
 using FenveRia.ServiceManagerService.ServiceManagerRef;
 using HydroLinkProtocol;
@@ -29,11 +27,10 @@ namespace FenveRia.Tests
     /// </summary>
     public class ServiceManagerFixture : SimulatorFixture, IDisposable
     {
-        public static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Dalvevio", "FenveRia_NET");
-        public static readonly string ConfigurationFile = Path.Combine(Folder, "ConfigurationServiceSettings.xml");
-        public static readonly string SensorServiceFile = Path.Combine(Folder, "SensorServiceSettings.xml");
-        public static readonly string DatabaseFile = Path.Combine(Folder, "DatabaseServiceSettings.xml");
-        private readonly DalvevioSensorCommService sensorService = new DalvevioSensorCommService();
+        public static readonly string ConfigurationFile = Path.Combine(SettingsFiles.Folder, "ConfigurationServiceSettings.xml");
+        public static readonly string SensorServiceFile = Path.Combine(SettingsFiles.Folder, "SensorServiceSettings.xml");
+        public static readonly string DatabaseFile = Path.Combine(SettingsFiles.Folder, "DatabaseServiceSettings.xml");
+        private readonly DalvevioSensorCommService sensorService;
 
         public ServiceManagerFixture()
         {
@@ -45,8 +42,7 @@ namespace FenveRia.Tests
             });
             ((FenveRiaServiceManagerService)domain.CreateInstanceAndUnwrap("FenveRia.ServiceManagerService", typeof(FenveRiaServiceManagerService).FullName)).TestStart();
             // On a fresh machine 007 has made the settings folder by now.
-            if (File.Exists(SensorServiceFile)) { File.Delete(SensorServiceFile); }
-            sensorService.TestStart();
+            sensorService = SensorServiceTests.Start();
         }
 
         public FenveRiaServiceManagerClient Client()
@@ -103,13 +99,6 @@ namespace FenveRia.Tests
                 .Where(m => !m.Groups[1].Success || m.Groups[4].Success).ToDictionary(m => m.Groups[2].Value, m => WebUtility.HtmlDecode(m.Groups[3].Value));
         }
 
-        public static string Node(string file, string xpath)
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.Load(file);
-            return doc.SelectSingleNode(xpath).InnerText;
-        }
-
         /// <summary>
         /// Runs a job that changes the settings files, and puts them back afterwards.
         /// </summary>
@@ -141,12 +130,6 @@ namespace FenveRia.Tests
             this.fixture = fixture;
         }
 
-        private static string DecryptedPassword(string file, string root)
-        {
-            byte[] salt = Encoding.UTF8.GetBytes(ServiceManagerFixture.Node(file, root + "/Accounts/Salt"));
-            return StringCryptography.DecryptStringWithSalt(ServiceManagerFixture.Node(file, root + "/Accounts/Password"), salt).ToInsecureString();
-        }
-
         [Fact]
         public void ServiceManagerAnswersAndKeepsItsConfiguration()
         {
@@ -166,8 +149,8 @@ namespace FenveRia.Tests
                 Assert.True(settings.WSHttpConnectionEnabled);
                 Assert.Equal(8790, settings.WSHttpDatabaseServicePort);
                 Assert.Equal("ServerA", settings.DNSIdentity);
-                Assert.Equal("operator", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 1", DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
+                Assert.Equal("operator", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 1", SettingsFiles.DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
                 string[] netsh = File.ReadAllLines(log);
                 Assert.StartsWith("advfirewall firewall delete rule", netsh[0]);
                 Assert.EndsWith("localport=8775", netsh[0]);
@@ -175,7 +158,7 @@ namespace FenveRia.Tests
 
                 // Without both a user name and a password the account stays as it is.
                 client.SetConfiguration(new FenveRia.Contracts.EndpointConnectionSettings { WSHttpDatabaseServicePort = 8775, DNSIdentity = "DalvevioTest", UserName = "other" });
-                Assert.Equal("operator", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("operator", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
             }, ServiceManagerFixture.ConfigurationFile);
             Environment.SetEnvironmentVariable("NETSH_LOG", null);
             File.Delete(log);
@@ -201,12 +184,12 @@ namespace FenveRia.Tests
 
                 fixture.Client().SetUserNamesAndPasswords("service", "pw 2");
 
-                Assert.Equal("service", ServiceManagerFixture.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 2", DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
-                Assert.Equal("service", ServiceManagerFixture.Node(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup/Accounts/Username"));
-                Assert.Equal("pw 2", DecryptedPassword(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup"));
+                Assert.Equal("service", SettingsFiles.Node(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 2", SettingsFiles.DecryptedPassword(ServiceManagerFixture.ConfigurationFile, "/ConfigurationServiceSetup"));
+                Assert.Equal("service", SettingsFiles.Node(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup/Accounts/Username"));
+                Assert.Equal("pw 2", SettingsFiles.DecryptedPassword(ServiceManagerFixture.DatabaseFile, "/DatabaseServiceSetup"));
                 // The sensor service wrote its default account, so it stays.
-                Assert.Equal("dalvevio", ServiceManagerFixture.Node(ServiceManagerFixture.SensorServiceFile, "/SensorCommunicationSetup/Accounts/Username"));
+                Assert.Equal("dalvevio", SettingsFiles.Node(ServiceManagerFixture.SensorServiceFile, "/SensorCommunicationSetup/Accounts/Username"));
             }, ServiceManagerFixture.ConfigurationFile, ServiceManagerFixture.DatabaseFile);
         }
 
@@ -225,7 +208,7 @@ namespace FenveRia.Tests
                 Assert.False(client.ChangeEthernetRelayPort(10009));
                 Assert.False(client.ChangeEthernetRelaySensorNetworkPort("COM9"));
                 string file = ServiceManagerFixture.SensorServiceFile;
-                Assert.Equal(new[] { "True", "True", "COM7", "COM8", "127.0.0.2", "10009", "COM9" }, new[] { "SerialPortRelayEnabled", "EthernetRelayEnabled", "ControlSystemSerialPort", "SensorNetworkSerialPort", "EthernetRelayIPAddress", "EthernetRelayPort", "EthernetRelaySensorNetworkPort" }.Select(n => ServiceManagerFixture.Node(file, Relay + n)));
+                Assert.Equal(new[] { "True", "True", "COM7", "COM8", "127.0.0.2", "10009", "COM9" }, new[] { "SerialPortRelayEnabled", "EthernetRelayEnabled", "ControlSystemSerialPort", "SensorNetworkSerialPort", "EthernetRelayIPAddress", "EthernetRelayPort", "EthernetRelaySensorNetworkPort" }.Select(n => SettingsFiles.Node(file, Relay + n)));
             }, ServiceManagerFixture.SensorServiceFile);
         }
 
@@ -237,7 +220,7 @@ namespace FenveRia.Tests
                 string file = ServiceManagerFixture.SensorServiceFile;
                 JObject config = JObject.Parse(ServiceManagerFixture.Get("SensorServiceConfiguration"));
                 Assert.Equal(8733, (int)config["basicHTTPSensorCommunicationPort"]);
-                Assert.Equal(ServiceManagerFixture.Node(file, Relay + "ControlSystemSerialPort"), (string)config["controlSystemSerialPort"]);
+                Assert.Equal(SettingsFiles.Node(file, Relay + "ControlSystemSerialPort"), (string)config["controlSystemSerialPort"]);
 
                 config["dnsIdentity"] = "ServerB";
                 config["ethernetRelayPort"] = 10005;
@@ -245,9 +228,9 @@ namespace FenveRia.Tests
                 HttpWebResponse put = ServiceManagerFixture.Send("PUT", "SensorServiceConfiguration", "application/json", config.ToString());
                 // The settings are saved; restarting the sensor service then fails (no service manager here).
                 Assert.Equal(HttpStatusCode.InternalServerError, put.StatusCode);
-                Assert.Equal("ServerB", ServiceManagerFixture.Node(file, Endpoints + "DNSIdentity"));
-                Assert.Equal("10005", ServiceManagerFixture.Node(file, Relay + "EthernetRelayPort"));
-                Assert.Equal("", ServiceManagerFixture.Node(file, Relay + "EthernetRelayIPAddress"));
+                Assert.Equal("ServerB", SettingsFiles.Node(file, Endpoints + "DNSIdentity"));
+                Assert.Equal("10005", SettingsFiles.Node(file, Relay + "EthernetRelayPort"));
+                Assert.Equal("", SettingsFiles.Node(file, Relay + "EthernetRelayIPAddress"));
 
                 // A cross-origin preflight is answered, with the CORS headers.
                 HttpWebResponse preflight = ServiceManagerFixture.Send("OPTIONS", "SensorServiceConfiguration");
@@ -281,9 +264,9 @@ namespace FenveRia.Tests
 
                 // Saved; restarting the sensor service then fails (no service manager here), and the page says so.
                 Assert.Contains("<p>Sensor communications service update failed</p>", ServiceManagerFixture.Post("SensorServiceConfiguration/SaveSettings", form));
-                Assert.Equal("ServerC", ServiceManagerFixture.Node(file, Endpoints + "DNSIdentity"));
-                Assert.Equal("COM3", ServiceManagerFixture.Node(file, Relay + "EthernetRelaySensorNetworkPort"));
-                Assert.Equal("False", ServiceManagerFixture.Node(file, Endpoints + "WSHttpConnectionEnabled"));
+                Assert.Equal("ServerC", SettingsFiles.Node(file, Endpoints + "DNSIdentity"));
+                Assert.Equal("COM3", SettingsFiles.Node(file, Relay + "EthernetRelaySensorNetworkPort"));
+                Assert.Equal("False", SettingsFiles.Node(file, Endpoints + "WSHttpConnectionEnabled"));
             }, ServiceManagerFixture.SensorServiceFile);
         }
 
@@ -345,11 +328,6 @@ namespace FenveRia.Tests
             Assert.Equal(smoothing, (string)JObject.Parse(ServiceManagerFixture.Get("sensor-configuration/SIM00005"))["smoothingTime"]);
         }
 
-        [DllImport("libc")]
-        private static extern int setns(int fd, int nstype);
-        [DllImport("libc")]
-        private static extern int open(string path, int flags);
-
         /// <summary>
         /// The Lantronix search broadcasts, so the device stand-in, the sensor service and the service
         /// manager run as programs in a network namespace of their own, and the dashboard is reached
@@ -358,55 +336,20 @@ namespace FenveRia.Tests
         [Fact]
         public void EthernetAdaptersAreFoundInsideANetworkNamespace()
         {
-            string ns = "fenveria-dashboard-" + Process.GetCurrentProcess().Id;
-            string dir = Path.GetDirectoryName(typeof(ServiceManagerTests).Assembly.Location) + "/";
-            List<Process> programs = new List<Process>();
-            TcpListener forwarder = new TcpListener(IPAddress.Loopback, 0);
-            try
+            using (NetworkNamespace ns = new NetworkNamespace("fenveria-dashboard", "10.214.0.1/24"))
             {
-                foreach (string command in new[] { "netns add " + ns, "-n " + ns + " link set lo up", "-n " + ns + " link add v0 type veth peer name v1", "-n " + ns + " addr add 10.214.0.1/24 dev v0", "-n " + ns + " link set v0 up", "-n " + ns + " link set v1 up" })
-                {
-                    Process ip = Process.Start("ip", command);
-                    ip.WaitForExit();
-                    Assert.Equal(0, ip.ExitCode);
-                }
-                foreach (string program in new[] { "mono " + dir + "LantronixDevice.exe --address 10.214.0.1 --gateway 10.214.0.254 --port 10001", "mono-service --no-daemon -l:" + Path.GetTempPath() + ns + "-019.lock -d:" + dir + " " + dir + "SensorCommunication.WinService.exe", "mono-service --no-daemon -l:" + Path.GetTempPath() + ns + "-007.lock -d:" + dir + " " + dir + "FenveRia.ServiceManagerService.exe" })
-                {
-                    programs.Add(Process.Start(new ProcessStartInfo("ip", "netns exec " + ns + " " + program) { UseShellExecute = false, RedirectStandardOutput = true }));
-                }
-                forwarder.Start();
-                new Thread(() =>
-                {
-                    setns(open("/run/netns/" + ns, 0), 0x40000000);
-                    while (true)
-                    {
-                        TcpClient outer = forwarder.AcceptTcpClient(), inner = new TcpClient();
-                        try { inner.Connect(IPAddress.Loopback, 8736); } catch (SocketException) { outer.Close(); continue; }
-                        outer.GetStream().CopyToAsync(inner.GetStream());
-                        inner.GetStream().CopyToAsync(outer.GetStream());
-                    }
-                }) { IsBackground = true }.Start();
-                string url = "http://127.0.0.1:" + ((IPEndPoint)forwarder.LocalEndpoint).Port + "/";
+                ns.Start("mono " + Programs.Dir + "LantronixDevice.exe --address 10.214.0.1 --gateway 10.214.0.254 --port 10001");
+                ns.Start("mono-service " + Programs.MonoService("SensorCommunication.WinService.exe"));
+                ns.Start("mono-service " + Programs.MonoService("FenveRia.ServiceManagerService.exe"));
+                string url = "http://127.0.0.1:" + ns.Forward(0, 8736) + "/";
 
-                JArray adapters = null;
-                for (int i = 0; adapters == null; i++)
-                {
-                    try { adapters = JArray.Parse(new WebClient().DownloadString(url + "adapters/ethernet")); }
-                    catch (Exception) when (i < 60) { Thread.Sleep(500); }
-                }
-                JToken adapter = Assert.Single(adapters);
+                JToken adapter = Assert.Single(Programs.Retry(() => JArray.Parse(new WebClient().DownloadString(url + "adapters/ethernet")), 60, 500));
                 Assert.Equal("10.214.0.1", (string)adapter["address"]);
                 Assert.Equal(10001, (int)adapter["port"]);
                 Assert.Equal("10.214.0.254", (string)adapter["gateway"]);
                 WebClient client = new WebClient();
                 client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
                 Assert.Contains("<option>10.214.0.1:10001</option>", client.UploadString(url + "SensorNetworks", "SelectedNetwork=ETHERNET"));
-            }
-            finally
-            {
-                forwarder.Stop();
-                programs.ForEach(p => { if (!p.HasExited) { p.Kill(); p.WaitForExit(); } });
-                Process.Start("ip", "netns del " + ns).WaitForExit();
             }
         }
     }
