@@ -51,6 +51,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Runtime.Serialization;
 using System.Text;
+using SerialPortRTSToggle;
 
 namespace HydroLinkProtocol
 {
@@ -139,7 +140,7 @@ namespace HydroLinkProtocol
         BaudRate channelBaudRate;
 
         TcpClient tcpClient;
-        SerialPort serialPort;
+        SerialPortEx serialPort;
         Stream channel;
         bool channelBusy;
         string errorText = "";
@@ -180,7 +181,7 @@ namespace HydroLinkProtocol
                     }
                     else
                     {
-                        serialPort = new SerialPort(channelAddress, BitsPerSecond(channelBaudRate));
+                        serialPort = new SerialPortEx { PortName = channelAddress, BaudRate = BitsPerSecond(channelBaudRate) };
                         serialPort.Open();
                         channel = serialPort.BaseStream;
                     }
@@ -419,7 +420,10 @@ namespace HydroLinkProtocol
                     }
                     else
                         serialPort.DiscardInBuffer();
-                    channel.Write(Frame, 0, Frame.Length);
+                    if (tcpClient != null)
+                        channel.Write(Frame, 0, Frame.Length);
+                    else
+                        new PriorityCalls(Frame, Frame.Length, serialPort).PrioritySend();
                     channel.Flush();
 
                     HydroLinkFrameDecoder decoder = new HydroLinkFrameDecoder();

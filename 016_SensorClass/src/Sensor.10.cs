@@ -436,6 +436,18 @@ namespace SensorClass
             VS30RF_BRIX = 178,
             VS30RF_BRIX_RB = 179,
             ZalrinorAutomatic = 180,
+            HM05V2PRE214 = 181,
+            HM05V2POST214 = 182,
+            HM14 = 183,
+            HM54V1POST214 = 184,
+            HP05 = 185,
+            HP05V1POST214 = 186,
+            HT15V1PRE214 = 187,
+            HT15V1POST214 = 188,
+            HT15V2PRE214 = 189,
+            HT15V2POST214 = 190,
+            HT15V3PRE214 = 191,
+            HT15V3POST214 = 192,
         }
     } //Sensor
 }

@@ -286,6 +286,12 @@ namespace SensorClass
             // Returns true only for the configurations listed here.
             switch (CustomConfigs)
             {
+                case SensorConfig.HM05V2PRE214:
+                case SensorConfig.HM05V2POST214:
+                case SensorConfig.HM14:
+                case SensorConfig.HM54V1POST214:
+                case SensorConfig.HP05:
+                case SensorConfig.HP05V1POST214:
                 case SensorConfig.HPORB3:
                 case SensorConfig.HT03:
                 case SensorConfig.HPSE3:
@@ -308,6 +314,12 @@ namespace SensorClass
                 case SensorConfig.HMHT_EX_FS:
                 case SensorConfig.HPORBPRE214:
                 case SensorConfig.HPORBPOST214:
+                case SensorConfig.HT15V1PRE214:
+                case SensorConfig.HT15V1POST214:
+                case SensorConfig.HT15V2PRE214:
+                case SensorConfig.HT15V2POST214:
+                case SensorConfig.HT15V3PRE214:
+                case SensorConfig.HT15V3POST214:
                     return true;
             }
             return false;

@@ -53,7 +53,7 @@ namespace SensorClass
             // Each mode also has the names below. Enum.ToString picks one of the names that share
             // a value by a binary search over the values sorted, so this declaration order is the
             // one that makes ToString give the letters F, A, V, E and I that the wire and the
-            // property names use (SensorTests checks it).
+            // property names use.
             mode_INVALID = Legacy,
             mode_FREQ = Standard,
             mode_AMP = ModeA,

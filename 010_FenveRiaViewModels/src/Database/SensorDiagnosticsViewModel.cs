@@ -35,6 +35,9 @@ using SensorClass;
 
 namespace FenveRia.ViewModels.Database
 {
+    // The MigraDocCore package also holds a namespace MigraDoc, so the alias is declared here.
+    using MigraDoc = MigraDocCore;
+
     public class SensorDiagnosticsViewModel : WorkspaceViewModel
     {
         #region members
@@ -859,40 +862,40 @@ namespace FenveRia.ViewModels.Database
         #region functions
         private void CreateDiagnosticsReportPDF()
         {
-            MigraDocCore.DocumentObjectModel.Document doc = new MigraDocCore.DocumentObjectModel.Document();
-            MigraDocCore.DocumentObjectModel.Section section = doc.AddSection();
-            MigraDocCore.DocumentObjectModel.Paragraph para = section.AddParagraph();
-            para.Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
-            para.Format.Font.Color = MigraDocCore.DocumentObjectModel.Color.FromCmyk(0, 0, 0, 100);
-            para.AddFormattedText(sensorToView.ID, MigraDocCore.DocumentObjectModel.TextFormat.Bold);
+            MigraDoc.DocumentObjectModel.Document doc = new MigraDoc.DocumentObjectModel.Document();
+            MigraDoc.DocumentObjectModel.Section section = doc.AddSection();
+            MigraDoc.DocumentObjectModel.Paragraph para = section.AddParagraph();
+            para.Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            para.Format.Font.Color = MigraDoc.DocumentObjectModel.Color.FromCmyk(0, 0, 0, 100);
+            para.AddFormattedText(sensorToView.ID, MigraDoc.DocumentObjectModel.TextFormat.Bold);
             doc.LastSection.AddParagraph();
 
-            MigraDocCore.DocumentObjectModel.Tables.Table table = new MigraDocCore.DocumentObjectModel.Tables.Table();
+            MigraDoc.DocumentObjectModel.Tables.Table table = new MigraDoc.DocumentObjectModel.Tables.Table();
             table.Borders.Width = 0.75;
-            table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(7)).Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
-            table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(2));
-            table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(8));
+            table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(7)).Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+            table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(2));
+            table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(8));
 
             foreach (DiagnosticResult result in Tests)
             {
-                MigraDocCore.DocumentObjectModel.Tables.Row row = table.AddRow();
+                MigraDoc.DocumentObjectModel.Tables.Row row = table.AddRow();
                 // WPF fault colours are mapped one to one onto MigraDoc shading. Any other colour
                 // leaves the row unshaded, so a new fault colour needs a branch here.
                 if (result.FaultColor == Colors.LightYellow)
                 {
-                    row.Shading.Color = MigraDocCore.DocumentObjectModel.Colors.LightYellow;
+                    row.Shading.Color = MigraDoc.DocumentObjectModel.Colors.LightYellow;
                 }
                 else if (result.FaultColor == Colors.Coral)
                 {
-                    row.Shading.Color = MigraDocCore.DocumentObjectModel.Colors.Coral;
+                    row.Shading.Color = MigraDoc.DocumentObjectModel.Colors.Coral;
                 }
                 else if (result.FaultColor == Colors.LightCoral)
                 {
-                    row.Shading.Color = MigraDocCore.DocumentObjectModel.Colors.LightCoral;
+                    row.Shading.Color = MigraDoc.DocumentObjectModel.Colors.LightCoral;
                 }
                 else if (result.FaultColor == Colors.LightGreen)
                 {
-                    row.Shading.Color = MigraDocCore.DocumentObjectModel.Colors.LightGreen;
+                    row.Shading.Color = MigraDoc.DocumentObjectModel.Colors.LightGreen;
                 }
                 row.Cells[0].AddParagraph(result.TestDescription); 
                 row.Cells[1].AddParagraph(result.TestResult);
@@ -900,7 +903,7 @@ namespace FenveRia.ViewModels.Database
             }
 
             // Set the borders of the specified cell range
-            table.SetEdge(0, 0, 2, 3, MigraDocCore.DocumentObjectModel.Tables.Edge.Box, MigraDocCore.DocumentObjectModel.BorderStyle.Single, 1.5, MigraDocCore.DocumentObjectModel.Colors.Black);
+            table.SetEdge(0, 0, 2, 3, MigraDoc.DocumentObjectModel.Tables.Edge.Box, MigraDoc.DocumentObjectModel.BorderStyle.Single, 1.5, MigraDoc.DocumentObjectModel.Colors.Black);
             doc.LastSection.Add(table);
 
             XmlDocument configXml = new XmlDocument();
@@ -913,9 +916,9 @@ namespace FenveRia.ViewModels.Database
             XmlNode configNode = configXml.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData");
             if (configNode != null)
             {
-                MigraDocCore.DocumentObjectModel.Paragraph para2 = section.AddParagraph();
-                para2.Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
-                para2.Format.Font.Color = MigraDocCore.DocumentObjectModel.Color.FromCmyk(0, 0, 0, 100);
+                MigraDoc.DocumentObjectModel.Paragraph para2 = section.AddParagraph();
+                para2.Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+                para2.Format.Font.Color = MigraDoc.DocumentObjectModel.Color.FromCmyk(0, 0, 0, 100);
 
                 foreach (XmlNode comment in configNode.ChildNodes)
                 {
@@ -926,15 +929,15 @@ namespace FenveRia.ViewModels.Database
                 }
             }
 
-            MigraDocCore.DocumentObjectModel.Shapes.Charts.Chart chart = new MigraDocCore.DocumentObjectModel.Shapes.Charts.Chart();
-            chart.Left = MigraDocCore.DocumentObjectModel.Shapes.ShapePosition.Undefined;
-            chart.Width = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(16);
-            chart.Height = MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(12);
+            MigraDoc.DocumentObjectModel.Shapes.Charts.Chart chart = new MigraDoc.DocumentObjectModel.Shapes.Charts.Chart();
+            chart.Left = MigraDoc.DocumentObjectModel.Shapes.ShapePosition.Undefined;
+            chart.Width = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(16);
+            chart.Height = MigraDoc.DocumentObjectModel.Unit.FromCentimeter(12);
 
-            MigraDocCore.DocumentObjectModel.Shapes.Charts.Series series1 = chart.SeriesCollection.AddSeries();
-            series1.ChartType = MigraDocCore.DocumentObjectModel.Shapes.Charts.ChartType.Line;
+            MigraDoc.DocumentObjectModel.Shapes.Charts.Series series1 = chart.SeriesCollection.AddSeries();
+            series1.ChartType = MigraDoc.DocumentObjectModel.Shapes.Charts.ChartType.Line;
 
-            MigraDocCore.DocumentObjectModel.Shapes.Charts.XSeries xseries = chart.XValues.AddXSeries();
+            MigraDoc.DocumentObjectModel.Shapes.Charts.XSeries xseries = chart.XValues.AddXSeries();
 
             // One chart point is added per stored resonator graph point. Each X label is an empty
             // string, so the axis shows no text.
@@ -945,19 +948,19 @@ namespace FenveRia.ViewModels.Database
             }
 
             chart.XAxis.MajorTick = 300;
-            chart.XAxis.MajorTickMark = MigraDocCore.DocumentObjectModel.Shapes.Charts.TickMarkType.None;
+            chart.XAxis.MajorTickMark = MigraDoc.DocumentObjectModel.Shapes.Charts.TickMarkType.None;
             series1.MarkerSize = 0;
-            series1.MarkerStyle = MigraDocCore.DocumentObjectModel.Shapes.Charts.MarkerStyle.None;
+            series1.MarkerStyle = MigraDoc.DocumentObjectModel.Shapes.Charts.MarkerStyle.None;
 
             chart.YAxis.MajorTick = 300;
-            chart.YAxis.MajorTickMark = MigraDocCore.DocumentObjectModel.Shapes.Charts.TickMarkType.None;
-            chart.PlotArea.LineFormat.Color = MigraDocCore.DocumentObjectModel.Colors.DodgerBlue;
+            chart.YAxis.MajorTickMark = MigraDoc.DocumentObjectModel.Shapes.Charts.TickMarkType.None;
+            chart.PlotArea.LineFormat.Color = MigraDoc.DocumentObjectModel.Colors.DodgerBlue;
             chart.PlotArea.LineFormat.Width = 1;
 
             doc.LastSection.Add(chart);
             doc.UseCmykColor = true;
 
-            MigraDocCore.Rendering.PdfDocumentRenderer renderer = new PdfDocumentRenderer(true);
+            MigraDoc.Rendering.PdfDocumentRenderer renderer = new PdfDocumentRenderer(true);
             renderer.Document = doc;
             renderer.RenderDocument();
 

@@ -73,13 +73,13 @@ namespace FenveRia.ViewModels.Helpers
         /// <returns>String description of the specified value.</returns>
         public string GetOPConfigStringExtention(int OPConfigValue)
         {
-            // Resources are looked up in the SensorClass assembly,
+            // Resources are looked up in the executing assembly under the SensorClass base name,
             // using the UI culture, except for the Temperature text on line 125, which uses the
             // thread culture.
             string resultString;                         //Value to return
             //ResourceManager b/c we have a value stored in the array, lets covert it.
             System.Resources.ResourceManager son_resourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-            Assembly.Load("SensorClass"));
+            Assembly.GetExecutingAssembly());
             //determine which value is passed, convert it to text
             switch (OPConfigValue)
             {
@@ -199,7 +199,7 @@ namespace FenveRia.ViewModels.Helpers
         public string GetModeString(Sensor.Mode ModeToConvert)
         {
             System.Resources.ResourceManager son_resourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-            Assembly.Load("SensorClass"));
+            Assembly.GetExecutingAssembly());
             string modeString;
 
             // The mode value is shifted up by one before it is compared with the Sensor.Mode

@@ -1544,7 +1544,7 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             string _OPConfigSring;
             #region ResourceManager
-            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.Load("SensorClass"));
+            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.GetExecutingAssembly());
             #endregion
 
             switch (OPConfigValue)

@@ -543,7 +543,7 @@ namespace FenveRia.ViewModels.SensorSetup
         public string GetModeString(Sensor.Mode ModeToConvert)
         {
             ResourceManager sensorResourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-                Assembly.Load("SensorClass"));
+                Assembly.GetExecutingAssembly());
             string ModeString;
             switch (ModeToConvert)
             {
