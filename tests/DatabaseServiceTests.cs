@@ -217,9 +217,6 @@ namespace FenveRia.Tests
                 new UserValidator().Validate("service", "s3cret");
                 Assert.Throws<FaultException>(() => new UserValidator().Validate("service", "wrong"));
                 client.SetServerConfiguration(original);
-
-                // Without a service manager on Mono, the stop and start errors are swallowed.
-                client.RestartServiceConfigurationService();
             }
             finally
             {

@@ -437,18 +437,28 @@ namespace FenveRia.Tests
 
                 SensorLiveData live = sensors.GetSensorLiveData(id, new List<Sensor.LiveDataType> { Sensor.LiveDataType.RawUnscaled });
                 Assert.InRange(live.RawUnscaled, 30, 70);
-                Assert.NotNull(sensors.GetSensorStatus(id));
                 sensors.ActivateHardwareDiagnosticsMode(id);
                 HardwareStatus hardware = sensors.GetHardwareStatus(id);
                 Assert.Equal(123456, hardware.CurrentVCOFrequencyHz);
                 Assert.Equal(820, hardware.SupplyVoltageADCValue);
 
+                // The loops take 128 counts per mA (parameters 40 and 37), the VCO (39) and the attenuator (49) their counts.
                 sensors.WriteDACLoop1mA(id, 12);
                 sensors.WriteDACLoop2mA(id, 4);
                 sensors.SetVCOControlValue(id, 100);
                 sensors.SetRFAttenuatorValue(id, 3);
+                int address = sensors.FastSearch(network, 300).First(x => x.SensorID == id).Address;
+                Func<string, string> read = parameter => Encoding.ASCII.GetString(sensors.SendRawMessage(network, SimulatorFixture.Frame(address, "R" + parameter), 1000));
+                Assert.Contains("D40 1536\u0003", read("40"));
+                Assert.Contains("D37 512\u0003", read("37"));
+                Assert.Contains("D39 100\u0003", read("39"));
+                Assert.Contains("D49 3\u0003", read("49"));
+
                 sensors.SetDigitalIO2Status(id, 1);
                 Assert.Equal(1, sensors.ReadDigitalIO2Status(id));
+                SensorStatus status = sensors.GetSensorStatus(id);
+                Assert.True(status.DigitalIO2);
+                Assert.False(status.DigitalIn1 || status.DataInvalid);
                 Assert.Equal(0, sensors.ReadDigitalInput1Status(id));
                 Assert.Equal(0, sensors.GetDigitalInputConfiguration(id));
                 Assert.True(sensors.GetRunTimeInMinutes(id) >= 0);
@@ -474,19 +484,26 @@ namespace FenveRia.Tests
 
                 KeyValuePair<DateTime, CommonLiveParameters> common = sensors.GetCommonLiveParameters(id, true, true);
                 Assert.InRange(common.Value.RawUnscaledModeF, 30, 70);
-                Assert.NotEmpty(sensors.GetModeAnalysisParameters(id, true));
-                Assert.NotEmpty(sensors.GetModeAnalysisParametersFilteredUnscaled(id, false));
-                Assert.NotNull(sensors.GetEventLogEvent(id, 2));
+                Dictionary<DateTime, ModeAnalysisParameters> analysis = sensors.GetModeAnalysisParameters(id, true);
+                Assert.Equal(8, analysis.Count);
+                Assert.All(analysis.Values, x => { Assert.InRange(x.ModeI, 30, 70); Assert.Equal(32.5, x.ElectronicsTemperature); Assert.Equal(28.0, x.ResonatorTemperature); Assert.Equal(21.5, x.MaterialTemperature); });
+                Assert.All(sensors.GetModeAnalysisParametersFilteredUnscaled(id, false).Values, x => { Assert.InRange(x.ModeF, 30, 70); Assert.Equal(-99, x.MaterialTemperature); });
+                // The simulator keeps no event log: its short answer leaves the entry empty.
+                Assert.Null(sensors.GetEventLogEvent(id, 2).EventDescription);
 
                 Assert.Equal(8, sensors.GetFullMeasurements(id).Value.Count);
-                // The simulator answers every log with a 128-byte trend, a whole number of 16-byte full measurements only.
-                Assert.NotNull(sensors.GetShortMeasurements(id).Value);
-                Assert.NotNull(sensors.GetDataLog(id).Value);
-                Assert.NotNull(sensors.GetDataLogExtended(id).Value);
-                Assert.NotNull(sensors.GetDataLogDoubleExtended(id).Value);
+                // The simulator answers every log with a 128-byte trend, a whole number of 16-byte full measurements only;
+                // the 10-, 14- and 20-byte records end in a partial one, which drops the whole log.
+                Assert.Empty(sensors.GetShortMeasurements(id).Value);
+                Assert.Empty(sensors.GetDataLog(id).Value);
+                Assert.Empty(sensors.GetDataLogExtended(id).Value);
+                Assert.Empty(sensors.GetDataLogDoubleExtended(id).Value);
                 Assert.InRange(sensors.GetAllUnscaledData(id).RawUnscaledModeF, 30, 70);
                 Assert.InRange(sensors.GetAllMoistureData(id).RawMoistureModeF, 0, 100);
-                Assert.NotNull(sensors.GetAllAutoTrackData(id));
+                AllAutoTrackData autoTrack = sensors.GetAllAutoTrackData(id);
+                Assert.InRange(autoTrack.AutoTrackValueModeI, 30, 70);
+                Assert.Equal(32, autoTrack.ElectronicsTemperature);
+                Assert.True(autoTrack.AutoTrackStatus);
             });
         }
 

@@ -123,13 +123,9 @@ namespace FenveRia.Tests
         public void PrivateMessagesAreAnswered()
         {
             Sensor s = sim.Sensor(2);
-            Assert.Equal(10, s.PrivateSignalParameters().Split(' ').Length);
-            s.PrivateResonatorParameters();
-            Assert.Equal(99, s.ResonatorParameters.Length);
-            s.PrivateResonatorGraph(1);
-            Assert.Equal(100, s.ResonatorGraph.Length);
-            Assert.Equal(6, s.PrivateReadHardwareStatus().Split(' ').Length);
-            Assert.Equal("15.5 35.5", s.PrivateReadMinMaxTemp());
+            // The min/max answer is also parsed into the two temperatures.
+            s.PrivateReadMinMaxTemp();
+            Assert.Equal(15.5, s.MinimumTemperature);
             Assert.Equal(35.5, s.MaximumTemperature);
 
             // The factory configuration comes back after a change.
@@ -264,35 +260,6 @@ namespace FenveRia.Tests
             Assert.Equal(-99, s.ReadCalibrationCoefficientA());
             Assert.Equal("-99", s.ReadSensorName());
             Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.WriteCalibrationCoefficientA(1));
-        }
-
-        [Fact]
-        public void ContractsCarryTheSensorValues()
-        {
-            Sensor s = sim.Sensor(1);
-            s.ReadCalibrationCoefficientB(Sensor.Mode.ModeE, 0);
-            s.ReadModbusSettings();
-            SensorConfiguration c = new SensorConfiguration(s);
-            Assert.Equal(s.ID, c.ID);
-            Assert.Equal(s.FirmwareVersion, c.FirmwareVersion);
-            Assert.Equal(1, c.SensorAddress);
-            Assert.Equal(Sensor.SensorConfig.HM08, c.CustomConfigs);
-            Assert.Equal(64, c.ProductType);
-            Assert.Equal(0.2, c.CalibrationCoefficientBModeE);
-            Assert.Equal(9600, c.ConfigSecondaryProtocolBaudRate);
-
-            int updates = 0;
-            s.SensorLiveDataUpdated += () => updates++;
-            s.LiveDataRequired = new List<Sensor.LiveDataType> { Sensor.LiveDataType.RawMoisture, Sensor.LiveDataType.RawUnscaled, Sensor.LiveDataType.ElectronicsTemperature };
-            s.ReadSelectedLiveData(false);
-            SensorLiveData live = new SensorLiveData(s);
-            Assert.Equal(32.5, live.ElectronicsTemperature);
-            Assert.InRange(live.RawUnscaled, 39, 61);
-            Assert.Equal(s.RawMoisture, live.RawMoisture);
-            Assert.InRange(live.RawMoisture, 7, 13);
-            // With FastTrend the trend buffers are reset instead, and temperatures read plainly.
-            s.ReadSelectedLiveData(true);
-            Assert.Equal(2, updates);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace SensorNetworkSimulator
             {27, "0"}, {28, "0"}, {29, "0"}, {30, "0"}, {31, "0"}, {32, "0"}, {34, "12"},
             {35, "0"}, {36, "0"}, {37, "0"}, {38, "0"}, {39, "3000"}, {40, "3100"}, {42, "15.5"},
             {43, "35.5"}, {47, "1"}, {49, "0"}, {51, "A5F3"}, {52, "0"}, {53, "0"}, {54, "0"},
-            {55, "0"}, {56, "0"}, {57, "0"}, {58, "0"}, {59, "0"}, {68, "0"}, {69, "0"},
+            {55, "0"}, {56, "0"}, {57, "0"}, {58, "0"}, {59, "0"}, {68, "0"},
             {70, "0"}, {73, "0"}, {77, "0"}, {79, "0"}, {123, "0"}, {300, "10"}, {301, "0"},
             {302, "100"}, {303, "Default"}, {304, "00000000-0000-0000-0000-000000000000"},
             {307, "0"}, {308, "0"}, {309, "18.5"}, {310, "40.5"}, {320, "0"}, {323, "0"},
@@ -109,6 +109,8 @@ namespace SensorNetworkSimulator
                     double u = Unscaled(mode, 0);
                     return Text(Number(25, "") + Number(26, "") * u + Number(27, "") * u * u + Number(28, "") * u * u * u);
                 case 76: return "0";
+                // Status flags, one digit each; the seventh and eighth are digital input 1 and IO 2.
+                case 69: return "000000" + Lookup(32, "") + Lookup(35, "") + "000000";
                 case 306: return ((int)(DateTime.Now - started).TotalSeconds).ToString();
                 case 314: return (tokens.Count > 0 ? tokens[0] : "0") + " 0 No event";
                 case 315: return SignalParameters(mode);
