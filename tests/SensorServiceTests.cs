@@ -488,16 +488,22 @@ namespace FenveRia.Tests
                 Assert.Equal(8, analysis.Count);
                 Assert.All(analysis.Values, x => { Assert.InRange(x.ModeI, 30, 70); Assert.Equal(32.5, x.ElectronicsTemperature); Assert.Equal(28.0, x.ResonatorTemperature); Assert.Equal(21.5, x.MaterialTemperature); });
                 Assert.All(sensors.GetModeAnalysisParametersFilteredUnscaled(id, false).Values, x => { Assert.InRange(x.ModeF, 30, 70); Assert.Equal(-99, x.MaterialTemperature); });
-                // The simulator keeps no event log: its short answer leaves the entry empty.
-                Assert.Null(sensors.GetEventLogEvent(id, 2).EventDescription);
+                int minutesRun = sensors.GetRunTimeInMinutes(id);
+                Assert.InRange(sensors.GetEventLogEvent(id, 2).MinutesRun, minutesRun, sensors.GetRunTimeInMinutes(id));
 
                 Assert.Equal(8, sensors.GetFullMeasurements(id).Value.Count);
-                // The simulator answers every log with a 128-byte trend, a whole number of 16-byte full measurements only;
-                // the 10-, 14- and 20-byte records end in a partial one, which drops the whole log.
-                Assert.Empty(sensors.GetShortMeasurements(id).Value);
-                Assert.Empty(sensors.GetDataLog(id).Value);
-                Assert.Empty(sensors.GetDataLogExtended(id).Value);
-                Assert.Empty(sensors.GetDataLogDoubleExtended(id).Value);
+                List<ShortMeasurement> shortMeasurements = sensors.GetShortMeasurements(id).Value;
+                Assert.Equal(8, shortMeasurements.Count);
+                Assert.All(shortMeasurements, x => Assert.Equal(28.0, x.ResonatorTemperature));
+                List<DataLog> dataLog = sensors.GetDataLog(id).Value;
+                Assert.Equal(8, dataLog.Count);
+                Assert.All(dataLog, x => Assert.Equal(3250, x.Temperature));
+                List<DataLogExtended> dataLogExtended = sensors.GetDataLogExtended(id).Value;
+                Assert.Equal(8, dataLogExtended.Count);
+                Assert.All(dataLogExtended, x => Assert.Equal(1250, x.Bandwidth));
+                List<DataLogDoubleExtended> dataLogDoubleExtended = sensors.GetDataLogDoubleExtended(id).Value;
+                Assert.Equal(8, dataLogDoubleExtended.Count);
+                Assert.All(dataLogDoubleExtended, x => Assert.InRange(x.RawUnscaled, 30, 70));
                 Assert.InRange(sensors.GetAllUnscaledData(id).RawUnscaledModeF, 30, 70);
                 Assert.InRange(sensors.GetAllMoistureData(id).RawMoistureModeF, 0, 100);
                 AllAutoTrackData autoTrack = sensors.GetAllAutoTrackData(id);

@@ -7,7 +7,9 @@
 // value; a key that holds nothing falls back to the plain value.
 // Live values come from a slowly moving unscaled reading u and the stored calibration of each
 // mode: moisture = A + B*u + C*u*u (parameters 1, 2, 3). Trend buffers are 64 samples of u, each
-// a big-endian signed 16-bit value in hundredths.
+// a big-endian signed 16-bit value in hundredths. The data logs and short measurements are eight
+// records of the newest samples. Run time counts from the start, in minutes; the event log holds
+// no events.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -88,6 +90,8 @@ namespace SensorNetworkSimulator
         string Read(int Parameter, List<string> tokens)
         {
             char mode = tokens.Count > 0 && tokens.Last().Length == 1 && Modes.Contains(tokens.Last()[0]) ? tokens.Last()[0] : 'F';
+            if (Parameter >= 112 && Parameter <= 116 && Parameter != 115)
+                return Log(Parameter, mode);
             if ((Parameter >= 80 && Parameter <= 91) || (Parameter >= 95 && Parameter <= 119))
                 return Trend(mode);
             switch (Parameter)
@@ -111,8 +115,9 @@ namespace SensorNetworkSimulator
                 case 76: return "0";
                 // Status flags, one digit each; the seventh and eighth are digital input 1 and IO 2.
                 case 69: return "000000" + Lookup(32, "") + Lookup(35, "") + "000000";
-                case 306: return ((int)(DateTime.Now - started).TotalSeconds).ToString();
-                case 314: return (tokens.Count > 0 ? tokens[0] : "0") + " 0 No event";
+                case 306: return ((int)(DateTime.Now - started).TotalMinutes).ToString();
+                // Minutes run, event word, corrupt count, flash writes, reset count, reset cause
+                case 314: return ((int)(DateTime.Now - started).TotalMinutes) + " 0 0 0 0 0";
                 case 315: return SignalParameters(mode);
                 case 316:
                     return Lookup(5, "") + " " + OutputVariable(6) + " " + OutputVariable(29) + " " + Lookup(7, "") + " "
@@ -263,6 +268,44 @@ namespace SensorNetworkSimulator
                 trend.Append((char)((sample >> 8) & 0xFF)).Append((char)(sample & 0xFF));
             }
             return trend.ToString();
+        }
+
+        /// <summary>
+        /// Data log 112, extended 113, double extended 114 and short measurements 116: eight
+        /// records, oldest first, of big-endian fields. Frequency and amplitude follow the sample as
+        /// private message 1's do; reference, temperatures and bandwidth are its fixed values, the
+        /// temperatures and bandwidth in hundredths.
+        /// </summary>
+        string Log(int Parameter, char mode)
+        {
+            StringBuilder log = new StringBuilder();
+            Action<double, int> add = (value, width) =>
+            {
+                long number = (long)Math.Round(value);
+                for (int b = width - 1; b >= 0; b--)
+                    log.Append((char)((number >> (8 * b)) & 0xFF));
+            };
+            for (int i = 7; i >= 0; i--)
+            {
+                double secondsAgo = i * 0.04, u = Unscaled(mode, secondsAgo);
+                add(800 + u, 4);
+                add(3000 - u * 10, 2);
+                if (Parameter != 116)
+                    add(1800, 2);
+                add(3250, 2);
+                if (Parameter == 113)
+                    add(1250, 4);
+                else if (Parameter != 112)
+                    add(2800, 2);
+                if (Parameter == 114)
+                {
+                    add(1250, 2);
+                    add(u * 100, 2);
+                    add(Unscaled(mode, secondsAgo + 5) * 100, 2);
+                    add(Unscaled(mode, secondsAgo + 30) * 100, 2);
+                }
+            }
+            return log.ToString();
         }
 
         /// <summary>
