@@ -117,7 +117,7 @@ namespace SensorNetworkSimulator
                 case 69: return "000000" + Lookup(32, "") + Lookup(35, "") + "000000";
                 case 306: return ((int)(DateTime.Now - started).TotalMinutes).ToString();
                 // Minutes run, event word, corrupt count, flash writes, reset count, reset cause
-                case 314: return ((int)(DateTime.Now - started).TotalMinutes) + " 0 0 0 0 0";
+                case 314: return Read(306, tokens) + " 0 0 0 0 0";
                 case 315: return SignalParameters(mode);
                 case 316:
                     return Lookup(5, "") + " " + OutputVariable(6) + " " + OutputVariable(29) + " " + Lookup(7, "") + " "
@@ -263,10 +263,7 @@ namespace SensorNetworkSimulator
         {
             StringBuilder trend = new StringBuilder();
             for (int i = 63; i >= 0; i--)
-            {
-                int sample = (int)Math.Round(Unscaled(mode, i * 0.04) * 100);
-                trend.Append((char)((sample >> 8) & 0xFF)).Append((char)(sample & 0xFF));
-            }
+                Append(trend, Unscaled(mode, i * 0.04) * 100, 2);
             return trend.ToString();
         }
 
@@ -279,33 +276,49 @@ namespace SensorNetworkSimulator
         string Log(int Parameter, char mode)
         {
             StringBuilder log = new StringBuilder();
-            Action<double, int> add = (value, width) =>
-            {
-                long number = (long)Math.Round(value);
-                for (int b = width - 1; b >= 0; b--)
-                    log.Append((char)((number >> (8 * b)) & 0xFF));
-            };
             for (int i = 7; i >= 0; i--)
             {
                 double secondsAgo = i * 0.04, u = Unscaled(mode, secondsAgo);
-                add(800 + u, 4);
-                add(3000 - u * 10, 2);
-                if (Parameter != 116)
-                    add(1800, 2);
-                add(3250, 2);
-                if (Parameter == 113)
-                    add(1250, 4);
-                else if (Parameter != 112)
-                    add(2800, 2);
-                if (Parameter == 114)
+                // Frequency and amplitude
+                Append(log, 800 + u, 4);
+                Append(log, 3000 - u * 10, 2);
+                switch (Parameter)
                 {
-                    add(1250, 2);
-                    add(u * 100, 2);
-                    add(Unscaled(mode, secondsAgo + 5) * 100, 2);
-                    add(Unscaled(mode, secondsAgo + 30) * 100, 2);
+                    case 112: // reference, temperature
+                        Append(log, 1800, 2);
+                        Append(log, 3250, 2);
+                        break;
+                    case 113: // reference, temperature, bandwidth
+                        Append(log, 1800, 2);
+                        Append(log, 3250, 2);
+                        Append(log, 1250, 4);
+                        break;
+                    case 114: // reference, temperatures, bandwidth, raw, filtered and average unscaled
+                        Append(log, 1800, 2);
+                        Append(log, 3250, 2);
+                        Append(log, 2800, 2);
+                        Append(log, 1250, 2);
+                        Append(log, u * 100, 2);
+                        Append(log, Unscaled(mode, secondsAgo + 5) * 100, 2);
+                        Append(log, Unscaled(mode, secondsAgo + 30) * 100, 2);
+                        break;
+                    case 116: // electronics and resonator temperature
+                        Append(log, 3250, 2);
+                        Append(log, 2800, 2);
+                        break;
                 }
             }
             return log.ToString();
+        }
+
+        /// <summary>
+        /// The value, rounded, as width big-endian bytes (two's complement when negative).
+        /// </summary>
+        static void Append(StringBuilder bytes, double value, int width)
+        {
+            long number = (long)Math.Round(value);
+            for (int b = width - 1; b >= 0; b--)
+                bytes.Append((char)((number >> (8 * b)) & 0xFF));
         }
 
         /// <summary>
