@@ -89,6 +89,11 @@ namespace FenveRia.Tests
             Assert.False(node.HasDummyChild);
             Assert.Single(node.Children);
             Assert.Same(node.Children[0], node.FindChildNodesByName("child")[0]);
+
+            // A bookmark leaf drops its child collection; searches from the root pass over it.
+            node.Children.Add(new TreeViewItemViewModel(node, false, AccessLevel.Operator) { Name = "leaf", Children = null });
+            Assert.Single(node.FindChildNodesByName("leaf"));
+            Assert.Empty(node.FindCheckedChildNodes(true));
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.ServiceModel;
 using System.Windows.Input;
+using System.Xml;
 using MVVMFramework;
 using FenveRia.Contracts;
 using Dalvevio.Cryptography;
@@ -12,8 +13,10 @@ using FenveRia.ViewModels.ConfigurationViewModels;
 using FenveRia.ViewModels.DatabasePersistenceService;
 using FenveRia.ViewModels.Helpers;
 using FenveRia.ViewModels.NavigationTreeView;
+using FenveRia.ViewModels.SensorConfig;
 using FenveRia.ViewModels.SensorDisplay;
 using FenveRia.ViewModels.SensorManagementDisplay;
+using FenveRia.ViewModels.SensorSetup;
 using FenveRia.ViewModels.TrendingAndLogging;
 using FenveRia.ViewModels.XML;
 
@@ -279,6 +282,57 @@ namespace FenveRia.ViewModels
             RemoteTrendingAndLoggingViewModel trend = Workspaces.OfType<RemoteTrendingAndLoggingViewModel>().FirstOrDefault() ?? new RemoteTrendingAndLoggingViewModel(UserAccessLevel, dataProxy);
             ViewModelRequest(trend);
             trend.AddItem(item);
+        }
+
+        /// <summary>
+        /// The Sensor Configuration Editor: the sensor in a backup file the user picks opens
+        /// offline and editable, with no site, endpoint or sensor link.
+        /// </summary>
+        [MediatorMessageSink("AddSrFromXML", ParameterType = typeof(string))]
+        public void AddSrFromXML(string message)
+        {
+            Microsoft.Win32.OpenFileDialog dlg = SensorDetailsViewModel.BackupFileDialog();
+            if (dlg.ShowDialog() == false)
+                return;
+            XmlDocument doc = new XmlDocument() { XmlResolver = null };
+            doc.Load(dlg.FileName);
+            string decimalSeparator = SensorDetailsViewModel.BackupDecimalSeparator(doc);
+            SensorConfiguration sensor = new SensorConfiguration();
+            foreach (XmlNode node in doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData").ChildNodes)
+            {
+                try
+                {
+                    if (node.NodeType != XmlNodeType.Comment)
+                        SensorDetailsViewModel.SetBackupValue(sensor, node, decimalSeparator);
+                }
+                catch
+                { }
+            }
+            ViewModelRequest(new SensorSetupViewModel(Guid.Empty, null, sensor, dataProxy, null, true, true, UserAccessLevel));
+        }
+
+        /// <summary>
+        /// The sensor parameters a trend or display bookmark holds are ticked in the tree and go
+        /// into the workspace the bookmark just opened; a parameter whose sensor is not in the
+        /// tree is skipped.
+        /// </summary>
+        [MediatorMessageSink("AddSensorLogTrendFromBookmark", ParameterType = typeof(NavigationBookmarkTreeviewItem))]
+        public void AddSensorLogTrendFromBookmark(NavigationBookmarkTreeviewItem bookmark)
+        {
+            List<NavigationSensorDisplayTreeViewItem> items = NavigationRoot.FindCheckedChildNodes(true).Concat(NavigationRoot.FindCheckedChildNodes(false)).OfType<NavigationSensorDisplayTreeViewItem>().ToList();
+            foreach (SensorParameterXML parameter in bookmark.Bookmark.SensorParameters)
+            {
+                NavigationSensorDisplayTreeViewItem item = items.FirstOrDefault(i => i.SensorToView.ID == parameter.SensorID && i.LogGroupToDisplay == parameter.LogGroupToDisplay
+                    && i.TypeOfDisplay == parameter.LiveParameterTypeToDisplay && i.ParameterName == parameter.ParameterName);
+                if (item == null)
+                    continue;
+                item.IsChecked = true;
+                SensorDisplayViewModel display = ActiveWorkspace as SensorDisplayViewModel;
+                if (display != null)
+                    display.AddDisplay(item);
+                else
+                    ((RemoteTrendingAndLoggingViewModel)ActiveWorkspace).AddItem(item);
+            }
         }
 
         /// <summary>

@@ -134,6 +134,8 @@ namespace MVVMFramework
         public List<TreeViewItemViewModel> FindChildNodesByName(string nodeName)
         {
             var found = new List<TreeViewItemViewModel>();
+            if (Children == null)
+                return found; // a leaf that dropped its collection, as bookmarks do
             foreach (TreeViewItemViewModel child in Children)
             {
                 if (child == DummyChild)
@@ -149,6 +151,8 @@ namespace MVVMFramework
         public List<TreeViewItemViewModel> FindCheckedChildNodes(bool isChecked)
         {
             var found = new List<TreeViewItemViewModel>();
+            if (Children == null)
+                return found; // a leaf that dropped its collection, as bookmarks do
             foreach (TreeViewItemViewModel child in Children)
             {
                 CheckBoxTreeViewItemViewModel checkBox = child as CheckBoxTreeViewItemViewModel;

@@ -1741,12 +1741,7 @@ namespace FenveRia.ViewModels.SensorConfig
         #region restore
         private void bgwRestoreSensor_DoWork(object sender, DoWorkEventArgs e)
         {
-            // configure load file dialog box
-            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
-            dlg.FileName = string.Empty;
-            dlg.DefaultExt = string.Empty;
-            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\FenveRia";
-            dlg.Filter = rm.GetString("XMLFilesText") + "(.xml)|*.xml";
+            Microsoft.Win32.OpenFileDialog dlg = BackupFileDialog();
 
             // Show load file dialog box
             Nullable<bool> result = dlg.ShowDialog();
@@ -1767,29 +1762,7 @@ namespace FenveRia.ViewModels.SensorConfig
 
                 int progressCounter = 0;
 
-                try
-                {
-                    // If the backup does not record its decimal separator, a comma in any
-                    // configuration value is taken to mean comma decimals. Otherwise a dot is
-                    // assumed.
-                    XmlNode decSeperatorNode = doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/FileInformation/DecimalSeperator");
-
-                    decimalSeparator = decSeperatorNode.InnerText;
-
-                }
-                catch
-                {
-                    XmlNode config = doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData");
-                    decimalSeparator = ".";
-                    foreach (XmlNode node in config.ChildNodes)
-                    {
-                        if (node.InnerText.Contains(","))
-                        {
-                            decimalSeparator = ",";
-                            break;
-                        }
-                    }
-                }
+                decimalSeparator = BackupDecimalSeparator(doc);
 
                 //get the sensor configuration
                 XmlNode sensorConfigNode = doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData");
@@ -1833,46 +1806,7 @@ namespace FenveRia.ViewModels.SensorConfig
                                 }
                                 else
                                 {
-                                    switch (typeof(SensorConfiguration).GetProperty(node.Name).PropertyType.Name)
-                                    {
-                                        case "Double":
-                                            string nodeInner = node.InnerText;
-
-                                            // Decimals are rewritten to the base culture's
-                                            // separator before Convert parses them. For example,
-                                            // "1,5" becomes "1.5" when the base separator is a
-                                            // dot.
-                                            if (decimalSeparator != CultureManager.BaseCulture.NumberFormat.NumberDecimalSeparator)
-                                            {
-                                                nodeInner = node.InnerText.Replace(decimalSeparator, CultureManager.BaseCulture.NumberFormat.NumberDecimalSeparator);
-                                            }
-
-                                            // The value -99 marks "not set" in the backup, so the
-                                            // property keeps its default.
-                                            if (Convert.ToDouble(nodeInner) != -99)
-                                            {
-                                                typeof(SensorConfiguration).GetProperty(node.Name).SetValue(configToRestore, Convert.ToDouble(nodeInner), null);
-                                            }
-                                            break;
-                                        case "Int16":
-
-                                            if (Convert.ToInt16(node.InnerText) != -99)
-                                            {
-                                                typeof(SensorConfiguration).GetProperty(node.Name).SetValue(configToRestore, Convert.ToInt16(node.InnerText), null);
-                                            }
-                                            break;
-
-                                        case "Int32":
-                                            if (Convert.ToInt16(node.InnerText) != -99)
-                                            {
-                                                typeof(SensorConfiguration).GetProperty(node.Name).SetValue(configToRestore, Convert.ToInt32(node.InnerText), null);
-                                            }
-                                            break;
-
-                                        case "String":
-                                            typeof(SensorConfiguration).GetProperty(node.Name).SetValue(configToRestore, node.InnerText, null);
-                                            break;
-                                    }
+                                    SetBackupValue(configToRestore, node, decimalSeparator);
                                 }
 
                                 bgwRestoreSensor.ReportProgress(progressCounter);
@@ -1960,6 +1894,105 @@ namespace FenveRia.ViewModels.SensorConfig
                     progressCounter = progressCounter + 1;
                 }
                 #endregion
+            }
+        }
+
+        /// <summary>
+        /// The open-file dialog for a sensor backup file: XML files in the FenveRia folder under
+        /// Documents.
+        /// </summary>
+        internal static Microsoft.Win32.OpenFileDialog BackupFileDialog()
+        {
+            // configure load file dialog box
+            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+            dlg.FileName = string.Empty;
+            dlg.DefaultExt = string.Empty;
+            dlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\FenveRia";
+            dlg.Filter = rm.GetString("XMLFilesText") + "(.xml)|*.xml";
+            return dlg;
+        }
+
+        /// <summary>
+        /// The decimal separator that a sensor backup file's values were written with.
+        /// </summary>
+        internal static string BackupDecimalSeparator(XmlDocument doc)
+        {
+            string decimalSeparator;
+            try
+            {
+                // If the backup does not record its decimal separator, a comma in any
+                // configuration value is taken to mean comma decimals. Otherwise a dot is
+                // assumed.
+                XmlNode decSeperatorNode = doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/FileInformation/DecimalSeperator");
+
+                decimalSeparator = decSeperatorNode.InnerText;
+
+            }
+            catch
+            {
+                XmlNode config = doc.DocumentElement.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData");
+                decimalSeparator = ".";
+                foreach (XmlNode node in config.ChildNodes)
+                {
+                    if (node.InnerText.Contains(","))
+                    {
+                        decimalSeparator = ",";
+                        break;
+                    }
+                }
+            }
+            return decimalSeparator;
+        }
+
+        /// <summary>
+        /// Sets the SensorConfiguration property that an element of a sensor backup file's
+        /// ConfigurationData names, from the element's text.
+        /// </summary>
+        internal static void SetBackupValue(SensorConfiguration config, XmlNode node, string decimalSeparator)
+        {
+            switch (typeof(SensorConfiguration).GetProperty(node.Name).PropertyType.Name)
+            {
+                case "Double":
+                    string nodeInner = node.InnerText;
+
+                    // Decimals are rewritten to the base culture's
+                    // separator before Convert parses them. For example,
+                    // "1,5" becomes "1.5" when the base separator is a
+                    // dot.
+                    if (decimalSeparator != CultureManager.BaseCulture.NumberFormat.NumberDecimalSeparator)
+                    {
+                        nodeInner = node.InnerText.Replace(decimalSeparator, CultureManager.BaseCulture.NumberFormat.NumberDecimalSeparator);
+                    }
+
+                    // The value -99 marks "not set" in the backup, so the
+                    // property keeps its default.
+                    if (Convert.ToDouble(nodeInner) != -99)
+                    {
+                        typeof(SensorConfiguration).GetProperty(node.Name).SetValue(config, Convert.ToDouble(nodeInner), null);
+                    }
+                    break;
+                case "Int16":
+
+                    if (Convert.ToInt16(node.InnerText) != -99)
+                    {
+                        typeof(SensorConfiguration).GetProperty(node.Name).SetValue(config, Convert.ToInt16(node.InnerText), null);
+                    }
+                    break;
+
+                case "Int32":
+                    if (Convert.ToInt16(node.InnerText) != -99)
+                    {
+                        typeof(SensorConfiguration).GetProperty(node.Name).SetValue(config, Convert.ToInt32(node.InnerText), null);
+                    }
+                    break;
+
+                case "String":
+                    typeof(SensorConfiguration).GetProperty(node.Name).SetValue(config, node.InnerText, null);
+                    break;
+
+                case "SensorConfig":
+                    typeof(SensorConfiguration).GetProperty(node.Name).SetValue(config, Enum.Parse(typeof(SensorClass.Sensor.SensorConfig), node.InnerText), null);
+                    break;
             }
         }
 
