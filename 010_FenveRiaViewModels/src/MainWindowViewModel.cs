@@ -320,6 +320,7 @@ namespace FenveRia.ViewModels
         public void AddSensorLogTrendFromBookmark(NavigationBookmarkTreeviewItem bookmark)
         {
             List<NavigationSensorDisplayTreeViewItem> items = NavigationRoot.FindCheckedChildNodes(true).Concat(NavigationRoot.FindCheckedChildNodes(false)).OfType<NavigationSensorDisplayTreeViewItem>().ToList();
+            SensorDisplayViewModel display = ActiveWorkspace as SensorDisplayViewModel;
             foreach (SensorParameterXML parameter in bookmark.Bookmark.SensorParameters)
             {
                 NavigationSensorDisplayTreeViewItem item = items.FirstOrDefault(i => i.SensorToView.ID == parameter.SensorID && i.LogGroupToDisplay == parameter.LogGroupToDisplay
@@ -327,7 +328,6 @@ namespace FenveRia.ViewModels
                 if (item == null)
                     continue;
                 item.IsChecked = true;
-                SensorDisplayViewModel display = ActiveWorkspace as SensorDisplayViewModel;
                 if (display != null)
                     display.AddDisplay(item);
                 else
