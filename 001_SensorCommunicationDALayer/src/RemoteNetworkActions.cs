@@ -76,12 +76,10 @@ namespace SensorCommunication.DALayer
 
                 IPAddress currentip;
 
-                // A host name is resolved and its first address is written back into
-                // NewSettings.Address.
+                // A host name is resolved and its first address is used to connect.
                 if (!IPAddress.TryParse(CurrentIPAddress, out currentip))
                 {
                     currentip = Dns.GetHostAddresses(CurrentIPAddress)[0];
-                    NewSettings.Address = currentip.ToString();
                 }
 
                 try
@@ -234,6 +232,10 @@ namespace SensorCommunication.DALayer
             {
                 // Some other error occurred - return failure
                 return false;
+            }
+            finally
+            {
+                client.Close();
             }
         }
 
@@ -542,8 +544,7 @@ namespace SensorCommunication.DALayer
                     // Row is found by the old address; if none matches, n is null and the next
                     // line throws.
                     Network n = rne.Networks.FirstOrDefault(x => x.IPAddress == CurrentIPAddress);
-                    // NewSettings.Address may have been replaced by the resolved ip in
-                    // ConfigureEthernetDevice.
+                    // NewSettings.Address is stored as requested.
                     n.IPAddress = NewSettings.Address;
                     n.Port = NewSettings.Port;
                     n.Gateway = NewSettings.Gateway;
