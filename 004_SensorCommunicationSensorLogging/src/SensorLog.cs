@@ -142,13 +142,26 @@ namespace SensorCommunication.SensorLogging
 
                     //valid log added to each amchines LogValues so use DateTime to index them accordingly
                     CommonLiveParameters LogValuesEntry;
-                    // Unlike the single-parameter overload, an existing timestamp is left
-                    // untouched here, so the first mode sample for an instant wins and later ones
-                    // are dropped.
+                    // As in the single-parameter overload, an existing timestamp keeps its other
+                    // fields and gains these mode and temperature values.
                     if (!LogValues.TryGetValue(trendItem.Key, out LogValuesEntry))
                     {
                         //if this log DateTime is not currently in the log values then add it on
                         LogValues.Add(trendItem.Key, newLiveParameter);
+                    }
+                    else
+                    {
+                        LogValuesEntry.RawUnscaledModeF = trendItem.Value.ModeF;
+                        LogValuesEntry.RawUnscaledModeV = trendItem.Value.ModeV;
+                        LogValuesEntry.RawUnscaledModeE = trendItem.Value.ModeE;
+                        if (LogExtraModes)
+                        {
+                            LogValuesEntry.RawUnscaledModeA = trendItem.Value.ModeA;
+                            LogValuesEntry.RawUnscaledModeI = trendItem.Value.ModeI;
+                        }
+                        LogValuesEntry.ResonatorTemperature = trendItem.Value.ResonatorTemperature;
+                        LogValuesEntry.MaterialTemperature = trendItem.Value.MaterialTemperature;
+                        LogValuesEntry.ElectronicsTemperature = trendItem.Value.ElectronicsTemperature;
                     }
                 }
             }
