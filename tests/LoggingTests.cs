@@ -66,6 +66,30 @@ namespace FenveRia.Tests
         }
 
         [Fact]
+        public void RawTextLogKeepsTheRowsOfAShorterSensorAndReadingsNearTheNullValue()
+        {
+            string file = Path.Combine(folder, "uneven.txt");
+            SensorLog first = new SensorLog(Sensor("SENS-A", 1), false);
+            SensorLog second = new SensorLog(Sensor("SENS-B", 2), false);
+            first.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
+            second.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
+            List<SensorLog> logs = new List<SensorLog> { first, second };
+            SensorLogToTextFile writer = new SensorLogToTextFile(file, logs, LogRate.Raw, "FenveRia: HS0099 v1");
+
+            DateTime t = DateTime.Now.AddMilliseconds(10);
+            first.AddRawTrendData(new Dictionary<DateTime, double> { { t, 1 } }, CommonLiveParameterType.RawUnscaledModeF);
+            second.AddRawTrendData(new Dictionary<DateTime, double> { { t, -99.5 }, { t.AddSeconds(1), 6 } }, CommonLiveParameterType.RawUnscaledModeF);
+            Thread.Sleep(50);
+            writer.WriteLogEntries(ref logs);
+
+            // -99.5 is a reading, and the shorter sensor's cells in the second row stay empty.
+            string[] rows = DataLines(file, Encoding.Unicode).Where(r => r.Length > 0).ToArray();
+            Assert.Equal(2, rows.Length);
+            Assert.Equal("-99.5", rows[0].Split('\t')[6]);
+            Assert.Equal(new[] { "", "", "", "", t.AddSeconds(1).ToString("s") }, rows[1].Split('\t').Take(5));
+        }
+
+        [Fact]
         public void TrendTextLogHasTheFullHeaderAndOneRowPerWrite()
         {
             string file = Path.Combine(folder, "trend.txt");

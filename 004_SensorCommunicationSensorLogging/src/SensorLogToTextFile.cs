@@ -269,6 +269,16 @@ namespace SensorCommunication.SensorLogging
         /// </summary>
         private Dictionary<string, CommonLiveParameters> lastGoodValue = new Dictionary<string, CommonLiveParameters>();//for each sensor id store a last good data item
 
+        private static CommonLiveParameters NewLastValue(SensorLog log)
+        {
+            CommonLiveParameters lastValue = new CommonLiveParameters();
+            foreach (CommonLiveParameterType parameter in log.ParametersToLog)
+            {
+                lastValue.GetType().GetProperty(parameter.ToString()).SetValue(lastValue, -99.0, null);
+            }
+            return lastValue;
+        }
+
         /// <summary>
         /// Writes the log entries.
         /// </summary>
@@ -314,7 +324,7 @@ namespace SensorCommunication.SensorLogging
                                     }
                                     else
                                     {
-                                        CommonLiveParameters lastValue = new CommonLiveParameters();
+                                        CommonLiveParameters lastValue = NewLastValue(log);
                                         lastValue.GetType().GetProperty(parameter.ToString()).SetValue(lastValue, value, null);
                                         lastGoodValue.Add(log.Sensor.ID, lastValue);
                                     }
@@ -323,15 +333,15 @@ namespace SensorCommunication.SensorLogging
                                 {
                                     // A missing reading is replaced by this sensor's last good
                                     // value for the same parameter; a parameter that never had a
-                                    // good value reads 0 from a fresh CommonLiveParameters.
+                                    // good value reads the -99 placeholder.
                                     value = Convert.ToDouble(lastGoodValue[log.Sensor.ID].GetType().GetProperty(parameter.ToString()).GetValue(lastGoodValue[log.Sensor.ID], null));
                                 }
                                 else//allow the null value to pass through as we have no last good value yet
                                 {
-                                    // The empty entry stored here means later nulls for this
-                                    // sensor take the fallback branch above and produce 0, not
-                                    // -99.
-                                    CommonLiveParameters lastValue = new CommonLiveParameters();
+                                    // The entry stored here holds -99 for every logged parameter,
+                                    // so later nulls for this sensor take the fallback branch
+                                    // above and still produce -99.
+                                    CommonLiveParameters lastValue = NewLastValue(log);
                                     lastGoodValue.Add(log.Sensor.ID, lastValue);
                                     value = -99;
                                 }
@@ -374,11 +384,18 @@ namespace SensorCommunication.SensorLogging
                             }
                             else
                             {
-                                // If any sensor has fewer rows than the longest list, that row is
-                                // skipped completely instead of being written with gaps.
-                                LogDataStillReadyToBeWritten = true;
+                                // If a sensor has fewer rows than the longest list, its cells in
+                                // that row are written empty so the columns stay aligned.
+                                foreach (SensorLog sensorLog in LogDataToWrite)
+                                {
+                                    if (sensorLog.Sensor.ID == line.Key)
+                                    {
+                                        RowText += String.Empty.PadRight(sensorLog.ParametersToLog.Count + 3, '\t');
+                                    }
+                                }
                             }
                         }
+                        Boolean RowHasNullValue = RowText.Split('\t').Contains("-99");
                         //finally if we have some data ready to get written out and there's a mark to be written
                         if (i == LongestList - 1 && marker != null)
                         {
@@ -386,8 +403,8 @@ namespace SensorCommunication.SensorLogging
                             RowText += marker.Text + "\t";
                         }
 
-                        //want to make sure there's actuall some valid data for every single mchine, ie not all -99, or something containing -99
-                        if (!LogDataStillReadyToBeWritten && !RowText.Contains("-99"))
+                        //want to make sure there's actuall some valid data for every single mchine, ie no value cell of -99
+                        if (!LogDataStillReadyToBeWritten && !RowHasNullValue)
                         {
                             LogToWrite.WriteLine(RowText);
                         }
