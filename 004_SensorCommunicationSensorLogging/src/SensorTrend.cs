@@ -43,7 +43,7 @@ namespace SensorCommunication.SensorLogging
                 // gets its own key; a key already present makes Add throw.
                 TimeSpan interval = new TimeSpan(0, 0, 0, 0, 40);
                 DateTime time = data.Key - interval;
-                foreach (T list in (IList)(data.Value))
+                foreach (object list in (IList)(data.Value))
                 {
                     item.CopySensorData(list);
                     // The pre-increment makes the first element land exactly on data.Key, since
