@@ -130,7 +130,7 @@ namespace FenveRia.Tests
             Assert.Equal(new[] { "Address", "SensorName", "Firmware", "FilteringTime", "DSPSetting", "PositiveSlewRate", "NegativeSlewRate", "UnscaledType", "Data" }, first.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
             Assert.Equal("Bin 1", first["SensorName"].InnerText);
             XmlNode item = first.SelectSingleNode("Data/LogItem");
-            Assert.Equal("05/03/2024 2:07:09.12", item["Time"].InnerText);
+            Assert.Equal("05/03/2024 14:07:09.12", item["Time"].InnerText);
             Assert.Equal("61.5", item["RawUnscaledModeF"].InnerText);
             Assert.Equal("24", item["ElectronicsTemperature"].InnerText);
             // A sensor not given at the start gets its block when its first entry arrives.

@@ -120,9 +120,8 @@ namespace SensorCommunication.SensorLogging
                     XmlNode point = log.AppendChild(LogFile.CreateElement("LogItem"));
 
                     XmlElement subElement = LogFile.CreateElement("Time");
-                    // Lower-case h is a 12-hour clock with no AM/PM marker, so morning and
-                    // afternoon times look alike.
-                    subElement.InnerText = item.Key.ToString("dd/MM/yyyy h:mm:ss.ff");
+                    // H is a 24-hour clock, so morning and afternoon times stay distinct.
+                    subElement.InnerText = item.Key.ToString("dd/MM/yyyy H:mm:ss.ff");
                     point.AppendChild(subElement);
                     foreach (LogOptions option in logOptionsToRecord)
                     {
@@ -154,7 +153,7 @@ namespace SensorCommunication.SensorLogging
                 XmlNode point = log.AppendChild(LogFile.CreateElement("LogItem"));
 
                 XmlElement subElement = LogFile.CreateElement("Time");
-                subElement.InnerText = data.Key.ToString("dd/MM/yyyy h:mm:ss.ff");
+                subElement.InnerText = data.Key.ToString("dd/MM/yyyy H:mm:ss.ff");
                 point.AppendChild(subElement);
                 foreach (String option in parametersToLog)
                 {
@@ -185,7 +184,7 @@ namespace SensorCommunication.SensorLogging
                 XmlNode point = log.AppendChild(LogFile.CreateElement("LogItem"));
 
                 XmlElement subElement = LogFile.CreateElement("Time");
-                subElement.InnerText = data.Key.ToString("dd/MM/yyyy h:mm:ss.ff");
+                subElement.InnerText = data.Key.ToString("dd/MM/yyyy H:mm:ss.ff");
                 point.AppendChild(subElement);
 
                 subElement = LogFile.CreateElement(logOptionToRecord.ToString());
