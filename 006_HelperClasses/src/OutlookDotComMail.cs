@@ -107,13 +107,12 @@ namespace HelperClasses
         /// <param name="message">The message<see cref="string"/>.</param>
         public void SendMailFenveRia(string recipient, string subject, string message, System.Collections.Generic.List<string> attachmentFileNames = null)
         {
-            // Any failure, including a missing attachment file, is swallowed here, so callers
-            // can't tell whether the mail was sent.
+            // Any failure, including a missing attachment file, is passed on to the caller.
             try
             {
-                SmtpClient client = new SmtpClient("mail.support.example");
-
-                var mail = new MailMessage("support@support.example", recipient);
+                using (SmtpClient client = new SmtpClient("mail.support.example"))
+                using (var mail = new MailMessage("support@support.example", recipient))
+                {
 
                 mail.Subject = subject;
                 mail.IsBodyHtml = false;
@@ -127,16 +126,18 @@ namespace HelperClasses
 
                 if(attachmentFileNames != null)
                 {
-                    // Each path is opened as a file when the attachment is created; the message is
-                    // never disposed, so those file handles stay open until finalization.
+                    // Each path is opened as a file when the attachment is created; the handles
+                    // are released when the message is disposed.
                     attachmentFileNames.ForEach(x => mail.Attachments.Add(new Attachment(x)));
                 }
 
                 client.Send(mail);
+                }
             }
             catch (Exception ex)
             {
                 var str = ex.Message;
+                throw;
             }
         }
     }
