@@ -39,7 +39,7 @@ namespace HelperClasses
             PropertyInfo[] propertyInfo = objType.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (PropertyInfo item in propertyInfo)
             {
-                if (item.CanWrite)
+                if (item.CanWrite && item.GetIndexParameters().Length == 0)
                 {
                     // Reference-type properties other than string are cloned recursively; value
                     // types, enums and strings are copied as they are. Arrays and collections go
@@ -63,6 +63,14 @@ namespace HelperClasses
                     {
                         item.SetValue(objTarget, item.GetValue(opSource, null), null);
                     }
+                }
+            }
+            // Indexers are skipped above, so a list's elements are added here as they are.
+            if (opSource is System.Collections.IList)
+            {
+                foreach (object element in (System.Collections.IList)opSource)
+                {
+                    ((System.Collections.IList)objTarget).Add(element);
                 }
             }
             return objTarget;
