@@ -281,12 +281,15 @@ namespace FenveRia.ViewModels.Client
                     //Check the database settings, if they do not work then enable the security settings.
                     XmlDocument document = new XmlDocument();
                     document.XmlResolver = null;
-                    document.Load(databaseSettingsFile);
+                    XmlNode usernameNode = null;
+                    if (File.Exists(databaseSettingsFile))
+                    {
+                        document.Load(databaseSettingsFile);
+                        usernameNode = document.DocumentElement.SelectSingleNode("/DatabaseServiceSetup/Accounts/Username");
+                    }
+                    string storedPassword = usernameNode != null ? usernameNode.InnerText : null;
 
-                    XmlNode usernameNode = document.DocumentElement.SelectSingleNode("/DatabaseServiceSetup/Accounts/Username");
-                    string storedPassword = usernameNode.InnerText;
-
-                    if (string.IsNullOrEmpty(storedPassword))// All we are trying to work out here is whether to enable the password\username settings, that is it
+                    if (usernameNode != null && string.IsNullOrEmpty(storedPassword))// All we are trying to work out here is whether to enable the password\username settings, that is it
                     {
                         SecureConnectionSetup = true;
                     }
@@ -1327,7 +1330,11 @@ namespace FenveRia.ViewModels.Client
             }
             catch { }
 
-            bool? result = saveFile.ShowDialog();
+            bool? result = null;
+            Application.Current.Dispatcher.Invoke(new Action(() =>
+            {
+                result = saveFile.ShowDialog();
+            }));
 
             if (result != false)
             {
