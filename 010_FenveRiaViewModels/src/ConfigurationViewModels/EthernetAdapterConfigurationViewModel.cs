@@ -342,44 +342,53 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
                 // first, issue the update command.
                 if (networkProxy.ConfigureLantronixEthernetDevice(device.Address.Split(':')[0], newAddress))
                 {
-                    // pause the thread, to give the adapter time to change ip addresses when using a DHCP adapter.
-                    Thread.Sleep(5000);
-
-                    // get the new list of Lantronix adapters, loop the differing one
-                    List<LantronixEthernetDevice> newDevices = networkProxy.GetLocalLantronixEthernetIPAddresses().Except(devices, new LantronixDeviceComparer()).ToList();
-
-                    // In the event of configuring a static address, the discovery packet will revert to the original IP address.
-                    // assign the updated configuration as the response.
-                    if (newDevices.Count() == 0)
+                    BackgroundWorker bgwUpdate = new BackgroundWorker();
+                    bgwUpdate.DoWork += (s, e) =>
                     {
-                        // Nothing new was discovered, so the requested configuration is recorded
-                        // instead.
-                        newDevices = new List<LantronixEthernetDevice>();
-                        newDevices.Add(newAddress);
-                    }
-                    
-                    // Check if the device is LAN connected or connected directly. To discern we check for the presence of ":"
-                    if (device.Address.Contains(":"))
-                    {
-                        // The stored address already carries ":port", so it is used as the key as
-                        // it stands and the entry is marked external.
-                        XML.FenveRiaResourcesXML.SetAdapter(IfaceType.LantronixEthernet, device.Address, siteLocation, newDevices.First(), true);
-                    }
-                    else
-                    {
-                        // Without a port in the stored address, the key is built as
-                        // "address:port".
-                        XML.FenveRiaResourcesXML.SetAdapter(IfaceType.LantronixEthernet, device.Address+":"+device.Port, siteLocation, newDevices.First(), false);
-                    }
+                        // pause the thread, to give the adapter time to change ip addresses when using a DHCP adapter.
+                        Thread.Sleep(5000);
 
-                    // Sends the old DisplayName before it is replaced, so listeners can find the
-                    // entry to rename.
-                    MediatorProperty.NotifyColleagues("LantronixDeviceUpdated", new KeyValuePair<string, LantronixEthernetDevice>(DisplayName, newDevices.First()));
-                    DisplayName = newDevices.First().Address + ":" + newDevices.First().Port;
-                    // Later updates compare against and address the device as it now is.
-                    device = newDevices.First();
-                    IsLoading = false;
-                    ErrorInformation = string.Empty;
+                        // get the new list of Lantronix adapters, loop the differing one
+                        e.Result = networkProxy.GetLocalLantronixEthernetIPAddresses().Except(devices, new LantronixDeviceComparer()).ToList();
+                    };
+                    bgwUpdate.RunWorkerCompleted += (s, e) =>
+                    {
+                        List<LantronixEthernetDevice> newDevices = (List<LantronixEthernetDevice>)e.Result;
+
+                        // In the event of configuring a static address, the discovery packet will revert to the original IP address.
+                        // assign the updated configuration as the response.
+                        if (newDevices.Count() == 0)
+                        {
+                            // Nothing new was discovered, so the requested configuration is recorded
+                            // instead.
+                            newDevices = new List<LantronixEthernetDevice>();
+                            newDevices.Add(newAddress);
+                        }
+
+                        // Check if the device is LAN connected or connected directly. To discern we check for the presence of ":"
+                        if (device.Address.Contains(":"))
+                        {
+                            // The stored address already carries ":port", so it is used as the key as
+                            // it stands and the entry is marked external.
+                            XML.FenveRiaResourcesXML.SetAdapter(IfaceType.LantronixEthernet, device.Address, siteLocation, newDevices.First(), true);
+                        }
+                        else
+                        {
+                            // Without a port in the stored address, the key is built as
+                            // "address:port".
+                            XML.FenveRiaResourcesXML.SetAdapter(IfaceType.LantronixEthernet, device.Address+":"+device.Port, siteLocation, newDevices.First(), false);
+                        }
+
+                        // Sends the old DisplayName before it is replaced, so listeners can find the
+                        // entry to rename.
+                        MediatorProperty.NotifyColleagues("LantronixDeviceUpdated", new KeyValuePair<string, LantronixEthernetDevice>(DisplayName, newDevices.First()));
+                        DisplayName = newDevices.First().Address + ":" + newDevices.First().Port;
+                        // Later updates compare against and address the device as it now is.
+                        device = newDevices.First();
+                        IsLoading = false;
+                        ErrorInformation = string.Empty;
+                    };
+                    bgwUpdate.RunWorkerAsync();
                 }
                 else
                 {
