@@ -161,7 +161,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
                 WSHttpDatabaseServicePort = ConfigServicePort,
                 DNSIdentity = DNSIdentity,
                 UserName = UserName,
-                Password = SecurePassword.ToInsecureString()
+                Password = SecurePassword != null ? SecurePassword.ToInsecureString() : null
             };
 
             EndpointLogonViewModel logonViewModel = new EndpointLogonViewModel(new Site { Host = ServerAddress, WSHttpNetworkDiscoveryPort = ConfigServicePort, DNSIdentity = DNSIdentity });
