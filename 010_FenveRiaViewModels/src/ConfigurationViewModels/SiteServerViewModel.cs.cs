@@ -100,8 +100,9 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             // CanSave reads bgwUpdate.IsBusy, which WPF does not watch, so the commands are forced
             // to re-query once the worker has finished.
             CommandManager.InvalidateRequerySuggested();
-            // The workspace asks to close after every run, whether the update succeeded or failed.
-            MediatorProperty.NotifyColleagues<WorkspaceViewModel>("ViewModelRequestClose", this);
+            // The workspace asks to close only after a successful run, so a failure stays visible.
+            if (string.IsNullOrEmpty(e.Result as string))
+                MediatorProperty.NotifyColleagues<WorkspaceViewModel>("ViewModelRequestClose", this);
         }
 
         void bgwUpdate_ProgressChanged(object sender, ProgressChangedEventArgs e)
