@@ -731,7 +731,7 @@ namespace FenveRia.ViewModels.Database
         {
             get
             {
-                return new RelayCommand(param => CreateDiagnosticsReportPDF());
+                return new RelayCommand(param => CreateDiagnosticsReportPDF(), param => Tests != null);
             }
         }
 
@@ -978,7 +978,7 @@ namespace FenveRia.ViewModels.Database
                     // example, C:\r\S1.pdf gets C:\r\S1.xml.
                     string destPath = Path.Combine(Path.GetDirectoryName(pdfSave.FileName), fileName + ".xml");
 
-                    System.IO.File.Copy(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\FenveRia\\" + sensorToView.ID + ".xml", destPath);
+                    System.IO.File.Copy(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\FenveRia\\" + sensorToView.ID + ".xml", destPath, true);
                     renderer.PdfDocument.Save(pdfSave.FileName);
                     System.Diagnostics.Process.Start(pdfSave.FileName);
                 }
@@ -2093,6 +2093,11 @@ namespace FenveRia.ViewModels.Database
         }
         private void bgwConfigurationCheck_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+           if (e.Error != null)
+           {
+               ConfigCheckInformation = rm.GetString("UnexpectedErrorText", Infralution.Localization.Wpf.CultureManager.UICulture);
+               return;
+           }
            ((List<DiagnosticResult>)e.Result).ForEach(x => ConfigCheckTestResults.Add(x));
            CanSendConfigReport = true;
            ConfigCheckInformation = string.Empty;
