@@ -410,9 +410,9 @@ namespace FenveRia.ViewModels.Database
       get
       {
 
-        // Any one of these blocks saving: no company matching the site name, an empty name, or
+        // Any one of these blocks saving: no company for the site's company ID, an empty name, or
         // both bindings turned off.
-        if ((_site != null && Proxy.GetCompany(_site.SiteName) == null)
+        if ((_site != null && Proxy.GetCompanyByID(_site.CompanyID) == null)
           || String.IsNullOrEmpty(this.SiteName)
           || (!_site.BasicHttpConnectionEnabled && !_site.WSHttpConnectionEnabled))
         {
