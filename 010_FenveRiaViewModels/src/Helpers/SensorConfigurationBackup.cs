@@ -73,13 +73,13 @@ namespace FenveRia.ViewModels.Helpers
         /// <returns>String description of the specified value.</returns>
         public string GetOPConfigStringExtention(int OPConfigValue)
         {
-            // Resources are looked up in the executing assembly under the SensorClass base name,
+            // Resources are looked up in the SensorClass assembly under the SensorClass base name,
             // using the UI culture, except for the Temperature text on line 125, which uses the
             // thread culture.
             string resultString;                         //Value to return
             //ResourceManager b/c we have a value stored in the array, lets covert it.
             System.Resources.ResourceManager son_resourceManager = new ResourceManager("SensorClass.LanguageFolder.LanguageStrings",
-            Assembly.GetExecutingAssembly());
+            Assembly.Load("SensorClass"));
             //determine which value is passed, convert it to text
             switch (OPConfigValue)
             {
@@ -402,7 +402,7 @@ namespace FenveRia.ViewModels.Helpers
                     }
 
 
-                    foreach (CalibrationRecord record in records)
+                    foreach (CalibrationRecord record in records ?? new CalibrationRecord[0])
                     {
                         // The two branches differ only in the localized True or False text in the
                         // Include column.
