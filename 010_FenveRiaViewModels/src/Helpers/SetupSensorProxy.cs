@@ -166,7 +166,7 @@ namespace FenveRia.ViewModels.Helpers
                     catch
                     {
                         Valid = false;
-                        break;
+                        throw;
                     }
                   }
             }
