@@ -525,9 +525,9 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     this.thisConnection = sensorNetworkProxy.CreateHydroLink(new HydroLink.CommObject() { Address = OriginalName, InterfaceType = cType, BaudRate = (HydroLink.BaudRate)savedAdapter.BaudRate });
                 }
 
-                // The local link object is always rebuilt from the saved adapter's rate after the
-                // service link is created.
-                thisConnection = new HydroLink(new HydroLink.CommObject() { Address = OriginalName, InterfaceType = cType, BaudRate = (HydroLink.BaudRate)savedAdapter.BaudRate });
+                // The local link object is always rebuilt from the saved adapter's rate, or 9600
+                // baud when none is saved, after the service link is created.
+                thisConnection = new HydroLink(new HydroLink.CommObject() { Address = OriginalName, InterfaceType = cType, BaudRate = savedAdapter == null ? HydroLink.BaudRate.Baud9600 : (HydroLink.BaudRate)savedAdapter.BaudRate });
 
                 //Get Sensor Info
                 HydroLink.SensorInfo? sensor = sensorNetworkProxy.GetSensorInfo(Name, SensorAddress, 1000);
@@ -550,7 +550,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     return null;
                 }
                
-                Adapter ThisAdapter = FenveRiaResourcesXML.GetAdapter(thisSensorNetworkItem.InterfaceType, OriginalName, thisSite.ID);
+                Adapter ThisAdapter = FenveRiaResourcesXML.GetAdapter(thisSensorNetworkItem.InterfaceType, OriginalName, thisSite.ID) ?? new Adapter(){ Address=OriginalName, BaudRate=2, DHCP=true, ExternalAdapter=true, Gateway="0.0.0.0", Port=10001 };
                 //Do Search for Auto Detect Baud Rate
                 bool baudRateSox = true;
                 
@@ -560,7 +560,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                 {
                     foreach (HydroLink.SensorInfo sensorInfo in sensors)
                     {
-                        if (!sensorInfo.FirmwareVersion.Contains("HS0102"))
+                        if ((sensorInfo.FirmwareVersion == null) || (!sensorInfo.FirmwareVersion.Contains("HS0102")))
                         {
                             baudRateSox = false;
                             break;
@@ -915,7 +915,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     {
                         foreach (HydroLink.SensorInfo thisSensor in sensors)
                         {
-                            if (!thisSensor.FirmwareVersion.Contains("HS0102"))
+                            if ((thisSensor.FirmwareVersion == null) || (!thisSensor.FirmwareVersion.Contains("HS0102")))
                             {
                                 baudRateSet = false;
                                 break;
