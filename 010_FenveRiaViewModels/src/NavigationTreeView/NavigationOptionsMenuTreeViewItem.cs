@@ -50,7 +50,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                 Children.Clear();
                 this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("ClientConfigurationText", CultureManager.UICulture), new ClientConfigurationViewModel(dataProxy, UserAccessLevel) { }, IsOfflineConnection, UserAccessLevel));
                 // The server and service entries need remote sites enabled and Engineer level or
-                // higher; the retry paths below check only the setting.
+                // higher; the retry paths below apply the same check.
                 if (Properties.Settings.Default.EnableRemoteSites && UserAccessLevel >= AccessLevel.Engineer)
                 {
                     this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture), new DatabaseServerViewModel(dataProxy) { DisplayName = rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture) }, IsOfflineConnection, UserAccessLevel));
@@ -81,7 +81,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
 
                     Children.Clear();
                     this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("ClientConfigurationText", CultureManager.UICulture), new ClientConfigurationViewModel(dataProxy, UserAccessLevel), IsOfflineConnection, UserAccessLevel));
-                    if (Properties.Settings.Default.EnableRemoteSites)
+                    if (Properties.Settings.Default.EnableRemoteSites && UserAccessLevel >= AccessLevel.Engineer)
                     {
                         this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture), new DatabaseServerViewModel(dataProxy) { DisplayName = rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture) }, IsOfflineConnection, UserAccessLevel));
                         this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("ServiceConfigurationManagerText", CultureManager.UICulture), new ServiceManagerSettingsViewModel(dataProxy) { DisplayName = rm.GetString("ServiceConfigurationManagerText", CultureManager.UICulture) }, IsOfflineConnection, UserAccessLevel));
@@ -111,7 +111,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
 
                     Children.Clear();
                     this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("ClientConfigurationText", CultureManager.UICulture), new ClientConfigurationViewModel(dataProxy, UserAccessLevel), IsOfflineConnection, UserAccessLevel));
-                    if (Properties.Settings.Default.EnableRemoteSites)
+                    if (Properties.Settings.Default.EnableRemoteSites && UserAccessLevel >= AccessLevel.Engineer)
                     {
                         this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture), new DatabaseServerViewModel(dataProxy) { DisplayName = rm.GetString("DatabaseServerConfigurationText", CultureManager.UICulture) }, IsOfflineConnection, UserAccessLevel));
                         this.Children.Add(new NavigationTerminationTreeViewItem(this, rm.GetString("ServiceConfigurationManagerText", CultureManager.UICulture), new ServiceManagerSettingsViewModel(dataProxy) { DisplayName = rm.GetString("ServiceConfigurationManagerText", CultureManager.UICulture) }, IsOfflineConnection, UserAccessLevel));
