@@ -511,9 +511,9 @@ namespace FenveRia.ViewModels.NavigationTreeView
             // that name takes the update.
             if (InterfaceType == HydroLinkProtocol.HydroLink.IfaceType.ETHERNET && endpoints.Contains(nodeToEdit.Key))
             {
-                // The match uses Contains rather than equality, so a key that is a substring of
-                // another child's name can pick that child.
-                NavigationEndpointTreeViewItem endpoint = (NavigationEndpointTreeViewItem)Children.FirstOrDefault(x => x.Name.Contains(nodeToEdit.Key));
+                // The child's name is the key itself, or the key followed by a space and a status
+                // such as the offline text or search progress; a longer address is not a match.
+                NavigationEndpointTreeViewItem endpoint = (NavigationEndpointTreeViewItem)Children.FirstOrDefault(x => x.Name == nodeToEdit.Key || x.Name.StartsWith(nodeToEdit.Key + " "));
 
                 if (endpoint != null)
                 {
@@ -534,6 +534,12 @@ namespace FenveRia.ViewModels.NavigationTreeView
             {
                 // Runs on the UI thread once DoWork has finished, so the child nodes are only
                 // added here.
+                if (e.Error != null)
+                {
+                    endpoints = new List<string>();
+                    endpoints.Add(rm.GetString("OfflineText", Infralution.Localization.Wpf.CultureManager.UICulture));
+                }
+
                 foreach (string name in endpoints)
                 {
                     Children.Add(new NavigationEndpointTreeViewItem(this, name, true, this.UserAccessLevel));
@@ -567,7 +573,8 @@ namespace FenveRia.ViewModels.NavigationTreeView
         {
             // Abort closes the channel without waiting for a graceful close, which could throw if
             // the channel is faulted.
-            if (networkProxy != null)
+            NavigationSiteTreeViewItem siteNode = Parent as NavigationSiteTreeViewItem;
+            if (networkProxy != null && (siteNode == null || networkProxy != siteNode.NetworkProxy))
                 networkProxy.Abort();
 
             if (Children != null)
