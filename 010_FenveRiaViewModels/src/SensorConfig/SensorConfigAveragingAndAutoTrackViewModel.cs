@@ -271,10 +271,10 @@ namespace FenveRia.ViewModels.SensorConfig
         public override void SaveConfiguration()
         {
             base.SaveConfiguration();
-            // The database copy is reloaded before the edited fields are applied, so fields not
-            // shown on this page are written back with their stored values rather than the local
-            // baseline's.
-            initialSensorConfiguration = dataProxy.GetSensorConfig(initialSensorConfiguration.ID);
+            // The database copy, when there is one, is reloaded before the edited fields are
+            // applied, so fields not shown on this page are written back with their stored values
+            // rather than the local baseline's.
+            initialSensorConfiguration = dataProxy.GetSensorConfig(initialSensorConfiguration.ID) ?? initialSensorConfiguration;
 
             initialSensorConfiguration.AverageHoldDelay = AverageHoldDelay;
             initialSensorConfiguration.ConfigAveragingMode = ConfigAveragingMode;
