@@ -834,11 +834,11 @@ namespace FenveRia.ViewModels.SensorConfig
       public void UpdateSensorConfigIORequest(SensorConfiguration nodeToUpdate)
       {
          // Messages about other sensors are ignored. A matching one replaces the loaded
-         // configuration with the database copy, which can be null if the database has no record,
-         // and then discards the edits.
+         // configuration with the database copy, or with the message's configuration if the
+         // database has no record, and then discards the edits.
          if (InitialSensorConfiguration.ID == nodeToUpdate.ID)
          {
-            InitialSensorConfiguration = dataProxy.GetSensorConfig(nodeToUpdate.ID);
+            InitialSensorConfiguration = dataProxy.GetSensorConfig(nodeToUpdate.ID) ?? nodeToUpdate;
             DiscardConfiguration();
          }
       }
