@@ -149,6 +149,11 @@ namespace FenveRia.ViewModels.SensorConfig
 
         void updateAirWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                CommandManager.InvalidateRequerySuggested();
+                return;
+            }
             // Result index 0 is frequency and index 1 is amplitude, matching the array built in
             // updateAirWorker_DoWork.
             List<double> resultList = (e.Result as IEnumerable<double>).ToList<double>();
@@ -231,6 +236,11 @@ namespace FenveRia.ViewModels.SensorConfig
 
         void updateWaterWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                CommandManager.InvalidateRequerySuggested();
+                return;
+            }
             List<double> resultList = ((double[])e.Result).ToList<double>();
             // An amplitude of zero is replaced with -99, the same rule as for the air reading.
             AmplitudeWaterCalibration = resultList[1] == 0 ? -99 : resultList[1];
@@ -273,7 +283,7 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             // The result is the last calibrate status, and only 1 counts as success. A start
             // rejection and a timeout both arrive as 0 or some other value.
-            if ((int)e.Result == 1)
+            if (e.Error == null && (int)e.Result == 1)
             {
                 AutoCalMessage = rm.GetString("AutoCalSuccessfulText");
                 // Success copies the sensor's new air and water values from
