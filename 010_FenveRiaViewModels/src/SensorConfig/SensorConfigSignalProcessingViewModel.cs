@@ -210,6 +210,7 @@ namespace FenveRia.ViewModels.SensorConfig
             {
                 this.InitialSensorConfiguration = Sensor;
             }
+            this.isInitialized = true;
             this.DiscardConfiguration();
 
         }
@@ -545,15 +546,14 @@ namespace FenveRia.ViewModels.SensorConfig
 
                     foreach (var item in rawData)
                     {
-                        // Dictionary.Add throws on a timestamp already buffered. The exception
-                        // ends this cycle through the catch, and the remaining points of the batch
-                        // are not added.
-                        combinedRaw.Add(item.Key, item.Value);
+                        // A timestamp that is already buffered is overwritten with the value just
+                        // read, so overlapping reads keep the rest of the batch.
+                        combinedRaw[item.Key] = item.Value;
                     }
 
                     foreach (var item in filteredUnscaledData)
                     {
-                        combinedFiltered.Add(item.Key, item.Value);
+                        combinedFiltered[item.Key] = item.Value;
                     }
 
                     // Buffered points older than five minutes are dropped, so the buffer holds at
@@ -697,11 +697,11 @@ namespace FenveRia.ViewModels.SensorConfig
                 lock (updateSensorValueBufferLock)
                 {
                     // Only points newer than the previous hand-off are taken. The cut-off is set
-                    // to the current time under the same lock that the sensor thread uses to add
-                    // points.
+                    // to the newest key taken, under the same lock that the sensor thread uses to
+                    // add points.
                     rawPointsToAdd = combinedRaw.Where(x => x.Key > lastAddedDataPoints).ToDictionary(x => x.Key, x => x.Value);
                     filteredPointsToAdd = combinedFiltered.Where(x => x.Key > lastAddedDataPoints).ToDictionary(x => x.Key, x => x.Value);
-                    lastAddedDataPoints = DateTime.Now;
+                    lastAddedDataPoints = rawPointsToAdd.Keys.Concat(filteredPointsToAdd.Keys).DefaultIfEmpty(lastAddedDataPoints).Max();
                 }
 
 
@@ -1348,8 +1348,9 @@ namespace FenveRia.ViewModels.SensorConfig
         public override void DiscardConfiguration()
         {
             // The current initial configuration is written to the database before the fields are
-            // reset. This is skipped only for an offline connection that is not editable.
-            if (!this.IsOffline || (this.IsOffline && this.IsEdittable))
+            // reset. This is skipped for an offline connection that is not editable, and while
+            // the constructor has not yet reloaded the stored configuration.
+            if (this.isInitialized && (!this.IsOffline || (this.IsOffline && this.IsEdittable)))
             {
                 this.dataProxy.UpdateSignalProcessing(this.initialSensorConfiguration);
             }
@@ -1402,10 +1403,13 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             Infralution.Localization.Wpf.CultureManager.UICultureChanged -= new System.EventHandler(this.CultureManager_UICultureChanged);
             this.isInitialized = false;
-            // StopUpdate disposes both timers, so it throws if StartUpdate never ran.
-            StopUpdate();
-            this.updateGraphTimer.Dispose();
-            this.updateSensorTimer.Dispose();
+            // StopUpdate disposes both timers, so it runs only if StartUpdate created them.
+            if (this.updateGraphTimer != null)
+            {
+                StopUpdate();
+                this.updateGraphTimer.Dispose();
+                this.updateSensorTimer.Dispose();
+            }
             base.OnDispose();
         }
 
