@@ -323,6 +323,11 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             ConfigSaveStatus = string.Empty;
 
+            if (e.Error != null)
+            {
+                return;
+            }
+
             DiscardConfiguration();
             IsLoaded = true;
 
