@@ -1516,6 +1516,11 @@ namespace FenveRia.ViewModels.SensorConfig
                     sensorInfo = sensorProxy.GetSensorInfo(NetworkAddress, initialSensorConfiguration.SensorAddress, 1000).GetValueOrDefault();
                 }
 
+                if (sensorInfo.Address == 0)
+                {
+                    return;
+                }
+
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     SensorAddress = sensorInfo.Address;
@@ -1544,7 +1549,7 @@ namespace FenveRia.ViewModels.SensorConfig
         {
             string _OPConfigSring;
             #region ResourceManager
-            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.GetExecutingAssembly());
+            System.Resources.ResourceManager LocalRM = new System.Resources.ResourceManager("SensorClass.LanguageFolder.LanguageStrings", System.Reflection.Assembly.Load("SensorClass"));
             #endregion
 
             switch (OPConfigValue)
