@@ -180,7 +180,15 @@ namespace FenveRia.ViewModels.TrendingAndLogging
             {
                 DateTimeLineGraphViewModel matchingLine = LineGraphs.FirstOrDefault(x => x.Name == line.Key.Name);
                 LineGraphs.Remove(x => x.Name == line.Key.Name);
-                matchingLine.Name = GetLineName(line.Value);
+                NavigationSensorDisplayTreeViewItem modeItem = line.Value as NavigationSensorDisplayTreeViewItem;
+                if (modeItem != null && (modeItem.TypeOfDisplay == LiveParameterType.MeasurementModeAnalysis || modeItem.LogGroupToDisplay == LogGroup.MeasurementModeAnalysis))
+                {
+                    matchingLine.Name = GetModeLineName(modeItem, line.Key.Name);
+                }
+                else
+                {
+                    matchingLine.Name = GetLineName(line.Value);
+                }
                 LineGraphs.Add(matchingLine);
             }
         }
@@ -751,9 +759,14 @@ namespace FenveRia.ViewModels.TrendingAndLogging
                         AddLineGraph(itemToAdd, itemToAdd.SensorToView.SensorAddress + ":" + itemToAdd.SensorToView.SensorName + " " + rm.GetString("MeasurementModeAnalysisText", CultureManager.UICulture) + " " + rm.GetString("ModeType_ModeI", CultureManager.UICulture));
                     }
 
-                    // In the unchecked mode-analysis case the raw log and trend item stay in
-                    // place, so the sensor keeps being read.
+                    // In the unchecked mode-analysis case the trend item is removed, and the raw
+                    // log is dropped when no other display still uses the sensor.
                     SensorDisplays.Remove(itemToAdd);
+                    TrendItems.RemoveAll(x => x.SensorDisplayItem == itemToAdd);
+                    if (!GetActiveSensorsList().Exists(x => x.ID == itemToAdd.SensorToView.ID))
+                    {
+                        rawLog.RemoveAll(x => x.Sensor.ID == itemToAdd.SensorToView.ID);
+                    }
 
                 }
                 else
@@ -856,6 +869,27 @@ namespace FenveRia.ViewModels.TrendingAndLogging
             }
 
             return lineName;
+        }
+
+        /// <summary>
+        /// Returns the mode analysis line name in the current language, keeping the mode that the
+        /// existing name ends with.
+        /// </summary>
+        private string GetModeLineName(NavigationSensorDisplayTreeViewItem item, string currentName)
+        {
+            string[] modeKeys = { "ModeType_ModeF", "ModeType_ModeV", "ModeType_ModeE", "ModeType_ModeA", "ModeType_ModeI" };
+            foreach (string modeKey in modeKeys)
+            {
+                foreach (var language in Enum.GetValues(typeof(Language)))
+                {
+                    if (currentName.EndsWith(" " + rm.GetString(modeKey, new System.Globalization.CultureInfo(language.ToString()))))
+                    {
+                        return item.SensorToView.SensorAddress + ":" + item.SensorToView.SensorName + " " + rm.GetString("MeasurementModeAnalysisText", CultureManager.UICulture) + " " + rm.GetString(modeKey, CultureManager.UICulture);
+                    }
+                }
+            }
+
+            return currentName;
         }
 
         public DateTimeLineGraphViewModel AddLineGraph(CheckBoxTreeViewItemViewModel TrendParameter, string LineName = "")
@@ -1168,8 +1202,15 @@ namespace FenveRia.ViewModels.TrendingAndLogging
                     graphInfo.ItemToUpdate = item;
                     graphInfo.TrendData = buffer;
 
-                    // Get the graph to be updated on a separate thread, which will make this routine much faster
-                    updateGraphWorker.RunWorkerAsync(graphInfo);
+                    // Get the graph to be updated on a separate thread when the worker is free, which will make this routine much faster
+                    if (!updateGraphWorker.IsBusy)
+                    {
+                        updateGraphWorker.RunWorkerAsync(graphInfo);
+                    }
+                    else
+                    {
+                        updateGraphWorker_DoWork(updateGraphWorker, new DoWorkEventArgs(graphInfo));
+                    }
 
                     
                     CommonLiveParameterType CommonParameter = CommonLiveParameterType.None;
@@ -1333,6 +1374,7 @@ namespace FenveRia.ViewModels.TrendingAndLogging
             // Updating the graphs
             foreach (NavigationSensorDisplayTreeViewItem display in MasterItems)
             {
+                columnsToLog = new List<string>();
                 // Get data values
                 List<TrendItem> selectedSensorItems = TrendItems.Where(x => x.SensorDisplayItem.SensorToView.ID == display.SensorToView.ID).ToList();
                 // Auto-track groups need the fuller response, so any such item on a sensor
@@ -1661,8 +1703,8 @@ namespace FenveRia.ViewModels.TrendingAndLogging
 
                     default:
                         // The dialog filter offers only .txt and .xml, so a typed-in extension is
-                        // the only way to reach this throw.
-                        throw new ArgumentOutOfRangeException(ext);
+                        // the only way to reach this case. No log file is created.
+                        return;
                 }
 
                 // Once a file is open, editing is locked. This disables Create and enables Close
@@ -1802,10 +1844,15 @@ namespace FenveRia.ViewModels.TrendingAndLogging
 
             // Remove any data about this device
             TrendItems.RemoveAll(x=>x.SensorDisplayItem.SensorToView.ID == nodeToRemove.ID);
-            // Lines are matched by the sensor's address and name appearing in the line name, which
-            // also matches other sensors whose names contain this name.
-            LineGraphs.Remove(x => x.Name.Contains(nodeToRemove.SensorAddress.ToString()) &&
-                                                       x.Name.Contains(nodeToRemove.SensorName));
+            SensorDisplays.RemoveAll(x => x.SensorToView.ID == nodeToRemove.ID);
+            rawLog.RemoveAll(x => x.Sensor.ID == nodeToRemove.ID);
+            // Lines are matched through the tracked displays that belong to this sensor.
+            List<DateTimeLineGraphViewModel> linesToRemove = dataLines.Where(x => x.Value is NavigationSensorDisplayTreeViewItem && ((NavigationSensorDisplayTreeViewItem)x.Value).SensorToView.ID == nodeToRemove.ID).Select(x => x.Key).ToList();
+            foreach (DateTimeLineGraphViewModel line in linesToRemove)
+            {
+                dataLines.Remove(line);
+            }
+            LineGraphs.Remove(x => linesToRemove.Contains(x));
 
             // Close the trending screen if there are no traces left on it.
             if (TrendItems.Count() == 0 && !LogTrend)
