@@ -37,6 +37,19 @@ namespace FenveRia.ViewModels.XML
         /// </summary>
         static string fenveRiaResources = datapath + @"\FenveRiaResources.xml";
 
+        /// <summary>
+        /// Returns the text as an XPath string literal that matches it exactly.
+        /// </summary>
+        private static string XPathLiteral(string value)
+        {
+            if (value == null) value = string.Empty;
+            if (!value.Contains('\''))
+                return "'" + value + "'";
+            if (!value.Contains('"'))
+                return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+        }
+
         #region Resources
 
         /// <summary>
@@ -102,22 +115,18 @@ namespace FenveRia.ViewModels.XML
             XmlDocument Resources = new XmlDocument() { XmlResolver = null };
             Resources.Load(fenveRiaResources);
 
-            // The raw write below only happens when no node matches the key as an XPath against
+            // The element below is only added when no node matches the key as an XPath against
             // the loaded document.
             if (Resources.SelectSingleNode(key) == null)
             {
-                using (FileStream fs = File.Open(fenveRiaResources, FileMode.Open))
-                {
-                    XmlWriterSettings settings = new XmlWriterSettings() { Indent = true, Encoding = Encoding.UTF8 };
-                    using (XmlWriter writer = XmlWriter.Create(fs, settings))
-                    {
-                        writer.WriteElementString(key, val);
-                    }
-                }
+                XmlElement element = Resources.CreateElement(key);
+                element.InnerText = val;
+                Resources.DocumentElement.AppendChild(element);
+                Resources.Save(fenveRiaResources);
             }
             // The overwrite acts on the document loaded at the start of this call and saves it
             // with XmlDocument.Save.
-            if (overwrite)
+            else if (overwrite)
             {
                 Resources.SelectSingleNode(key).InnerText = val;
                 Resources.Save(fenveRiaResources);
@@ -136,15 +145,8 @@ namespace FenveRia.ViewModels.XML
             // that already exists is left alone.
             if (Resources.SelectSingleNode(ElementName) == null)
             {
-                using (FileStream fs = File.Open(fenveRiaResources, FileMode.Open))
-                {
-                    XmlWriterSettings settings = new XmlWriterSettings() { Indent = true, Encoding = Encoding.UTF8 };
-                    using (XmlWriter writer = XmlWriter.Create(fs, settings))
-                    {
-                        writer.WriteStartElement(ElementName);
-                        writer.WriteEndElement();
-                    }
-                }
+                Resources.DocumentElement.AppendChild(Resources.CreateElement(ElementName));
+                Resources.Save(fenveRiaResources);
             }
         }
 
@@ -410,7 +412,7 @@ namespace FenveRia.ViewModels.XML
 
             foreach (XmlNode adaptNode in adapterNodes)
             {
-                if (adaptNode["Address"].InnerText.Contains(Address) && adaptNode["SiteID"].InnerText.Contains(SiteID.ToString()))
+                if (adaptNode["Address"].InnerText == Address && adaptNode["SiteID"].InnerText == SiteID.ToString())
                 {
                     return adaptNode;
                 }
@@ -429,7 +431,7 @@ namespace FenveRia.ViewModels.XML
 
             foreach (XmlNode nd in nodesToCheck)
             {
-                // Unlike GetAdapterNode, both the SiteID and the address must match exactly here.
+                // As in GetAdapterNode, both the SiteID and the address must match exactly here.
                 if (nd["SiteID"].InnerText == SiteID.ToString() && nd["Address"].InnerText == Address)
                 {
                     XmlNode current = nd;
@@ -487,7 +489,7 @@ namespace FenveRia.ViewModels.XML
         /// <returns></returns>
         public static Adapter GetAdapter(HydroLink.IfaceType TypeOfAdapter, string Address, Guid SiteID)
         {
-            // Matching follows GetAdapterNode, so Address and SiteID are substring matches.
+            // Matching follows GetAdapterNode, so Address and SiteID must match exactly.
             XmlNode node = GetAdapterNode(TypeOfAdapter, Address, SiteID);       //find the correct node in the document
 
             if (node != null)
@@ -540,13 +542,12 @@ namespace FenveRia.ViewModels.XML
             XmlNode oldAdapterNode = GetAdapterNode(TypeOfAdapter, Address, SiteID, resourceXml);
             XmlNode NewAdapterNode = GetAdapterNode(TypeOfAdapter, Address, SiteID, resourceXml);
 
-            // When no node matches, the adapter is added using only Address, SiteID, type and
-            // IsExternalAdapter. NewSettings is not used in that branch, so baud rate, DHCP and
-            // gateway take AddAdapter's defaults.
+            // When no node matches, the adapter is added under Address, SiteID and type, with
+            // IsExternalAdapter and the baud rate, DHCP and gateway from NewSettings.
             if (NewAdapterNode == null || oldAdapterNode == null)
             {
                 //it doesnt exist so add it
-                AddAdapter(SiteID, Address, TypeOfAdapter, IsExternalAdapter);
+                AddAdapter(SiteID, Address, TypeOfAdapter, IsExternalAdapter, (BaudRate)NewSettings.BaudRate, NewSettings.DHCP, NewSettings.Gateway);
             }
             else
             {
@@ -574,7 +575,7 @@ namespace FenveRia.ViewModels.XML
         /// <returns></returns>
         public static LantronixEthernetDevice GetEthernetAdapter(string Address, Guid SiteID)
         {
-            // Matching is substring based, following GetAdapterNode.
+            // Matching is exact, following GetAdapterNode.
             XmlNode node = FenveRiaResourcesXML.GetAdapterNode(HydroLink.IfaceType.Ethernet, Address, SiteID);
 
             if (node != null)
@@ -620,7 +621,7 @@ namespace FenveRia.ViewModels.XML
             }
 
             //check if a bookmark with the same name exists and cancel the request. 
-            if (resourceXml.SelectSingleNode("/FenveRiaResources/Bookmarks/Bookmark[@Name='" + ModelToAdd.DisplayName + "']") != null)
+            if (resourceXml.SelectSingleNode("/FenveRiaResources/Bookmarks/Bookmark[@Name=" + XPathLiteral(ModelToAdd.DisplayName) + "]") != null)
             {
                 // Bookmark names are unique. A second bookmark with the same DisplayName is
                 // rejected and nothing more is written.
@@ -753,7 +754,7 @@ namespace FenveRia.ViewModels.XML
 
             // The match is on the Name attribute against the tree item's DisplayName. Only the
             // first match is removed.
-            bookmarkNode = resourceXml.SelectSingleNode("/FenveRiaResources/Bookmarks/Bookmark[@Name='" + bookmark.DisplayName + "']");
+            bookmarkNode = resourceXml.SelectSingleNode("/FenveRiaResources/Bookmarks/Bookmark[@Name=" + XPathLiteral(bookmark.DisplayName) + "]");
             if (bookmarkNode == null)
             {
                 // Returns false without saving when no bookmark has that name.
@@ -928,7 +929,7 @@ namespace FenveRia.ViewModels.XML
             }
 
             //check if sensor management display with the same name exists and cancel the request. 
-            if (resourceXml.SelectSingleNode("/FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + Name + "']") != null)
+            if (resourceXml.SelectSingleNode("/FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(Name) + "]") != null)
             {
                 return false;
             }
@@ -952,7 +953,7 @@ namespace FenveRia.ViewModels.XML
         public static bool RemoveSensorManagementDisplay(string Name)
         {
             // Removes the first display with that name together with all of its sensor entries.
-            return RemoveElement("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + Name + "']");
+            return RemoveElement("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(Name) + "]");
         }
 
         /// <summary>
@@ -966,7 +967,7 @@ namespace FenveRia.ViewModels.XML
             resourceXml.Load(fenveRiaResources);
 
             // Only the first display with OldName is found.
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + OldName + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(OldName) + "]");
             if (node != null)
             {
                 // NewName is written without checking whether another display already uses it.
@@ -986,7 +987,7 @@ namespace FenveRia.ViewModels.XML
         {
             XmlDocument resourceXml = new XmlDocument() { XmlResolver = null };
             resourceXml.Load(fenveRiaResources);
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + Name + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(Name) + "]");
             // A missing display yields an empty overview rather than null.
             if (node == null)
                 return new SensorManagementOverview();
@@ -1020,7 +1021,7 @@ namespace FenveRia.ViewModels.XML
             resourceXml.Load(fenveRiaResources);
 
             //find the parent node of the res management display to save this new sensor node to.
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + SensorManagementDisplayName + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(SensorManagementDisplayName) + "]");
             // Returns false, and writes nothing, when the named display does not exist.
             if (node != null)
             {
@@ -1118,7 +1119,7 @@ namespace FenveRia.ViewModels.XML
             resourceXml.Load(fenveRiaResources);
 
             //find the node we are trying to update
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + SensorManagementDisplayName + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(SensorManagementDisplayName) + "]");
             // Returns false without saving when no display has that name.
             if (node == null)
                 return false;
@@ -1144,7 +1145,7 @@ namespace FenveRia.ViewModels.XML
                 resourceXml.Load(fenveRiaResources);
 
                 //find the parent node of the sensor management display to clear.
-                XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + SensorManagementDisplayName + "']");
+                XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(SensorManagementDisplayName) + "]");
 
                 // Removes every child, including any text or comment nodes, while the display
                 // element and its attributes stay.
@@ -1169,7 +1170,7 @@ namespace FenveRia.ViewModels.XML
                 List<SensorManagementDisplayXML> displays = new List<SensorManagementDisplayXML>();
                 XmlDocument document = new XmlDocument() { XmlResolver = null };
                 document.Load(fenveRiaResources);
-                XmlNode node = document.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + SensorManagementDisplayName + "']");
+                XmlNode node = document.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(SensorManagementDisplayName) + "]");
 
                 // If one child is missing an element or holds text that will not parse, the whole
                 // call falls to the catch and returns an empty list, not a partial one.
@@ -1223,7 +1224,7 @@ namespace FenveRia.ViewModels.XML
                 SensorManagementDisplayXML display = new SensorManagementDisplayXML();
                 XmlDocument document = new XmlDocument() { XmlResolver = null };
                 document.Load(fenveRiaResources);
-                XmlNode node = document.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName='" + SensorManagementDisplayName + "']");
+                XmlNode node = document.SelectSingleNode("FenveRiaResources/SensorManagementDisplays/SensorManagementDisplay[@DisplayName=" + XPathLiteral(SensorManagementDisplayName) + "]");
 
                 foreach (XmlNode n in node.ChildNodes)
                 {
@@ -1309,7 +1310,7 @@ namespace FenveRia.ViewModels.XML
             }
 
             //check if a live display with the same name exists and cancel the request. 
-            if (resourceXml.SelectSingleNode("/FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + Name + "']") != null)
+            if (resourceXml.SelectSingleNode("/FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(Name) + "]") != null)
             {
                 return false;
             }
@@ -1329,7 +1330,7 @@ namespace FenveRia.ViewModels.XML
         public static bool RemoveLiveDisplay(string Name)
         {
             // Removes the first live display with that name and every parameter display inside it.
-            return RemoveElement("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + Name + "']");
+            return RemoveElement("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(Name) + "]");
         }
 
         /// <summary>
@@ -1342,7 +1343,7 @@ namespace FenveRia.ViewModels.XML
             XmlDocument resourceXml = new XmlDocument() { XmlResolver = null };
             resourceXml.Load(fenveRiaResources);
 
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + OldName + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(OldName) + "]");
             if (node != null)
             {
                 // NewName is written without checking whether another live display already uses
@@ -1365,7 +1366,7 @@ namespace FenveRia.ViewModels.XML
             resourceXml.Load(fenveRiaResources);
 
             //find the parent node of the live display to save this new sensor node to.
-            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + LiveDisplayName + "']");
+            XmlNode node = resourceXml.SelectSingleNode("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(LiveDisplayName) + "]");
             // Returns false, writing nothing, when the live display does not exist.
             if (node != null)
             {
@@ -1418,7 +1419,7 @@ namespace FenveRia.ViewModels.XML
         {
             // Both the display name and the WorkspaceID must match. Only the first matching
             // parameter display is removed.
-            return RemoveElement("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + LiveDisplayName + "']/ParameterDisplay[@WorkspaceID='" + WorkspaceID.ToString() + "']");
+            return RemoveElement("FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(LiveDisplayName) + "]/ParameterDisplay[@WorkspaceID='" + WorkspaceID.ToString() + "']");
         }
 
         /// <summary>
@@ -1469,7 +1470,7 @@ namespace FenveRia.ViewModels.XML
             Resources.Load(fenveRiaResources);
             // No try block here. If the display does not exist, node is null and the loop throws
             // to the caller. Unparsable entries throw as well.
-            XmlNode node = Resources.SelectSingleNode("/FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName='" + Name + "']");
+            XmlNode node = Resources.SelectSingleNode("/FenveRiaResources/LiveDisplays/LiveDisplay[@DisplayName=" + XPathLiteral(Name) + "]");
             
             foreach( XmlNode paramdisplay in node.ChildNodes )
             {
