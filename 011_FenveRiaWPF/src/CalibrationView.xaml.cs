@@ -114,7 +114,7 @@ namespace FenveRia.WPF {
                 }
                 DataGridRow tmpDgRow = tmpObj as DataGridRow;
                 tmpDgRow.IsSelected = true;
-                CalibrationPointsGrid.SelectedItem = tmpDgRow;
+                CalibrationPointsGrid.SelectedItem = tmpDgRow.Item;
             }
         }
         #endregion
