@@ -64,7 +64,23 @@ namespace HydroLinkProtocol
             }
             catch
             {
+                try
+                {
+                    PrioritySerialDevice.ClearRtsControlToggle();
+                }
+                catch (Exception)
+                {
+                }
 
+                try
+                {
+                    PrioritySerialDevice.DtrEnable = true;
+                }
+                catch (Exception)
+                {
+                }
+
+                throw;
             }
 
         }
