@@ -8,7 +8,7 @@ namespace Dalvevio.DatabaseOperations_SqlCe4_0
         /// <summary>
         /// Pushes inserted, changed and deleted rows of one table in the data set back to the
         /// database file inside a single transaction. If any row fails, the whole batch is rolled
-        /// back and the exception is not passed on, so the caller gets no error back.
+        /// back and the exception is passed on to the caller.
         /// </summary>
         public static void UpdateDatabase(string DatabasePath, DataSet DataSetToUpdate, string TableName, string Password)
         {
@@ -66,6 +66,7 @@ namespace Dalvevio.DatabaseOperations_SqlCe4_0
                                 // accepted, though, so the in-memory table can differ from the
                                 // file after a failure.
                                 transaction.Rollback();
+                                throw;
                             }
                         }
                     }
