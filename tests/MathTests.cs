@@ -101,6 +101,9 @@ namespace FenveRia.Tests
             foreach (Point p in brix.GetBestFitPoints(data))
                 Assert.Equal(Brix(100, 0.15, 0.17, -2, p.X), p.Y, 0.01);
             Assert.Equal(brix.GetBestFitPoints(data)[3].Y, curve[30].Y, 9);
+            // The reported error is that of the stored coefficients.
+            double summed = brix.GetBestFitPoints(data).Zip(data, (fit, p) => (fit.Y - p.Y) * (fit.Y - p.Y)).Sum();
+            Assert.Equal(brix.BestFitError, System.Math.Sqrt(summed) / data.Count, 12);
 
             // Fewer than three points leave the coefficients as they were.
             BRIXRegressionCalculator unchanged = new BRIXRegressionCalculator();

@@ -186,12 +186,11 @@ namespace Dalvevio.Math
                                                 coeffs[index] = bestCoeffs[index];
                                         }
                                 }
-                                // The last searched coefficients are stored, not bestCoeffOut, so
-                                // the result can differ from the set that gave bestSummedError.
-                                CoeffA = coeffs[0];
-                                CoeffB = coeffs[1];
-                                CoeffC = coeffs[2];
-                                CoeffD = coeffs[3];
+                                // The coefficients that gave bestSummedError are stored.
+                                CoeffA = bestCoeffOut[0];
+                                CoeffB = bestCoeffOut[1];
+                                CoeffC = bestCoeffOut[2];
+                                CoeffD = bestCoeffOut[3];
                                 // Here the error is the root of the summed squared error divided
                                 // by the point count, not R squared as in GetBestFitTotalError.
                                 BestFitError = System.Math.Sqrt(bestSummedError) / Convert.ToDouble(dataPointsToFit.Count());
