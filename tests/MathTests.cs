@@ -80,6 +80,10 @@ namespace FenveRia.Tests
             AssertLine(FitLine(CalibrationRuleSet.Sand_0_4, 10, 5, 20, 10), 0.75, -3.75, CalibrationRuleError.INTERCEPT_OUT_OF_BOUNDS);
             // Enough spread and sound coefficients: the least squares line stays.
             AssertLine(FitLine(CalibrationRuleSet.Sand_0_4, 10, 0.5, 20, 3, 30, 5.5, 40, 8), 0.25, -2, CalibrationRuleError.NONE);
+            // A later fit on the same calculator reports its own result, not the earlier failure.
+            LinearRegressionCalculator reused = FitLine(CalibrationRuleSet.Stone_8_16, 0, 0, 10, 30);
+            reused.CalculateBestFitCoefficients(Points(2, 1, 6, 3));
+            AssertLine(reused, 0.5, 0, CalibrationRuleError.NONE);
         }
 
         private static double Brix(double a, double b, double c, double d, double x)

@@ -164,6 +164,8 @@ namespace Dalvevio.Math
                 /// <returns></returns>
                 public override List<Point> CalculateBestFitCoefficients(List<Point> dataPointsToFit, CalibrationRuleSet RuleSet = CalibrationRuleSet.NoRules)
                 {
+                        CalibrationRuleFailure = CalibrationRuleError.NONE;
+
                         // Least squares line: slope = (n*Sxy - Sx*Sy) / (n*Sxx - Sx^2), offset =
                         // (Sy*Sxx - Sx*Sxy) / same divisor.
                         try
