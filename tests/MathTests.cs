@@ -45,6 +45,7 @@ namespace FenveRia.Tests
             List<Point> curve = parabola.CalculateBestFitCoefficients(Points(1, 3.5, 2, 7, 3, 11.5, 4, 17, 5, 23.5));
             Assert.Equal(101, curve.Count);
             AssertValues(new[] { 0.5, 2, 1, 1, 71 }, parabola.CoeffA, parabola.CoeffB, parabola.CoeffC, parabola.BestFitError, curve[10].Y);
+            Assert.Equal(new[] { 3.5, 11.5 }, parabola.GetBestFitPoints(Points(1, 0, 3, 0)).Select(p => System.Math.Round(p.Y, 9)));
 
             parabola.CalculateBestFitCoefficients(scattered);
             AssertValues(new[] { 0.25, 0.15, 1.15, 1 - 0.45 / 4.75 }, parabola.CoeffA, parabola.CoeffB, parabola.CoeffC, parabola.BestFitError);

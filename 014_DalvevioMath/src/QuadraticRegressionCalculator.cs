@@ -117,11 +117,11 @@ namespace Dalvevio.Math
                 {
                         List<Point> bestFitPoints = new List<Point>();
 
-                        // The output uses the list index as x, not points[i].X, so the values
-                        // match the input only when the x values are 0, 1, 2 in order.
+                        // The output uses each input point's x value.
                         for (int i = 0; i < points.Count; i++)
                         {
-                                bestFitPoints.Add(new Point(i, this.CoeffC + ((this.CoeffB) * i) + (this.CoeffA * System.Math.Pow(i, 2))));
+                                double px = points[i].X;
+                                bestFitPoints.Add(new Point(px, this.CoeffC + ((this.CoeffB) * px) + (this.CoeffA * System.Math.Pow(px, 2))));
                         }
 
                         return bestFitPoints;
