@@ -138,7 +138,7 @@ namespace SensorClass //1.3.3.0
         {
             if (AddToQueue)
             {
-                if ((Number >= 0) && (Number < 6))
+                if ((Number >= 0) && (Number < 8))
                 {
                     SensorUpdate NewUpdate = new SensorUpdate();
                     NewUpdate.MessageTyperequired = HydroLink.MessageType.Write;
