@@ -614,7 +614,7 @@ namespace SensorClass
         public HS_STATUS WriteDSPType(int Number, bool AddToQueue)
         {
             // This gate runs before the AddToQueue split, so it applies to both paths.
-            // Configurations outside the list that are not mode restricted return HS_SUCCESS
+            // Configurations outside the list that are not mode restricted return HS_FAIL
             // without writing or queuing anything.
             if (!(customconfigs == SensorConfig.HPORBPOST214 ||
                  customconfigs == SensorConfig.HPORB2 ||
@@ -622,10 +622,11 @@ namespace SensorClass
                  customconfigs == SensorConfig.HL01 ||
                  customconfigs == SensorConfig.HM07 ||
                  customconfigs == SensorConfig.HP03 ||
+                 customconfigs == SensorConfig.HPSE2 ||
                  IsMultiMode) &&
                 !IsModeRestricted)
             {
-                return HS_STATUS.HS_SUCCESS;
+                return HS_STATUS.HS_FAIL;
             }
 
             if (!AddToQueue)
