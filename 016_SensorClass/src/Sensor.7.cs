@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using HydroLinkProtocol;
@@ -108,11 +109,11 @@ namespace SensorClass
             else
             {
                 // The queued task pairs parameter number 108 with SendParameter
-                // SLOWTRENDRAWMOISTURE, the same enum value that the 107 task uses.
+                // SLOWTRENDSMOOTHUNSCALED.
                 SensorUpdate NewTask;
                 NewTask.MessageTyperequired = HydroLink.MessageType.READ;
                 NewTask.ReturnValue = "";
-                NewTask.SendParameter = Parameter.SLOWTRENDRAWMOISTURE;
+                NewTask.SendParameter = Parameter.SLOWTRENDSMOOTHUNSCALED;
                 NewTask.ParamNumber = 108;
                 taskqueue.Add(NewTask);
 
@@ -449,9 +450,10 @@ namespace SensorClass
 
                 int temp;
 
-                // If TryParse fails, temp is 0. A reply that is not a number is therefore handled
-                // like status 0: calibration data is re-read and HS_SUCCESS is raised.
-                int.TryParse(calibratestatus,out temp);
+                // If TryParse fails, temp is set to -1. A reply that is not a number is therefore
+                // handled like an unknown status and reports HS_BUSY without reading anything.
+                if (!int.TryParse(calibratestatus,out temp))
+                    temp = -1;
                 // Status 0 or 1 re-reads the air/water calibration and reports success. Status 2
                 // re-reads it and reports failure. Any other number reports HS_BUSY without
                 // reading anything.
@@ -512,10 +514,9 @@ namespace SensorClass
             {
                 string temp = ActionToSensor(5);
 
-                // Each of the three calls to ActionToSensor(5) sends command 5 to the sensor
-                // again. The value captured in temp is never compared. Either a "0" or a "!" reply
-                // counts as success.
-                if ((String.Compare(ActionToSensor(5), "0") == 0) || (String.Compare(ActionToSensor(5), "!") == 0))
+                // Command 5 is sent once and the reply captured in temp decides the result.
+                // Either a "0" or a "!" reply counts as success.
+                if ((String.Compare(temp, "0") == 0) || (String.Compare(temp, "!") == 0))
                 {
                     return HS_STATUS.HS_SUCCESS;
                 }
@@ -849,8 +850,8 @@ namespace SensorClass
                                 }
                         }
 
-                        outputlowmoisture = Convert.ToDouble(OKconfigs[3]);
-                        outputhighmoisture = Convert.ToDouble(OKconfigs[4]);
+                        outputlowmoisture = Convert.ToDouble(OKconfigs[3], CultureInfo.InvariantCulture);
+                        outputhighmoisture = Convert.ToDouble(OKconfigs[4], CultureInfo.InvariantCulture);
                         inputuse = Convert.ToInt32(OKconfigs[5]);
                         io2use = Convert.ToInt32(OKconfigs[6]);
                     }
@@ -911,15 +912,15 @@ namespace SensorClass
                         slewneg = Convert.ToInt32(OKconfigs[3]);
                         dsptype = Convert.ToInt32(OKconfigs[4]);
                         autotracktime = Convert.ToInt32(OKconfigs[5]);
-                        autotrackdeviation = Convert.ToDouble(OKconfigs[6]);
-                        averageincludelow = Convert.ToDouble(OKconfigs[7]);
-                        averageincludehigh = Convert.ToDouble(OKconfigs[8]);
-                        unscaledincludelow = Convert.ToDouble(OKconfigs[9]);
-                        unscaledincludehigh = Convert.ToDouble(OKconfigs[10]);
+                        autotrackdeviation = Convert.ToDouble(OKconfigs[6], CultureInfo.InvariantCulture);
+                        averageincludelow = Convert.ToDouble(OKconfigs[7], CultureInfo.InvariantCulture);
+                        averageincludehigh = Convert.ToDouble(OKconfigs[8], CultureInfo.InvariantCulture);
+                        unscaledincludelow = Convert.ToDouble(OKconfigs[9], CultureInfo.InvariantCulture);
+                        unscaledincludehigh = Convert.ToDouble(OKconfigs[10], CultureInfo.InvariantCulture);
                         configaveragingmode = Convert.ToInt32(OKconfigs[11]);
                         confighydrolabmeasurementtime = Convert.ToInt32(OKconfigs[12]);
-                        configMaterialTempHighAlarm = Convert.ToDouble(OKconfigs[14]);
-                        configMaterialTempLowAlarm = Convert.ToDouble(OKconfigs[15]);
+                        configMaterialTempHighAlarm = Convert.ToDouble(OKconfigs[14], CultureInfo.InvariantCulture);
+                        configMaterialTempLowAlarm = Convert.ToDouble(OKconfigs[15], CultureInfo.InvariantCulture);
                         unscaledtype = Convert.ToInt32(OKconfigs[16]);
                         unscaledtype2 = Convert.ToInt32(OKconfigs[17]);
                     }
@@ -974,19 +975,19 @@ namespace SensorClass
                         // Field order: [0]–[3] air and water frequency and amplitude calibration,
                         // [4]–[6] electronics, resonator and material temperature offsets, [7]–[9]
                         // frequency coefficients, [10]–[12] amplitude coefficients.
-                        frequencyaircal = Convert.ToDouble(OKconfigs[0]);
-                        frequencywatercal = Convert.ToDouble(OKconfigs[1]);
-                        amplitudeaircal = Convert.ToDouble(OKconfigs[2]);
-                        amplitudewatercal = Convert.ToDouble(OKconfigs[3]);
-                        electempoffset = Convert.ToDouble(OKconfigs[4]);
-                        restempoffset = Convert.ToDouble(OKconfigs[5]);
-                        materialtempoffset = Convert.ToDouble(OKconfigs[6]);
-                        elecfreqcoeff = Convert.ToDouble(OKconfigs[7]);
-                        resfreqcoeff = Convert.ToDouble(OKconfigs[8]);
-                        matfreqcoeff = Convert.ToDouble(OKconfigs[9]);
-                        elecampcoeff = Convert.ToDouble(OKconfigs[10]);
-                        resampcoeff = Convert.ToDouble(OKconfigs[11]);
-                        matampcoeff = Convert.ToDouble(OKconfigs[12]);
+                        frequencyaircal = Convert.ToDouble(OKconfigs[0], CultureInfo.InvariantCulture);
+                        frequencywatercal = Convert.ToDouble(OKconfigs[1], CultureInfo.InvariantCulture);
+                        amplitudeaircal = Convert.ToDouble(OKconfigs[2], CultureInfo.InvariantCulture);
+                        amplitudewatercal = Convert.ToDouble(OKconfigs[3], CultureInfo.InvariantCulture);
+                        electempoffset = Convert.ToDouble(OKconfigs[4], CultureInfo.InvariantCulture);
+                        restempoffset = Convert.ToDouble(OKconfigs[5], CultureInfo.InvariantCulture);
+                        materialtempoffset = Convert.ToDouble(OKconfigs[6], CultureInfo.InvariantCulture);
+                        elecfreqcoeff = Convert.ToDouble(OKconfigs[7], CultureInfo.InvariantCulture);
+                        resfreqcoeff = Convert.ToDouble(OKconfigs[8], CultureInfo.InvariantCulture);
+                        matfreqcoeff = Convert.ToDouble(OKconfigs[9], CultureInfo.InvariantCulture);
+                        elecampcoeff = Convert.ToDouble(OKconfigs[10], CultureInfo.InvariantCulture);
+                        resampcoeff = Convert.ToDouble(OKconfigs[11], CultureInfo.InvariantCulture);
+                        matampcoeff = Convert.ToDouble(OKconfigs[12], CultureInfo.InvariantCulture);
                     }
                     catch { 
 
@@ -1142,31 +1143,31 @@ namespace SensorClass
 
             if (alltemplives.Length >= 19)
             {
-                rawunscaledmodef = Current.RawUnscaledModeF = Convert.ToDouble(alltemplives[0]);
-                filteredunscaledmodef = Current.FilteredUnscaledModeF = Convert.ToDouble(alltemplives[1]);
-                averageunscaledmodef = Current.AverageUnscaledModeF = Convert.ToDouble(alltemplives[2]);
+                rawunscaledmodef = Current.RawUnscaledModeF = Convert.ToDouble(alltemplives[0], CultureInfo.InvariantCulture);
+                filteredunscaledmodef = Current.FilteredUnscaledModeF = Convert.ToDouble(alltemplives[1], CultureInfo.InvariantCulture);
+                averageunscaledmodef = Current.AverageUnscaledModeF = Convert.ToDouble(alltemplives[2], CultureInfo.InvariantCulture);
 
 
-                rawunscaledmodea = Current.RawUnscaledModeA = Convert.ToDouble(alltemplives[3]);
-                filteredunscaledmodea = Current.FilteredUnscaledModeA = Convert.ToDouble(alltemplives[4]);
-                averageunscaledmodea = Current.AverageUnscaledModeA = Convert.ToDouble(alltemplives[5]);
+                rawunscaledmodea = Current.RawUnscaledModeA = Convert.ToDouble(alltemplives[3], CultureInfo.InvariantCulture);
+                filteredunscaledmodea = Current.FilteredUnscaledModeA = Convert.ToDouble(alltemplives[4], CultureInfo.InvariantCulture);
+                averageunscaledmodea = Current.AverageUnscaledModeA = Convert.ToDouble(alltemplives[5], CultureInfo.InvariantCulture);
 
-                rawunscaledmodev = Current.RawUnscaledModeV = Convert.ToDouble(alltemplives[6]);
-                filteredunscaledmodev = Current.FilteredUnscaledModeV = Convert.ToDouble(alltemplives[7]);
-                averageunscaledmodev = Current.AverageUnscaledModeV = Convert.ToDouble(alltemplives[8]);
+                rawunscaledmodev = Current.RawUnscaledModeV = Convert.ToDouble(alltemplives[6], CultureInfo.InvariantCulture);
+                filteredunscaledmodev = Current.FilteredUnscaledModeV = Convert.ToDouble(alltemplives[7], CultureInfo.InvariantCulture);
+                averageunscaledmodev = Current.AverageUnscaledModeV = Convert.ToDouble(alltemplives[8], CultureInfo.InvariantCulture);
 
-                rawunscaledmodee = Current.RawUnscaledModeE = Convert.ToDouble(alltemplives[9]);
-                filteredunscaledmodee = Current.FilteredUnscaledModeE = Convert.ToDouble(alltemplives[10]);
-                averageunscaledmodee = Current.AverageUnscaledModeE = Convert.ToDouble(alltemplives[11]);
+                rawunscaledmodee = Current.RawUnscaledModeE = Convert.ToDouble(alltemplives[9], CultureInfo.InvariantCulture);
+                filteredunscaledmodee = Current.FilteredUnscaledModeE = Convert.ToDouble(alltemplives[10], CultureInfo.InvariantCulture);
+                averageunscaledmodee = Current.AverageUnscaledModeE = Convert.ToDouble(alltemplives[11], CultureInfo.InvariantCulture);
 
-                rawunscaledmodei = Current.RawUnscaledModeI = Convert.ToDouble(alltemplives[12]);
-                filteredunscaledmodei = Current.FilteredUnscaledModeI = Convert.ToDouble(alltemplives[13]);
-                averageunscaledmodei = Current.AverageUnscaledModeI = Convert.ToDouble(alltemplives[14]);
+                rawunscaledmodei = Current.RawUnscaledModeI = Convert.ToDouble(alltemplives[12], CultureInfo.InvariantCulture);
+                filteredunscaledmodei = Current.FilteredUnscaledModeI = Convert.ToDouble(alltemplives[13], CultureInfo.InvariantCulture);
+                averageunscaledmodei = Current.AverageUnscaledModeI = Convert.ToDouble(alltemplives[14], CultureInfo.InvariantCulture);
 
 
-                electemp = Current.ElectronicsTemperature = Convert.ToDouble(alltemplives[15]);
-                restemp = Current.ResonatorTemperature = Convert.ToDouble(alltemplives[16]);
-                mattemp = Current.MaterialTemperature = Convert.ToDouble(alltemplives[17]);
+                electemp = Current.ElectronicsTemperature = Convert.ToDouble(alltemplives[15], CultureInfo.InvariantCulture);
+                restemp = Current.ResonatorTemperature = Convert.ToDouble(alltemplives[16], CultureInfo.InvariantCulture);
+                mattemp = Current.MaterialTemperature = Convert.ToDouble(alltemplives[17], CultureInfo.InvariantCulture);
 
                 // Any nonzero integer counts as averaging. For example, "2" gives averagingstatus
                 // 2 and AveragingStatus true.
