@@ -94,6 +94,17 @@ namespace FenveRia.Tests
             Assert.Equal(0.4, m.AverageMoistureModeI - m.AverageMoistureModeE, 2);
             Assert.Equal(21.5, m.MaterialTemperature);
             Assert.Equal(m.RawMoistureModeF, s.RawMoistureModeF);
+            // The sensor sends a decimal point, also where the culture writes a comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(21.5, s.ReadAllMoistureData().MaterialTemperature);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             // Mode names are the letters the sensor sends.
             Assert.Equal("F A V E I", string.Join(" ", new[] { Sensor.Mode.Standard, Sensor.Mode.ModeA, Sensor.Mode.ModeV, Sensor.Mode.ModeE, Sensor.Mode.ModeI }));

@@ -41,34 +41,34 @@ namespace SensorClass
 
                 // Each value is stored both in the returned object and in the matching instance
                 // field, so the fields keep the last reading.
-                moisturedata.RawMoistureModeF = rawmoisturemodef = Convert.ToDouble(responsedata[0x0]);
-                moisturedata.FilteredMoistureModeF = filteredmoisturemodef = Convert.ToDouble(responsedata[0x1]);
-                moisturedata.AverageMoistureModeF = averagemoisturemodef = Convert.ToDouble(responsedata[0x2]);
+                moisturedata.RawMoistureModeF = rawmoisturemodef = Convert.ToDouble(responsedata[0x0], CultureInfo.InvariantCulture);
+                moisturedata.FilteredMoistureModeF = filteredmoisturemodef = Convert.ToDouble(responsedata[0x1], CultureInfo.InvariantCulture);
+                moisturedata.AverageMoistureModeF = averagemoisturemodef = Convert.ToDouble(responsedata[0x2], CultureInfo.InvariantCulture);
 
 
-                moisturedata.RawMoistureModeA = rawmoisturemodea = Convert.ToDouble(responsedata[0x3]);
-                moisturedata.FilteredMoistureModeA = filteredmoisturemodea = Convert.ToDouble(responsedata[0x4]);
-                moisturedata.AverageMoistureModeA = averagemoisturemodea = Convert.ToDouble(responsedata[0x5]);
+                moisturedata.RawMoistureModeA = rawmoisturemodea = Convert.ToDouble(responsedata[0x3], CultureInfo.InvariantCulture);
+                moisturedata.FilteredMoistureModeA = filteredmoisturemodea = Convert.ToDouble(responsedata[0x4], CultureInfo.InvariantCulture);
+                moisturedata.AverageMoistureModeA = averagemoisturemodea = Convert.ToDouble(responsedata[0x5], CultureInfo.InvariantCulture);
 
 
-                moisturedata.RawMoistureModeV = rawmoisturemodev = Convert.ToDouble(responsedata[0x6]);
-                moisturedata.FilteredMoistureModeV = filteredmoisturemodev = Convert.ToDouble(responsedata[0x7]);
-                moisturedata.AverageMoistureModeV = averagemoisturemodev = Convert.ToDouble(responsedata[0x8]);
+                moisturedata.RawMoistureModeV = rawmoisturemodev = Convert.ToDouble(responsedata[0x6], CultureInfo.InvariantCulture);
+                moisturedata.FilteredMoistureModeV = filteredmoisturemodev = Convert.ToDouble(responsedata[0x7], CultureInfo.InvariantCulture);
+                moisturedata.AverageMoistureModeV = averagemoisturemodev = Convert.ToDouble(responsedata[0x8], CultureInfo.InvariantCulture);
 
 
-                moisturedata.RawMoistureModeE = rawmoisturemodee = Convert.ToDouble(responsedata[0x9]);
-                moisturedata.FilteredMoistureModeE = filteredmoisturemodee = Convert.ToDouble(responsedata[0xA]);
-                moisturedata.AverageMoistureModeE = averagemoisturemodee = Convert.ToDouble(responsedata[0xB]);
+                moisturedata.RawMoistureModeE = rawmoisturemodee = Convert.ToDouble(responsedata[0x9], CultureInfo.InvariantCulture);
+                moisturedata.FilteredMoistureModeE = filteredmoisturemodee = Convert.ToDouble(responsedata[0xA], CultureInfo.InvariantCulture);
+                moisturedata.AverageMoistureModeE = averagemoisturemodee = Convert.ToDouble(responsedata[0xB], CultureInfo.InvariantCulture);
 
 
-                moisturedata.RawMoistureModeI = rawmoisturemodei = Convert.ToDouble(responsedata[0xC]);
-                moisturedata.FilteredMoistureModeI = filteredmoisturemodei = Convert.ToDouble(responsedata[0xD]);
-                moisturedata.AverageMoistureModeI = averagemoisturemodei = Convert.ToDouble(responsedata[0xE]);
+                moisturedata.RawMoistureModeI = rawmoisturemodei = Convert.ToDouble(responsedata[0xC], CultureInfo.InvariantCulture);
+                moisturedata.FilteredMoistureModeI = filteredmoisturemodei = Convert.ToDouble(responsedata[0xD], CultureInfo.InvariantCulture);
+                moisturedata.AverageMoistureModeI = averagemoisturemodei = Convert.ToDouble(responsedata[0xE], CultureInfo.InvariantCulture);
 
 
-                moisturedata.ElectronicsTemperature = electemp = Convert.ToDouble(responsedata[0xF]);
-                moisturedata.ResonatorTemperature = restemp = Convert.ToDouble(responsedata[0x10]);
-                moisturedata.MaterialTemperature = mattemp = Convert.ToDouble(responsedata[0x11]);
+                moisturedata.ElectronicsTemperature = electemp = Convert.ToDouble(responsedata[0xF], CultureInfo.InvariantCulture);
+                moisturedata.ResonatorTemperature = restemp = Convert.ToDouble(responsedata[0x10], CultureInfo.InvariantCulture);
+                moisturedata.MaterialTemperature = mattemp = Convert.ToDouble(responsedata[0x11], CultureInfo.InvariantCulture);
 
 
                 // The status field is parsed as an integer; any non-zero value reads as true.
@@ -116,21 +116,21 @@ namespace SensorClass
             // 13 are read.
             if (responsedata.Length >= 0x13)
             {
-                autotrackdata.AutoTrackValueModeF = autotrackvaluemodef = Convert.ToDouble(responsedata[0x0]);
-                autotrackdata.AutoTrackValueModeA = autotrackvaluemodea = Convert.ToDouble(responsedata[0x2]);
-                autotrackdata.AutoTrackValueModeV = autotrackvaluemodev = Convert.ToDouble(responsedata[0x4]);
-                autotrackdata.AutoTrackValueModeE = autotrackvaluemodee = Convert.ToDouble(responsedata[0x6]);
-                autotrackdata.AutoTrackValueModeI = autotrackvaluemodei = Convert.ToDouble(responsedata[0x8]);
+                autotrackdata.AutoTrackValueModeF = autotrackvaluemodef = Convert.ToDouble(responsedata[0x0], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackValueModeA = autotrackvaluemodea = Convert.ToDouble(responsedata[0x2], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackValueModeV = autotrackvaluemodev = Convert.ToDouble(responsedata[0x4], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackValueModeE = autotrackvaluemodee = Convert.ToDouble(responsedata[0x6], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackValueModeI = autotrackvaluemodei = Convert.ToDouble(responsedata[0x8], CultureInfo.InvariantCulture);
 
-                autotrackdata.AutoTrackDeviationModeF = autotrackdeviationmodef = Convert.ToDouble(responsedata[0x1]);
-                autotrackdata.AutoTrackDeviationModeA = autotrackdeviationmodea = Convert.ToDouble(responsedata[0x3]);
-                autotrackdata.AutoTrackDeviationModeV = autotrackdeviationmodev = Convert.ToDouble(responsedata[0x5]);
-                autotrackdata.AutoTrackDeviationModeE = autotrackdeviationmodee = Convert.ToDouble(responsedata[0x7]);
-                autotrackdata.AutoTrackDeviationModeI = autotrackdeviationmodei = Convert.ToDouble(responsedata[0x9]);
+                autotrackdata.AutoTrackDeviationModeF = autotrackdeviationmodef = Convert.ToDouble(responsedata[0x1], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackDeviationModeA = autotrackdeviationmodea = Convert.ToDouble(responsedata[0x3], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackDeviationModeV = autotrackdeviationmodev = Convert.ToDouble(responsedata[0x5], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackDeviationModeE = autotrackdeviationmodee = Convert.ToDouble(responsedata[0x7], CultureInfo.InvariantCulture);
+                autotrackdata.AutoTrackDeviationModeI = autotrackdeviationmodei = Convert.ToDouble(responsedata[0x9], CultureInfo.InvariantCulture);
 
-                autotrackdata.ElectronicsTemperature = electemp = Convert.ToDouble(responsedata[0xA]);
-                autotrackdata.ResonatorTemperature = restemp = Convert.ToDouble(responsedata[0xB]);
-                autotrackdata.MaterialTemperature = mattemp = Convert.ToDouble(responsedata[0xC]);
+                autotrackdata.ElectronicsTemperature = electemp = Convert.ToDouble(responsedata[0xA], CultureInfo.InvariantCulture);
+                autotrackdata.ResonatorTemperature = restemp = Convert.ToDouble(responsedata[0xB], CultureInfo.InvariantCulture);
+                autotrackdata.MaterialTemperature = mattemp = Convert.ToDouble(responsedata[0xC], CultureInfo.InvariantCulture);
 
                 autotrackdata.AutoTrackStatus = Convert.ToBoolean(autotrackstatus = Convert.ToInt32(responsedata[0xD]));
             }
@@ -199,12 +199,12 @@ namespace SensorClass
                 int i = 0;
                 // Always sends 0x200 (512) pages of 128 bytes each, which is 65536 bytes. The two
                 // spare bytes per 65538-byte image are the ones skipped after the '@' or between
-                // images. Read's return value is not checked, so a short file sends whatever is
-                // left in the buffer from the previous page.
+                // images. A page that cannot be read in full ends the upgrade as failed.
                 while (pageno < 0x200)
                 {
                     datafrombytefromfile = "";
-                    hexfile.Read(bytefromfile, 0, 128);
+                    if (hexfile.Read(bytefromfile, 0, 128) < 128)
+                        throw new System.SystemException("Upgrade Failed.  Firmware file is incomplete");
                     int j = 0;
                     // Each byte becomes one char in the range 0 to 255. This keeps a one-to-one
                     // byte-to-character mapping for the page string that PrivateWriteFlash
