@@ -198,11 +198,13 @@ namespace FenveRia.Tests
                 Sensor s = sim.Sensor(2);
                 s.WriteCalibrationCoefficientA(1.25);
                 s.WriteOutputHighMoisture(18.5);
+                s.WriteUnscaledType(2);
                 s.BackupSensor(new FileInfo(file), new CultureInfo("en-GB"), "test");
                 Assert.Contains("Sensor Configuration", File.ReadAllLines(file, System.Text.Encoding.Unicode));
 
                 s.WriteCalibrationCoefficientA(9);
                 s.WriteOutputHighMoisture(30);
+                s.WriteUnscaledType(0);
                 var progress = new List<int>();
                 bool? complete = null;
                 s.RestoreSensorProgress += p => progress.Add(p);
@@ -214,6 +216,7 @@ namespace FenveRia.Tests
                 Sensor r = sim.Sensor(2);
                 Assert.Equal(1.25, r.ReadCalibrationCoefficientA());
                 Assert.Equal(18.5, r.ReadOutputHighMoisture());
+                Assert.Equal(2, r.ReadUnscaledType());
             }
             finally
             {

@@ -621,8 +621,8 @@ namespace SensorClass
                 // Restore Diagnostics
                 if (RestoreSensorProgress != null) RestoreSensorProgress(90);
                 WriteElectronicsFrequencyCoefficient(Convert.ToDouble(sensorConfiguration[resxManager.GetString("ElectronicText", cultureInfoSensorFile) + " " + resxManager.GetString("CoeffsText", cultureInfoSensorFile)]));
-                WriteUnscaledType(GetMeasurementMode(resxManager.GetString("MeasurementModeText", cultureInfoSensorFile), cultureInfoSensorFile));
-                WriteUnscaledType(GetMeasurementMode(resxManager.GetString("MeasurementModeText", cultureInfoSensorFile) + " 2", cultureInfoSensorFile));
+                WriteUnscaledType(GetMeasurementMode(sensorConfiguration[resxManager.GetString("MeasurementModeText", cultureInfoSensorFile)], cultureInfoSensorFile));
+                WriteUnscaledType2(GetMeasurementMode(sensorConfiguration[resxManager.GetString("MeasurementModeText", cultureInfoSensorFile) + " 2"], cultureInfoSensorFile));
                 // Settings are committed to flash once, after every value has been sent, so an
                 // earlier failure skips the commit.
                 ActionCommitToFlash();
