@@ -174,6 +174,19 @@ namespace FenveRia.Tests
         }
 
         [Fact]
+        public void DacLoopsAreWrittenToTheirOwnParameters()
+        {
+            Sensor s = sim.Sensor(5);
+            s.DACLoop1 = 100;
+            s.DACLoop2 = 1000;
+            string data;
+            sim.Link.SendMessage(s.SensorAddress, 0, HydroLink.MessageType.READ, 40, out data, 1000);
+            Assert.Equal("100", data);
+            sim.Link.SendMessage(s.SensorAddress, 0, HydroLink.MessageType.READ, 37, out data, 1000);
+            Assert.Equal("1000", data);
+        }
+
+        [Fact]
         public void QueuedReadCompletesThroughTheWorker()
         {
             sim.Sensor(2).WriteCalibrationCoefficientC(0.0125);

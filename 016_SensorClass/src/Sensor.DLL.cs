@@ -1073,13 +1073,13 @@ namespace SensorClass {
             }
         }
         /// <summary>
-        /// The live branch calls WriteDACLoop1, while the demo branch stores into dacloop2.
+        /// The live branch calls WriteDACLoop2, while the demo branch stores into dacloop2.
         /// </summary>
         public int DACLoop2 {
             set {
                 if (!demo) {
                     if (value >= 0 && value < 4096) {
-                        WriteDACLoop1(value);
+                        WriteDACLoop2(value);
                     }
                 } else {
                     dacloop2 = value;
