@@ -85,10 +85,12 @@ namespace SensorClass
                                 }
                                 else
                                 {
-                                    // The result is kept only in ThisReturnValue and is not stored
-                                    // back into the queue entry.
+                                    // The result is stored back into the queue entry below.
                                     ThisReturnValue = PrivateSensor(taskqueue[0].ParamNumber);
                                 }
+                                SensorUpdate MyBinaryValue = taskqueue[0];                     //Update the queue with the value returned
+                                MyBinaryValue.ReturnValue = ThisReturnValue;
+                                taskqueue[0] = MyBinaryValue;
                                 sensorcommandsent = true;
                             }
                             break;
@@ -134,6 +136,7 @@ namespace SensorClass
                     }
 
                     //Read the current required value, JUST AS IS, for the moment.
+                    if (sensorcommandsent)
                     switch (taskqueue[0].SendParameter)
                     {
                         case Parameter.CALIBCOEFFA:                                 //Calibration Coefficent "A"
@@ -577,25 +580,30 @@ namespace SensorClass
         /// </summary>
         private void TaskHandler_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Exceptions are swallowed here too. If the invoke throws, sensorcommandsent stays
-            // true and the worker is not restarted on this pass.
+            // Other exceptions are swallowed here too.
             try
             {
-                // The head task is removed only when ThisTaskFinished has a subscriber. Without
-                // one, the queue never shrinks and the same head task is sent again on every pass.
-                if (ThisTaskFinished != null)                       //Check to see if anyone has anything to say about this task finishing
+                // The head task is removed whether or not ThisTaskFinished has a subscriber.
+                // False when the channel was busy, so the task stays queued for a retry.
+                if (sensorcommandsent)
                 {
-                    // False when the channel was busy, so the task stays queued for a retry.
-                    if (sensorcommandsent)
+                    // Removed before the event fires, so a listener that inspects or adds to
+                    // taskqueue no longer sees the finished task at the head.
+                    taskqueue.RemoveAt(0);                      //Remove the ... to complete what we are done with
+                    // Cleared before reporting so the next pass starts as not sent.
+                    sensorcommandsent = false;
+                    if (ThisTaskFinished != null)                       //Check to see if anyone has anything to say about this task finishing
                     {
-                        // Removed before the event fires, so a listener that inspects or adds to
-                        // taskqueue no longer sees the finished task at the head.
-                        taskqueue.RemoveAt(0);                      //Remove the ... to complete what we are done with
-                        // Passed by ref, so a listener can change SensorValueUpdated, and the
-                        // change stays in the field.
-                        ThisTaskFinished.Invoke(ref SensorValueUpdated);    //Tell the sensor value in the real world that it can maybe ask for task to be complete
-                        // Cleared after reporting so the next pass starts as not sent.
-                        sensorcommandsent = false;
+                        try
+                        {
+                            // Passed by ref, so a listener can change SensorValueUpdated, and the
+                            // change stays in the field.
+                            ThisTaskFinished.Invoke(ref SensorValueUpdated);    //Tell the sensor value in the real world that it can maybe ask for task to be complete
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Diagnostics.Trace.TraceError(ex.ToString());
+                        }
                     }
                 }
 
