@@ -46,6 +46,7 @@ namespace SensorCommunication.Contracts
             {
                 Port = 0;
             }
+            DHCP = UseDCHP;
             this.Gateway = "0.0.0.0";
             BaudRate = 2;
         }
