@@ -10,16 +10,18 @@ namespace SensorCommunication.Contracts
         public SensorTrendItem() { }
 
         /// <summary>
-        /// Copies every public property of T whose name matches a property on this class, and
+        /// Copies every public property of sensorData whose name matches a property on this class, and
         /// returns this instance so the call can be chained.
         /// </summary>
         public SensorTrendItem CopySensorData<T>(T sensorData)
         {
-            // Properties are listed from the static type T but read from the runtime type of
-            // sensorData; a property of T with no same-named property on this class makes
-            // GetProperty return null and lands in the catch.
-            foreach (PropertyInfo p in typeof(T).GetProperties())
+            // Properties are listed and read from the runtime type of sensorData, so an element
+            // passed as object is copied too; a property with no same-named property on this class
+            // is skipped.
+            foreach (PropertyInfo p in sensorData.GetType().GetProperties())
             {
+                if (this.GetType().GetProperty(p.Name) == null)
+                    continue;
                 try
                 {
                     object value = sensorData.GetType().GetProperty(p.Name).GetValue(sensorData, null);
@@ -28,7 +30,7 @@ namespace SensorCommunication.Contracts
                 catch (NullReferenceException)
                 {
                     // On a NullReferenceException the target is set to null, which itself throws
-                    // when the property is missing or is a value type such as double or int, so
+                    // when the property is a value type such as double or int, so
                     // this fallback does not stop the exception.
                     this.GetType().GetProperty(p.Name).SetValue(this, null, null);
                 }
