@@ -119,7 +119,7 @@ namespace SensorCommunication.Services
 
             catch
             {
-
+                throw;
             }
 
         }
@@ -163,7 +163,18 @@ namespace SensorCommunication.Services
             }
             catch
             {
+                // Keep accepting further clients while the listener is open
+                if (listener != null)
+                {
+                    try
+                    {
+                        listener.BeginAccept(new AsyncCallback(AcceptCallback), listener);
+                    }
+                    catch
+                    {
 
+                    }
+                }
             }
         }
 
@@ -242,10 +253,10 @@ namespace SensorCommunication.Services
             if (sListener != null)
             {
                 sListener.Close();
-
-                if (HydrolinkComms != null)
-                    HydrolinkComms.CloseChannel();
             }
+
+            if (HydrolinkComms != null)
+                HydrolinkComms.CloseChannel();
         }
 
         public void ChangeListenerIPAddress(string ipAddress)
