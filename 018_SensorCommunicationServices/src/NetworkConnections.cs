@@ -170,7 +170,7 @@ namespace SensorCommunication.Services
             doc.Load(accessFile);
 
             //if the config service has not been set up before, set them up
-            if (String.IsNullOrEmpty(doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText))
+            if (String.IsNullOrEmpty(doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText) && !string.IsNullOrEmpty(updatedSettings.UserName) && updatedSettings.Password != null)
             {
                 doc.SelectSingleNode("/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText = "True";
                 doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText = updatedSettings.UserName;
@@ -208,7 +208,13 @@ namespace SensorCommunication.Services
                     allProcesses[0].Kill();
 
                     TimeSpan timeout = TimeSpan.FromMilliseconds(SERVICE_START_TIMEOUT);
-                    dataBaseService.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    try
+                    {
+                        dataBaseService.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+                    }
+                    catch (System.ServiceProcess.TimeoutException)
+                    {
+                    }
                 }
             }
             // This runs even if the database service never stopped. In that case Start throws, and
