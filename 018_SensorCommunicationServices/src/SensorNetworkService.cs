@@ -2309,6 +2309,7 @@ namespace SensorCommunication.Services
                         // For these configs, moisture comes from signal parameters 0–2 and is
                         // stored under the first unscaled type.
                         AllMoistureData liveData = new AllMoistureData();
+                        sens.ReadUnscaledType();
                         List<double> CommonLiveData = StringToDoubleList( sens.PrivateSignalParameters());
                         liveData.GetType().GetProperty("RawMoistureMode" + ((Sensor.Mode)sens.UnscaledType).ToString()).SetValue(liveData, CommonLiveData[0], null);
                         liveData.GetType().GetProperty("FilteredMoistureMode" + ((Sensor.Mode)sens.UnscaledType).ToString()).SetValue(liveData, CommonLiveData[1], null);
