@@ -140,7 +140,7 @@ namespace SensorCommunication.WinService
 			if (doc.SelectSingleNode(key) == null)
 			{
 				//open specified file
-				using (FileStream fs = File.Open(filename, FileMode.Open))
+				using (FileStream fs = File.Open(filename, FileMode.Create))
 				{
 					//settings for formatting the file
 					XmlWriterSettings settings = new XmlWriterSettings();
@@ -152,7 +152,10 @@ namespace SensorCommunication.WinService
 					using (XmlWriter writer = XmlWriter.Create(fs, settings))
 					{
 						//write the element to the location
-						writer.WriteElementString(key, val);
+						XmlElement element = doc.CreateElement(key);
+						element.InnerText = val;
+						doc.DocumentElement.AppendChild(element);
+						doc.Save(writer);
 					}
 				}
 			}
