@@ -40,6 +40,8 @@ namespace FenveRia.Tests
             upDown.Add(Start.AddSeconds(101), 0);
             double[] slewed = Single(DSPType.None, EnumsFilter.SlewRate.Light, EnumsFilter.SlewRate.Medium, 0, upDown);
             Assert.Equal(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 10, 10, 9.5, 9 }, slewed);
+            // A numeric level past Heavy gives HydroProbe (21522 * 10 - 76087) / 10000 per sample.
+            Assert.Equal(13.9133, Single(DSPType.None, (EnumsFilter.SlewRate)10, EnumsFilter.SlewRate.None, 0, Step(1, 2, 100))[1], 9);
 
             // Smoothing level 1 (16 samples) rises without overshoot; level 2 (38) lags behind it.
             var longStep = Step(0, 400, 10);

@@ -51,9 +51,9 @@ namespace SensorFiltering
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = MIXLIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = MIXMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = MIXHEAVY; break;
-                        // All operands are int, so the division truncates before the value becomes
-                        // a double. Level 10 gives (4290 - 1467) / 1000 = 2, not 2.823.
-                        default: tmpSlewRate = (429 * ((int)slewRate) - 1467) / 1000; break;
+                        // The divisor is a double, so the fraction is kept. Level 10 gives
+                        // (4290 - 1467) / 1000.0 = 2.823.
+                        default: tmpSlewRate = (429 * ((int)slewRate) - 1467) / 1000.0; break;
                     }
                     break;
 
@@ -64,9 +64,9 @@ namespace SensorFiltering
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = PROBELIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = PROBEMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = PROBEHEAVY; break;
-                        // Integer division here as well. Level 10 gives (215220 - 76087) / 10000 =
-                        // 13.
-                        default: tmpSlewRate = (21522 * ((int)slewRate) - 76087) / 10000; break;
+                        // Floating division here as well. Level 10 gives (215220 - 76087) / 10000.0 =
+                        // 13.9133.
+                        default: tmpSlewRate = (21522 * ((int)slewRate) - 76087) / 10000.0; break;
                     }
                     break;
 
@@ -78,9 +78,9 @@ namespace SensorFiltering
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = ORBITERLIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = ORBITERMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = ORBITERHEAVY; break;
-                        // Integer division here as well. Level 10 gives (21520 - 7609) / 1000 =
-                        // 13.
-                        default: tmpSlewRate = (2152 * ((int)slewRate) - 7609) / 1000; break;
+                        // Floating division here as well. Level 10 gives (21520 - 7609) / 1000.0 =
+                        // 13.911.
+                        default: tmpSlewRate = (2152 * ((int)slewRate) - 7609) / 1000.0; break;
                     }
                     break;
             }
