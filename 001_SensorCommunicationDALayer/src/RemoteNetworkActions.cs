@@ -331,9 +331,9 @@ namespace SensorCommunication.DALayer
 
             IPHostEntry iphe;
 
-            List<UdpClient> usteps;
+            List<UdpClient> udpClients;
             iphe = Dns.GetHostEntry(Dns.GetHostName());
-            usteps = new List<UdpClient>();
+            udpClients = new List<UdpClient>();
 
             try
             {
@@ -345,17 +345,17 @@ namespace SensorCommunication.DALayer
                     {
                         // Binding to the config port on each address fails if another program
                         // holds it; the catch then ends the search with what was found.
-                        UdpClient ustep = new UdpClient(new IPEndPoint(addr, iPort));
-                        usteps.Add(ustep);
-                        ustep.EnableBroadcast = true;
-                        ustep.Client.ReceiveTimeout = IP_TIMEOUT;
-                        ustep.Send(request, request.Length, iep);
+                        UdpClient udpClient = new UdpClient(new IPEndPoint(addr, iPort));
+                        udpClients.Add(udpClient);
+                        udpClient.EnableBroadcast = true;
+                        udpClient.Client.ReceiveTimeout = IP_TIMEOUT;
+                        udpClient.Send(request, request.Length, iep);
                     }
                 }
 
                 // Without an IPv4 address there is nothing to listen on; the catch below turns
                 // this into an empty result.
-                if (usteps.Count == 0)
+                if (udpClients.Count == 0)
                 {
                     throw new Exception("There are no IPv4 network interfaces available");
                 }
@@ -367,7 +367,7 @@ namespace SensorCommunication.DALayer
                 double secs = 10;
                 while (DateTime.Now.Subtract(start) < TimeSpan.FromSeconds(secs))
                 {
-                    foreach (UdpClient client in usteps)
+                    foreach (UdpClient client in udpClients)
                     {
                         if (client.Available > 0)
                         {
@@ -407,7 +407,7 @@ namespace SensorCommunication.DALayer
             finally
             {
                 //regardless of success/failure we do some cleanup so we can listen for other broadcasts
-                foreach (UdpClient c in usteps)
+                foreach (UdpClient c in udpClients)
                 {
                     // Sockets must close so the port can be bound again by the next search.
                     c.Close();

@@ -128,10 +128,10 @@ namespace FenveRia.ServiceManagerService {
                 //Start the Dalvevio FenveRia Configuration Wcf Service
                 FenveRiaServiceManagerHost.Open();
             }
-            catch (Exception e5) {
+            catch (Exception ex) {
                 // Start failures are only logged with their message; the service keeps running,
                 // possibly without the WCF endpoint or the web app.
-                ServiceConfigurationEventLog.WriteEntry("Start Error: " + System.DateTime.Now.ToString() + "\r" + e5.Message, EventLogEntryType.Error);
+                ServiceConfigurationEventLog.WriteEntry("Start Error: " + System.DateTime.Now.ToString() + "\r" + ex.Message, EventLogEntryType.Error);
             }
         }
 

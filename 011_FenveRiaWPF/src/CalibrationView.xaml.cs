@@ -95,17 +95,17 @@ namespace FenveRia.WPF {
         //Firstly, we also set the focus in the celd
         //so that the trigger is also applied to its content
         private void DataGridCell_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-            DataGridCell tmpDG = sender as DataGridCell;
+            DataGridCell cell = sender as DataGridCell;
             DependencyObject tmpObj = e.OriginalSource as DependencyObject;
 
             // While a cell is editing, the click is left alone so the editing control keeps mouse
             // input.
-            if (!tmpDG.IsEditing) {
-                if (!tmpDG.IsFocused) {
-                    tmpDG.Focus();
+            if (!cell.IsEditing) {
+                if (!cell.IsFocused) {
+                    cell.Focus();
                 }
-                if (!tmpDG.IsSelected) {
-                    tmpDG.IsSelected = true;
+                if (!cell.IsSelected) {
+                    cell.IsSelected = true;
                 }
                 //We traverse the visual tree until we find the parent DataGridRow, from whcih we can
                 //select the item.

@@ -820,13 +820,13 @@ namespace SensorClass
         {
             // The string read happens even when not in multi mode, because this read has no mode
             // gate.
-            var siu = ReadSensorCalibrationItemString(0, 304);
+            var calibrationInUseText = ReadSensorCalibrationItemString(0, 304);
             try
             {
                 // The value is trimmed before parsing because the sensor string may carry padding.
                 // Any parse failure, including empty or malformed text, falls back to
                 // default(Guid) rather than throwing.
-                currentCalibrationInUse = new Guid(siu.Trim());
+                currentCalibrationInUse = new Guid(calibrationInUseText.Trim());
             }
             catch
             {

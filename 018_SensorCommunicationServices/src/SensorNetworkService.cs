@@ -60,21 +60,21 @@ namespace SensorCommunication.Services
                     // matches, FirstOrDefault returns a default struct rather than null. A match
                     // is therefore tested by comparing SensorID, which is null in the default
                     // struct.
-                    HydroLink.SensorInfo q = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
-                    if (q.SensorID == SensorID)
+                    HydroLink.SensorInfo sensorInfo = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
+                    if (sensorInfo.SensorID == SensorID)
                     {
-                        return new Sensor(item.Key, q, 3000, 0);
+                        return new Sensor(item.Key, sensorInfo, 3000, 0);
                     }
                 }
                 foreach (KeyValuePair<HydroLink, List<HydroLink.SensorInfo>> item in closedNetworks)
                 {
-                    HydroLink.SensorInfo q = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
-                    if (q.SensorID == SensorID)
+                    HydroLink.SensorInfo sensorInfo = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
+                    if (sensorInfo.SensorID == SensorID)
                     {
                         // A sensor on a closed network reopens that network. CheckHydroLink moves
                         // the link back into networks before the Sensor is built on it.
                         CheckHydroLink(item.Key.ChannelAddress);
-                        return new Sensor(item.Key, q, 3000, 0);
+                        return new Sensor(item.Key, sensorInfo, 3000, 0);
                     }
                 }
                 return null;
@@ -95,8 +95,8 @@ namespace SensorCommunication.Services
             {
                 foreach (KeyValuePair<HydroLink, List<HydroLink.SensorInfo>> item in networks)
                 {
-                    HydroLink.SensorInfo q = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
-                    if (q.SensorID == SensorID)
+                    HydroLink.SensorInfo sensorInfo = item.Value.FirstOrDefault(x => x.SensorID == SensorID);
+                    if (sensorInfo.SensorID == SensorID)
                     {
                         return item.Key.ChannelAddress;
                     }
@@ -116,9 +116,9 @@ namespace SensorCommunication.Services
         /// </summary>
         public HydroLink CheckHydroLink(string Address)
         {
-            HydroLink hl = networks.FirstOrDefault(x => x.Key.ChannelAddress == Address).Key;
-            HydroLink hl2 = closedNetworks.FirstOrDefault(x => x.Key.ChannelAddress == Address).Key;
-            if (hl == null && hl2 != null)
+            HydroLink openLink = networks.FirstOrDefault(x => x.Key.ChannelAddress == Address).Key;
+            HydroLink closedLink = closedNetworks.FirstOrDefault(x => x.Key.ChannelAddress == Address).Key;
+            if (openLink == null && closedLink != null)
             {
                 KeyValuePair<HydroLink, List<HydroLink.SensorInfo>> network = closedNetworks.FirstOrDefault(x => x.Key.ChannelAddress == Address);
                 closedNetworks.Remove(network.Key);
@@ -134,13 +134,13 @@ namespace SensorCommunication.Services
             }
             // A link that is already listed is reopened if its channel is down. The open status is
             // ignored, and the link is returned either way.
-            if (hl != null)
+            if (openLink != null)
             {
-                if (!hl.ChannelOpen)
+                if (!openLink.ChannelOpen)
                 {
-                    hl.OpenChannel();
+                    openLink.OpenChannel();
                 }
-                return hl;
+                return openLink;
             }
             else
             {
@@ -2426,10 +2426,10 @@ namespace SensorCommunication.Services
         /// </summary>
         public byte[] SendRawMessage(string networkName, byte[] message, int timeout)
         {
-           HydroLink hl = networks.FirstOrDefault(x => x.Key.ChannelAddress == networkName).Key;
-           byte[] rply = new byte[1];
-           hl.SendMessage(message, out rply, (uint)timeout);
-           return rply;
+           HydroLink link = networks.FirstOrDefault(x => x.Key.ChannelAddress == networkName).Key;
+           byte[] reply = new byte[1];
+           link.SendMessage(message, out reply, (uint)timeout);
+           return reply;
 
         }
     }

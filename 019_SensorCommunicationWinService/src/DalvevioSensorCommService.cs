@@ -121,9 +121,9 @@ namespace SensorCommunication.WinService
 				//convert stored salt to a byte array
 				Byte[] salt = Encoding.UTF8.GetBytes(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Salt").InnerText);
 				//encrypt the default password with the key and salt
-				string sec = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString("DEFAULT_PASSWORD"), salt);
+				string encryptedPassword = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString("DEFAULT_PASSWORD"), salt);
 				//save document in parent element
-				readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Password").InnerText = sec;
+				readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Password").InnerText = encryptedPassword;
 				//save file back to original location
 				readDoc.Save(filename);
 			}

@@ -87,8 +87,8 @@ namespace FenveRia.DatabaseService {
                 new DataPersistence().CreateDatabase();
                 DataPersistenceHost.Open();
             }
-            catch (Exception e5) {
-                DatabaseEventLog.WriteEntry("Start Error: " + System.DateTime.Now.ToString() + "\r" + e5.Message, EventLogEntryType.Error);
+            catch (Exception ex) {
+                DatabaseEventLog.WriteEntry("Start Error: " + System.DateTime.Now.ToString() + "\r" + ex.Message, EventLogEntryType.Error);
             }
         }
 

@@ -563,35 +563,35 @@ namespace FenveRia.ViewModels.Client
             #region "Save Database variables"
             bgwSaveSettings.ReportProgress(10);
 
-            EndpointConnectionSettings stuff = databaseProxy.GetServerConfiguration();
+            EndpointConnectionSettings dataSettings = databaseProxy.GetServerConfiguration();
 
             if (SecureConnectionSetup)
             {
-                stuff.UserName = UserName;
-                stuff.Password = Password;
-                stuff.BasicHttpConnectionEnabled = true;
-                stuff.WSHttpConnectionEnabled = true;
+                dataSettings.UserName = UserName;
+                dataSettings.Password = Password;
+                dataSettings.BasicHttpConnectionEnabled = true;
+                dataSettings.WSHttpConnectionEnabled = true;
             }
             else
             {
-                stuff.UserName = null;
-                stuff.Password = null;
+                dataSettings.UserName = null;
+                dataSettings.Password = null;
             }
 
-            databaseProxy.SetServerConfiguration(stuff);
+            databaseProxy.SetServerConfiguration(dataSettings);
 
             bgwSaveSettings.ReportProgress(20);
 
             if (SecureConnectionSetup)
             {
-                SensorCommunication.Contracts.EndpointConnectionSettings sensorsStuff = networkProxy.GetServerConfiguration();
+                SensorCommunication.Contracts.EndpointConnectionSettings networkSettings = networkProxy.GetServerConfiguration();
 
-                sensorsStuff.UserName = UserName;
-                sensorsStuff.Password = Password;
-                sensorsStuff.BasicHttpConnectionEnabled = true;
-                sensorsStuff.WSHttpConnectionEnabled = true;
+                networkSettings.UserName = UserName;
+                networkSettings.Password = Password;
+                networkSettings.BasicHttpConnectionEnabled = true;
+                networkSettings.WSHttpConnectionEnabled = true;
 
-                networkProxy.SetServerConfiguration(sensorsStuff);
+                networkProxy.SetServerConfiguration(networkSettings);
             }
 
             Site localSite = (from x in databaseProxy.GetCompanySites("Local Machine")

@@ -450,7 +450,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             // initialize the async worker
             bgwLoadSettings = new BackgroundWorker() { WorkerReportsProgress = true };
             bgwLoadSettings.DoWork += new DoWorkEventHandler(bgwLoadSettings_DoWork);
-            bgwLoadSettings.ProgressChanged += new ProgressChangedEventHandler(bgwLoadLoadSettings_ProgressChanged);
+            bgwLoadSettings.ProgressChanged += new ProgressChangedEventHandler(bgwLoadSettings_ProgressChanged);
             bgwLoadSettings.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgwLoadSettings_RunWorkerCompleted);
 
             isLoading = false;
@@ -497,7 +497,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             }
         }
 
-        private void bgwLoadLoadSettings_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        private void bgwLoadSettings_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
         }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using IVwg = Infralution.Localization.Wpf;
+using Infralution.Localization.Wpf;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using FenveRia.ViewModels.SensorNetworkServiceProxy;
@@ -99,7 +99,7 @@ namespace FenveRia.ViewModels.Helpers
                     {
                         Window connectionDialog = new Window
                         {
-                            Title = rm.GetString("SensorCommunicationServiceLogonText", IVwg.CultureManager.UICulture),
+                            Title = rm.GetString("SensorCommunicationServiceLogonText", CultureManager.UICulture),
                             Content = EndpointLogonVM,
                             ShowInTaskbar = false,
                             Topmost = true,
@@ -144,8 +144,8 @@ namespace FenveRia.ViewModels.Helpers
                             // Don't keep trying to log the user back in as it seems the credentials have become invalid, which will result in an infinate loop
                             if (credentials.UserName.UserName != null)
                             {
-                                var retryResult = MessageBox.Show(rm.GetString("LogInFailedRetryText", IVwg.CultureManager.UICulture),
-                                    rm.GetString("LogInFailedTitleText", IVwg.CultureManager.UICulture),
+                                var retryResult = MessageBox.Show(rm.GetString("LogInFailedRetryText", CultureManager.UICulture),
+                                    rm.GetString("LogInFailedTitleText", CultureManager.UICulture),
                                     MessageBoxButton.YesNo);
 
                                 if (retryResult == MessageBoxResult.No)

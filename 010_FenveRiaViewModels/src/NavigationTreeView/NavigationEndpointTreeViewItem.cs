@@ -342,14 +342,14 @@ namespace FenveRia.ViewModels.NavigationTreeView
                         List<TreeViewItemViewModel> tempList = GetParentOfType<NavigationBaseNode>().FindChildNodesByName(this.Name);
                         TreeViewItemViewModel thisBaseChild = GetNodeBelowBase();
 
-                        foreach (var fc in tempList)
+                        foreach (var candidateNode in tempList)
                         {
-                            Type thisType = ((NavigationTreeViewItem)fc).GetNodeBelowBase().GetType();
-                            if (((NavigationTreeViewItem)fc).GetNodeBelowBase().GetType() != thisBaseChild.GetType())
+                            Type thisType = ((NavigationTreeViewItem)candidateNode).GetNodeBelowBase().GetType();
+                            if (((NavigationTreeViewItem)candidateNode).GetNodeBelowBase().GetType() != thisBaseChild.GetType())
                             {
-                                TreeViewItemViewModel companyParent = fc.GetParentOfType<NavigationCompanyTreeViewItem>();
-                                TreeViewItemViewModel siteParent = fc.GetParentOfType<NavigationSiteTreeViewItem>();
-                                TreeViewItemViewModel mainParent = fc.GetParentOfType<NavigationMainTreeViewItem>();
+                                TreeViewItemViewModel companyParent = candidateNode.GetParentOfType<NavigationCompanyTreeViewItem>();
+                                TreeViewItemViewModel siteParent = candidateNode.GetParentOfType<NavigationSiteTreeViewItem>();
+                                TreeViewItemViewModel mainParent = candidateNode.GetParentOfType<NavigationMainTreeViewItem>();
 
                                 // A candidate missing a company, site or main ancestor throws
                                 // here. It is then passed over instead of aborting the expand.
@@ -359,7 +359,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                                         GetParentOfType<NavigationSiteTreeViewItem>().Name && mainParent.Name !=
                                         GetParentOfType<NavigationMainTreeViewItem>().Name)
                                     {
-                                        correctParent = fc;
+                                        correctParent = candidateNode;
 
                                         break;
                                     }
@@ -552,7 +552,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                
                 Adapter ThisAdapter = FenveRiaResourcesXML.GetAdapter(thisSensorNetworkItem.InterfaceType, OriginalName, thisSite.ID) ?? new Adapter(){ Address=OriginalName, BaudRate=2, DHCP=true, ExternalAdapter=true, Gateway="0.0.0.0", Port=10001 };
                 //Do Search for Auto Detect Baud Rate
-                bool baudRateSox = true;
+                bool baudRateSet = true;
                 
                 // Same auto baud rule as the search: 0 becomes 1 when all firmware contains
                 // "HS0102", otherwise 2. A set rate can only be raised to 2.
@@ -562,11 +562,11 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     {
                         if ((sensorInfo.FirmwareVersion == null) || (!sensorInfo.FirmwareVersion.Contains("HS0102")))
                         {
-                            baudRateSox = false;
+                            baudRateSet = false;
                             break;
                         }
                     }
-                    if (baudRateSox)
+                    if (baudRateSet)
                     {
                         ThisAdapter.BaudRate = 1;
                     }
@@ -582,11 +582,11 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     {
                         if (!sensorInfo.FirmwareVersion.Contains("HS0102"))
                         {
-                            baudRateSox = false;
+                            baudRateSet = false;
                             break;
                         }
                     }
-                    if (!baudRateSox)
+                    if (!baudRateSet)
                     {
                         ThisAdapter.BaudRate = 2;
                     }

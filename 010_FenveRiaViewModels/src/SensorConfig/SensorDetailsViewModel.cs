@@ -1322,16 +1322,16 @@ namespace FenveRia.ViewModels.SensorConfig
                     // upgrade as failed.
                     string directiory = dirs.Where(x => x.Contains("Firmware")).FirstOrDefault();
                     string fileToStream = System.IO.Directory.GetFiles(directiory, currentSensorFirmwareVersion + "*").Where(x => x.Contains("Firmware")).FirstOrDefault();
-                    string nwi = sensorProxy.GetNetworkChannelAddressForSensor(InitialSensorConfiguration.ID);
-                    HydroLink.BaudRate b = sensorProxy.GetBaudRate(nwi);
+                    string fullChannelAddress = sensorProxy.GetNetworkChannelAddressForSensor(InitialSensorConfiguration.ID);
+                    HydroLink.BaudRate originalBaudRate = sensorProxy.GetBaudRate(fullChannelAddress);
                     // The link is switched to this rate for the transfer and switched back after
                     // the transfer, whether it succeeded or not, so the channel ends at the baud
                     // rate it started with.
                     HydroLink.BaudRate needed = HydroLink.BaudRate.Baud38000;
 
-                    if (b != needed)
+                    if (originalBaudRate != needed)
                     {
-                        sensorProxy.SetBaudRate(nwi, HydroLink.BaudRate.Baud38000);
+                        sensorProxy.SetBaudRate(fullChannelAddress, HydroLink.BaudRate.Baud38000);
                     }
 
                     try
@@ -1418,9 +1418,9 @@ namespace FenveRia.ViewModels.SensorConfig
                         Trace.WriteLine(ex.StackTrace);
                     }
 
-                    if (b != sensorProxy.GetBaudRate(nwi))
+                    if (originalBaudRate != sensorProxy.GetBaudRate(fullChannelAddress))
                     {
-                        sensorProxy.SetBaudRate(nwi, b);
+                        sensorProxy.SetBaudRate(fullChannelAddress, originalBaudRate);
                     }
 
                     try

@@ -347,17 +347,17 @@ namespace FenveRia.ViewModels.SensorManagementDisplay
 
                     // The font is read from the Windows Fonts folder by file name. If that file is
                     // absent, CreateFont throws and the report is not produced.
-                    string ARIALUNI_TFF = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.Fonts), "ARIALUNI.TTF");
+                    string arialUnicodeFontPath = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.Fonts), "ARIALUNI.TTF");
                     //create a baseFont
-                    BaseFont bf1 = BaseFont.CreateFont(ARIALUNI_TFF, "Identity-H", false);
+                    BaseFont unicodeBaseFont = BaseFont.CreateFont(arialUnicodeFontPath, "Identity-H", false);
 
                     //declare a font to use for the content
-                    Font TableFont = new Font(bf1, 8, Font.NORMAL); //small font
-                    Font SmallFont = new Font(bf1, 10, Font.NORMAL); //not quite small font
-                    Font SmallBoldFont = new Font(bf1, 10, Font.BOLD); //as above but bold
+                    Font TableFont = new Font(unicodeBaseFont, 8, Font.NORMAL); //small font
+                    Font SmallFont = new Font(unicodeBaseFont, 10, Font.NORMAL); //not quite small font
+                    Font SmallBoldFont = new Font(unicodeBaseFont, 10, Font.BOLD); //as above but bold
 
                     //declare a font to use for the title
-                    Font TitleFont = new Font(bf1, 30, iTextSharp.text.Font.NORMAL);
+                    Font TitleFont = new Font(unicodeBaseFont, 30, iTextSharp.text.Font.NORMAL);
 
                     //write the title
                     Paragraph Heading_Paragraph = new Paragraph(rm.GetString("SensorMonitoringReportText", Infralution.Localization.Wpf.CultureManager.UICulture), TitleFont);
