@@ -897,13 +897,13 @@ namespace SensorCommunication.Services
             Sensor sens = GetSensorByID(SensorID);
             diagnostics.ResonatorGraphData = new List<Point>();
             sens.PrivateResonatorParameters();
-            diagnostics.UncompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(0, 10));
-            diagnostics.UncompensatedBandwidth = Convert.ToDouble(sens.ResonatorParameters.Substring(10, 10));
-            diagnostics.UncompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(20, 10));
-            diagnostics.UncompensatedReference = Convert.ToDouble(sens.ResonatorParameters.Substring(30, 10));
-            diagnostics.ElectronicsTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(40, 10));
-            diagnostics.ResonatorTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(50, 10));
-            diagnostics.CompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(60, 10));
+            diagnostics.UncompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(0, 10), CultureInfo.InvariantCulture);
+            diagnostics.UncompensatedBandwidth = Convert.ToDouble(sens.ResonatorParameters.Substring(10, 10), CultureInfo.InvariantCulture);
+            diagnostics.UncompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(20, 10), CultureInfo.InvariantCulture);
+            diagnostics.UncompensatedReference = Convert.ToDouble(sens.ResonatorParameters.Substring(30, 10), CultureInfo.InvariantCulture);
+            diagnostics.ElectronicsTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(40, 10), CultureInfo.InvariantCulture);
+            diagnostics.ResonatorTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(50, 10), CultureInfo.InvariantCulture);
+            diagnostics.CompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(60, 10), CultureInfo.InvariantCulture);
             // A length of 90 or more means three extra fields. The last is only 9 characters wide
             // at offset 90, so at least 99 characters are needed. A length of 81 to 89 means two
             // extra fields: the RF level is 9 wide at offset 80, needing at least 89 characters,
@@ -911,14 +911,14 @@ namespace SensorCommunication.Services
             // base fields.
             if (sens.ResonatorParameters.Length > 89)
             {
-                diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10));
-                diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 10));
-                diagnostics.MaterialTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(90, 9));
+                diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10), CultureInfo.InvariantCulture);
+                diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 10), CultureInfo.InvariantCulture);
+                diagnostics.MaterialTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(90, 9), CultureInfo.InvariantCulture);
             }
             else if (sens.ResonatorParameters.Length > 80)
             {
-                diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10));
-                diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 9));
+                diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10), CultureInfo.InvariantCulture);
+                diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 9), CultureInfo.InvariantCulture);
                 diagnostics.MaterialTemperature = sens.ReadMaterialTemperature();
             }
             else
@@ -943,23 +943,23 @@ namespace SensorCommunication.Services
                 sens.PrivateResonatorParameters();
                 sens.PrivateResonatorGraph(GraphDefinition);
 
-                diagnostics.UncompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(0, 10));
-                diagnostics.UncompensatedBandwidth = Convert.ToDouble(sens.ResonatorParameters.Substring(10, 10));
-                diagnostics.UncompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(20, 10));
-                diagnostics.UncompensatedReference = Convert.ToDouble(sens.ResonatorParameters.Substring(30, 10));
-                diagnostics.ElectronicsTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(40, 10));
-                diagnostics.ResonatorTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(50, 10));
-                diagnostics.CompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(60, 10));
+                diagnostics.UncompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(0, 10), CultureInfo.InvariantCulture);
+                diagnostics.UncompensatedBandwidth = Convert.ToDouble(sens.ResonatorParameters.Substring(10, 10), CultureInfo.InvariantCulture);
+                diagnostics.UncompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(20, 10), CultureInfo.InvariantCulture);
+                diagnostics.UncompensatedReference = Convert.ToDouble(sens.ResonatorParameters.Substring(30, 10), CultureInfo.InvariantCulture);
+                diagnostics.ElectronicsTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(40, 10), CultureInfo.InvariantCulture);
+                diagnostics.ResonatorTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(50, 10), CultureInfo.InvariantCulture);
+                diagnostics.CompensatedFrequency = Convert.ToDouble(sens.ResonatorParameters.Substring(60, 10), CultureInfo.InvariantCulture);
                 if (sens.ResonatorParameters.Length > 89)
                 {
-                    diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10));
-                    diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 10));
-                    diagnostics.MaterialTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(90, 9));
+                    diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10), CultureInfo.InvariantCulture);
+                    diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 10), CultureInfo.InvariantCulture);
+                    diagnostics.MaterialTemperature = Convert.ToDouble(sens.ResonatorParameters.Substring(90, 9), CultureInfo.InvariantCulture);
                 }
                 else if (sens.ResonatorParameters.Length > 80)
                 {
-                    diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10));
-                    diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 9));
+                    diagnostics.CompensatedAmplitude = Convert.ToDouble(sens.ResonatorParameters.Substring(70, 10), CultureInfo.InvariantCulture);
+                    diagnostics.RFSignalLevel = Convert.ToDouble(sens.ResonatorParameters.Substring(80, 9), CultureInfo.InvariantCulture);
                     diagnostics.MaterialTemperature = sens.ReadMaterialTemperature();
                 }
                 else
@@ -1239,14 +1239,14 @@ namespace SensorCommunication.Services
 
         /// <summary>
         /// Unparsable text becomes −99, the same marker used for missing readings elsewhere in this
-        /// class. Parsing uses the current culture.
+        /// class. The sensor sends a decimal point, so parsing uses the invariant culture.
         /// </summary>
         private static double ParseSensorDouble(string value)
         {
             try
             {
                 double result;
-                return Double.TryParse(value, out result) ? result : -99;
+                return Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result) ? result : -99;
             }
             catch
             {
@@ -1924,12 +1924,12 @@ namespace SensorCommunication.Services
                     }
                     return new CalibrationRecord
                     {
-                        ModeF = Convert.ToDouble(calibrationRecord[0]),
-                        ModeA = Convert.ToDouble(calibrationRecord[1]),
-                        ModeV = Convert.ToDouble(calibrationRecord[2]),
-                        ModeE = Convert.ToDouble(calibrationRecord[3]),
-                        ModeI = Convert.ToDouble(calibrationRecord[4]),
-                        Moisture = Convert.ToDouble(calibrationRecord[5]),
+                        ModeF = Convert.ToDouble(calibrationRecord[0], CultureInfo.InvariantCulture),
+                        ModeA = Convert.ToDouble(calibrationRecord[1], CultureInfo.InvariantCulture),
+                        ModeV = Convert.ToDouble(calibrationRecord[2], CultureInfo.InvariantCulture),
+                        ModeE = Convert.ToDouble(calibrationRecord[3], CultureInfo.InvariantCulture),
+                        ModeI = Convert.ToDouble(calibrationRecord[4], CultureInfo.InvariantCulture),
+                        Moisture = Convert.ToDouble(calibrationRecord[5], CultureInfo.InvariantCulture),
                         SampleTime = Convert.ToInt32(calibrationRecord[6]),
                         Include = Convert.ToBoolean(Convert.ToInt32(calibrationRecord[7])),
                         Note = calibrationRecord[8]
@@ -2136,24 +2136,24 @@ namespace SensorCommunication.Services
                     {
                         return new AllUnscaledData
                         {
-                            RawUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[0]),
-                            FilteredUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[1]),
-                            AverageUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[2]),
-                            RawUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[3]),
-                            FilteredUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[4]),
-                            AverageUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[5]),
-                            RawUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[6]),
-                            FilteredUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[7]),
-                            AverageUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[8]),
-                            RawUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[9]),
-                            FilteredUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[10]),
-                            AverageUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[11]),
-                            RawUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[12]),
-                            FilteredUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[13]),
-                            AverageUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[14]),
-                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15]),
-                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16]),
-                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17]),
+                            RawUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
+                            RawUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
+                            RawUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
+                            RawUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
+                            RawUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[13], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[14], CultureInfo.InvariantCulture),
+                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15], CultureInfo.InvariantCulture),
+                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16], CultureInfo.InvariantCulture),
+                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17], CultureInfo.InvariantCulture),
                             AveragingStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[18]))
                         };
                     }
@@ -2252,24 +2252,24 @@ namespace SensorCommunication.Services
                     {
                         return new AllMoistureData
                         {
-                            RawMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[0]),
-                            FilteredMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[1]),
-                            AverageMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[2]),
-                            RawMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[3]),
-                            FilteredMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[4]),
-                            AverageMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[5]),
-                            RawMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[6]),
-                            FilteredMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[7]),
-                            AverageMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[8]),
-                            RawMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[9]),
-                            FilteredMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[10]),
-                            AverageMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[11]),
-                            RawMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[12]),
-                            FilteredMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[13]),
-                            AverageMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[14]),
-                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15]),
-                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16]),
-                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17]),
+                            RawMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
+                            AverageMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
+                            RawMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
+                            AverageMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
+                            RawMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
+                            AverageMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
+                            RawMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
+                            AverageMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
+                            RawMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[13], CultureInfo.InvariantCulture),
+                            AverageMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[14], CultureInfo.InvariantCulture),
+                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15], CultureInfo.InvariantCulture),
+                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16], CultureInfo.InvariantCulture),
+                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17], CultureInfo.InvariantCulture),
                             AveragingStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[18]))
                         };
                     }
@@ -2375,19 +2375,19 @@ namespace SensorCommunication.Services
                     string[] ReadAllUnscaledDataString = Regex.Split(sens.ReadAllAutoTrackDataString(), @"\s+");
                     return new AllAutoTrackData
                     {
-                        AutoTrackValueModeF = Convert.ToDouble(ReadAllUnscaledDataString[0]),
-                        AutoTrackDeviationModeF = Convert.ToDouble(ReadAllUnscaledDataString[1]),
-                        AutoTrackValueModeA = Convert.ToDouble(ReadAllUnscaledDataString[2]),
-                        AutoTrackDeviationModeA = Convert.ToDouble(ReadAllUnscaledDataString[3]),
-                        AutoTrackValueModeV = Convert.ToDouble(ReadAllUnscaledDataString[4]),
-                        AutoTrackDeviationModeV = Convert.ToDouble(ReadAllUnscaledDataString[5]),
-                        AutoTrackValueModeE = Convert.ToDouble(ReadAllUnscaledDataString[6]),
-                        AutoTrackDeviationModeE = Convert.ToDouble(ReadAllUnscaledDataString[7]),
-                        AutoTrackValueModeI = Convert.ToDouble(ReadAllUnscaledDataString[8]),
-                        AutoTrackDeviationModeI = Convert.ToDouble(ReadAllUnscaledDataString[9]),
-                        ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[10]),
-                        ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[11]),
-                        MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[12]),
+                        AutoTrackValueModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeA = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeV = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeV = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeE = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeE = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeI = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeI = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
+                        ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
+                        ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
+                        MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
                         AutoTrackStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[13]))
                     };
                 }
