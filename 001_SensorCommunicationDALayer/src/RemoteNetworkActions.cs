@@ -259,7 +259,7 @@ namespace SensorCommunication.DALayer
             sock.EnableBroadcast = true;
             sock.ReceiveTimeout = 8000;
 
-            int iterator;
+            int deadline;
             int i;
 
             IPEndPoint ip = new IPEndPoint(IPAddress.Broadcast, iPort);
@@ -275,10 +275,10 @@ namespace SensorCommunication.DALayer
             sock.SendTo(request, (EndPoint)ip);
 
             // Set counter for 7 seconds from current time
-            iterator = Environment.TickCount + 7000;
+            deadline = Environment.TickCount + 7000;
 
             // Wait for devices to respond (7 seconds, or 700 msec after last packet)
-            while (Environment.TickCount < iterator || sock.Available > 0)
+            while (Environment.TickCount < deadline || sock.Available > 0)
             {
                 // Receiving only when data is waiting keeps the loop from blocking for the 8 s
                 // receive timeout.
@@ -301,7 +301,7 @@ namespace SensorCommunication.DALayer
                     adapters.Add(tempDevice);
 
                     // Reset timeout to 700 mSec after last packet
-                    iterator = Environment.TickCount + 700;
+                    deadline = Environment.TickCount + 700;
                 }
             }
 
@@ -446,7 +446,7 @@ namespace SensorCommunication.DALayer
                             IPAddress broadcastIp = new IPAddress(ipBytes);
                             sock.EnableBroadcast = true;
                             sock.ReceiveTimeout = 8000;
-                            int iterator;
+                            int deadline;
                             int i;
 
                             //we broadcast the request to the Lantronix Devices for all devices connected
@@ -463,10 +463,10 @@ namespace SensorCommunication.DALayer
                             sock.SendTo(request, (EndPoint)ip);
 
                             // Set counter for 7 seconds from current time
-                            iterator = Environment.TickCount + 7000;
+                            deadline = Environment.TickCount + 7000;
 
                             // Wait for devices to respond (7 seconds, or 700 msec after last packet)
-                            while (Environment.TickCount < iterator || sock.Available > 0)
+                            while (Environment.TickCount < deadline || sock.Available > 0)
                             {
                                 // Polling Available avoids blocking in ReceiveFrom; the loop also
                                 // keeps draining after the deadline while data waits.
@@ -508,7 +508,7 @@ namespace SensorCommunication.DALayer
                                         foundAdapters.Add(tempDevice);
                                     }
                                     // Reset timeout to 700 mSec after last packet
-                                    iterator = Environment.TickCount + 700;
+                                    deadline = Environment.TickCount + 700;
                                 }
                             }
 

@@ -470,24 +470,24 @@ namespace FenveRia.Services
                 }
 
                 //Create a directory to put all the files in and zip up
-                string tempFilename = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName));
-                Directory.CreateDirectory(tempFilename);
+                string tempDirectory = Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName));
+                Directory.CreateDirectory(tempDirectory);
 
                 //Export the four event logs to the zip fie
-                EvtExportLog(IntPtr.Zero, "Application", @"*[System[Provider[@Name='.NET Runtime']]]", Path.Combine(tempFilename, "Application.evtx"), EventExportLogFlags.ChannelPath);
-                EvtExportLog(IntPtr.Zero, "DalvevioSensorCommEventLog", @"*", Path.Combine(tempFilename, "DalvevioSensorCommEventLog.evtx"), EventExportLogFlags.ChannelPath);
-                EvtExportLog(IntPtr.Zero, "FenveriaDatabaseEventLog", @"*", Path.Combine(tempFilename, "FenveriaDatabaseEventLog.evtx"), EventExportLogFlags.ChannelPath);
-                EvtExportLog(IntPtr.Zero, "HComServiceConfigurtionServiceEventLog", @"*", Path.Combine(tempFilename, "HComServiceConfigurationServiceEventLog.evtx"), EventExportLogFlags.ChannelPath);
+                EvtExportLog(IntPtr.Zero, "Application", @"*[System[Provider[@Name='.NET Runtime']]]", Path.Combine(tempDirectory, "Application.evtx"), EventExportLogFlags.ChannelPath);
+                EvtExportLog(IntPtr.Zero, "DalvevioSensorCommEventLog", @"*", Path.Combine(tempDirectory, "DalvevioSensorCommEventLog.evtx"), EventExportLogFlags.ChannelPath);
+                EvtExportLog(IntPtr.Zero, "FenveriaDatabaseEventLog", @"*", Path.Combine(tempDirectory, "FenveriaDatabaseEventLog.evtx"), EventExportLogFlags.ChannelPath);
+                EvtExportLog(IntPtr.Zero, "HComServiceConfigurtionServiceEventLog", @"*", Path.Combine(tempDirectory, "HComServiceConfigurationServiceEventLog.evtx"), EventExportLogFlags.ChannelPath);
 
                 //Copy the debug file as well
                 try
                 {
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\FenveRiaDB.sdf", Path.Combine(tempFilename, "FenveRiaDB.sdf"), true);
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\ConfigurationServiceSettings.xml", Path.Combine(tempFilename, "ConfigurationServiceSettings.xml"), true);
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\DatabaseServiceSettings.xml", Path.Combine(tempFilename, "DatabaseServiceSettings.xml"), true);
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\FenveRiaResources.xml", Path.Combine(tempFilename, "FenveRiaResources.xml"), true);
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\SensorServiceSettings.xml", Path.Combine(tempFilename, "SensorServiceSettings.xml"), true);
-                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\fenveriaDebugfile.txt", Path.Combine(tempFilename, "fenveriaDebugfile.txt"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\FenveRiaDB.sdf", Path.Combine(tempDirectory, "FenveRiaDB.sdf"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\ConfigurationServiceSettings.xml", Path.Combine(tempDirectory, "ConfigurationServiceSettings.xml"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\DatabaseServiceSettings.xml", Path.Combine(tempDirectory, "DatabaseServiceSettings.xml"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\FenveRiaResources.xml", Path.Combine(tempDirectory, "FenveRiaResources.xml"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\SensorServiceSettings.xml", Path.Combine(tempDirectory, "SensorServiceSettings.xml"), true);
+                    File.Copy(@"C:\ProgramData\Dalvevio\FenveRia_NET\fenveriaDebugfile.txt", Path.Combine(tempDirectory, "fenveriaDebugfile.txt"), true);
                 }
                 catch (Exception)
                 { }
@@ -495,12 +495,12 @@ namespace FenveRia.Services
                 //Create the Zip
                 using (var archive = new Ionic.Zip.ZipFile())
                 {
-                    archive.AddDirectory(tempFilename);
-                    archive.Save(tempFilename + ".zip");
+                    archive.AddDirectory(tempDirectory);
+                    archive.Save(tempDirectory + ".zip");
                 }
 
                 //Delete the directory leaving the zip file
-                Directory.Delete(tempFilename, true);
+                Directory.Delete(tempDirectory, true);
 
                 return true;
             }

@@ -43,12 +43,12 @@ namespace SensorCommunication.SensorLogging
                 // gets its own key; a key already present makes Add throw.
                 TimeSpan interval = new TimeSpan(0, 0, 0, 0, 40);
                 DateTime time = data.Key - interval;
-                foreach (object list in (IList)(data.Value))
+                foreach (object element in (IList)(data.Value))
                 {
-                    item.CopySensorData(list);
+                    item.CopySensorData(element);
                     // The pre-increment makes the first element land exactly on data.Key, since
                     // time starts one interval earlier.
-                    Data.Add((time += interval), item.CopySensorData(list));
+                    Data.Add((time += interval), item.CopySensorData(element));
                 }
             }
             else

@@ -115,15 +115,15 @@ namespace FenveRia.ServiceManagerService {
                 // A service starts in the system directory, so the current directory moves to the
                 // executable's folder for relative paths; |DataDirectory| then resolves to the
                 // common application data folder.
-                string e;
+                string commonAppData;
                 //Set directory to executable file directory
                 System.IO.Directory.SetCurrentDirectory(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
                 // Get the common application data directory
-                 e = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                 commonAppData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 //Set the data directory we want to use
-                AppDomain.CurrentDomain.SetData("DataDirectory", e);
-                if (Directory.Exists(e + @"\Dalvevio\FenveRia_NET") == false) {
-                    Directory.CreateDirectory(e + @"\Dalvevio\FenveRia_NET");
+                AppDomain.CurrentDomain.SetData("DataDirectory", commonAppData);
+                if (Directory.Exists(commonAppData + @"\Dalvevio\FenveRia_NET") == false) {
+                    Directory.CreateDirectory(commonAppData + @"\Dalvevio\FenveRia_NET");
                 }
                 //Start the Dalvevio FenveRia Configuration Wcf Service
                 FenveRiaServiceManagerHost.Open();

@@ -189,12 +189,12 @@ namespace SensorCommunication.Services
 
                 handler = (Socket)state[1];
 
-                int stringLength = handler.EndReceive(ar);
-                if (stringLength > 0)
+                int bytesReceived = handler.EndReceive(ar);
+                if (bytesReceived > 0)
                 {
                     //Resize byte array to the number of bytes received and read the message
                     byte[] DataFromClient = buffer;
-                    Array.Resize(ref DataFromClient, stringLength);
+                    Array.Resize(ref DataFromClient, bytesReceived);
 
                     DecodeMessage(DataFromClient);
 

@@ -155,8 +155,8 @@ namespace SensorCommunication.Services
                 // The stored Salt text is turned into bytes as UTF-8, so the salt must stay the
                 // same text for stored passwords to keep matching.
                 byte[] saltBytes = Encoding.UTF8.GetBytes(doc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Salt").InnerText);
-                string hashed = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString(updatedSettings.Password), saltBytes);
-                doc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Password").InnerText = hashed;
+                string encryptedPassword = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString(updatedSettings.Password), saltBytes);
+                doc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/Accounts/Password").InnerText = encryptedPassword;
             }
 
             //commit the config settings.
@@ -175,8 +175,8 @@ namespace SensorCommunication.Services
                 doc.SelectSingleNode("/ConfigurationServiceSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText = "True";
                 doc.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Username").InnerText = updatedSettings.UserName;
                 byte[] saltBytes = Encoding.UTF8.GetBytes(doc.DocumentElement.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Salt").InnerText);
-                string hashed = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString(updatedSettings.Password), saltBytes);
-                doc.DocumentElement.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Password").InnerText = hashed;
+                string encryptedPassword = StringCryptography.EncryptStringWithSalt(StringCryptography.ToSecureString(updatedSettings.Password), saltBytes);
+                doc.DocumentElement.SelectSingleNode("/ConfigurationServiceSetup/Accounts/Password").InnerText = encryptedPassword;
             }
             doc.Save(accessFile);
             #endregion

@@ -2131,30 +2131,30 @@ namespace SensorCommunication.Services
                     // For multi-mode and mode-restricted sensors, at least 19 tokens are needed:
                     // raw, filtered and average unscaled for each of F, A, V, E, I, then three
                     // temperatures and the averaging flag as 0 or 1. Fewer tokens give all −99.
-                    string[] ReadAllUnscaledDataString = Regex.Split(sens.ReadAllUnscaledDataString(), @"\s+");
-                    if (ReadAllUnscaledDataString.Count() >= 19)
+                    string[] allUnscaledTokens = Regex.Split(sens.ReadAllUnscaledDataString(), @"\s+");
+                    if (allUnscaledTokens.Count() >= 19)
                     {
                         return new AllUnscaledData
                         {
-                            RawUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
-                            FilteredUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
-                            AverageUnscaledModeF = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
-                            RawUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
-                            FilteredUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
-                            AverageUnscaledModeA = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
-                            RawUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
-                            FilteredUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
-                            AverageUnscaledModeV = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
-                            RawUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
-                            FilteredUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
-                            AverageUnscaledModeE = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
-                            RawUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
-                            FilteredUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[13], CultureInfo.InvariantCulture),
-                            AverageUnscaledModeI = Convert.ToDouble(ReadAllUnscaledDataString[14], CultureInfo.InvariantCulture),
-                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15], CultureInfo.InvariantCulture),
-                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16], CultureInfo.InvariantCulture),
-                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17], CultureInfo.InvariantCulture),
-                            AveragingStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[18]))
+                            RawUnscaledModeF = Convert.ToDouble(allUnscaledTokens[0], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeF = Convert.ToDouble(allUnscaledTokens[1], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeF = Convert.ToDouble(allUnscaledTokens[2], CultureInfo.InvariantCulture),
+                            RawUnscaledModeA = Convert.ToDouble(allUnscaledTokens[3], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeA = Convert.ToDouble(allUnscaledTokens[4], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeA = Convert.ToDouble(allUnscaledTokens[5], CultureInfo.InvariantCulture),
+                            RawUnscaledModeV = Convert.ToDouble(allUnscaledTokens[6], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeV = Convert.ToDouble(allUnscaledTokens[7], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeV = Convert.ToDouble(allUnscaledTokens[8], CultureInfo.InvariantCulture),
+                            RawUnscaledModeE = Convert.ToDouble(allUnscaledTokens[9], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeE = Convert.ToDouble(allUnscaledTokens[10], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeE = Convert.ToDouble(allUnscaledTokens[11], CultureInfo.InvariantCulture),
+                            RawUnscaledModeI = Convert.ToDouble(allUnscaledTokens[12], CultureInfo.InvariantCulture),
+                            FilteredUnscaledModeI = Convert.ToDouble(allUnscaledTokens[13], CultureInfo.InvariantCulture),
+                            AverageUnscaledModeI = Convert.ToDouble(allUnscaledTokens[14], CultureInfo.InvariantCulture),
+                            ElectronicsTemperature = Convert.ToDouble(allUnscaledTokens[15], CultureInfo.InvariantCulture),
+                            ResonatorTemperature = Convert.ToDouble(allUnscaledTokens[16], CultureInfo.InvariantCulture),
+                            MaterialTemperature = Convert.ToDouble(allUnscaledTokens[17], CultureInfo.InvariantCulture),
+                            AveragingStatus = Convert.ToBoolean(Convert.ToInt32(allUnscaledTokens[18]))
                         };
                     }
                     return new AllUnscaledData
@@ -2247,30 +2247,30 @@ namespace SensorCommunication.Services
                 {
                     // Uses the same 19-token layout as GetAllUnscaledData, with moisture values in
                     // place of unscaled ones.
-                    string[] ReadAllUnscaledDataString = Regex.Split(sens.ReadAllMoistureDataString(), @"\s+");
-                    if (ReadAllUnscaledDataString.Count() >= 19)
+                    string[] allMoistureTokens = Regex.Split(sens.ReadAllMoistureDataString(), @"\s+");
+                    if (allMoistureTokens.Count() >= 19)
                     {
                         return new AllMoistureData
                         {
-                            RawMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
-                            FilteredMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
-                            AverageMoistureModeF = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
-                            RawMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
-                            FilteredMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
-                            AverageMoistureModeA = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
-                            RawMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
-                            FilteredMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
-                            AverageMoistureModeV = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
-                            RawMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
-                            FilteredMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
-                            AverageMoistureModeE = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
-                            RawMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
-                            FilteredMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[13], CultureInfo.InvariantCulture),
-                            AverageMoistureModeI = Convert.ToDouble(ReadAllUnscaledDataString[14], CultureInfo.InvariantCulture),
-                            ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[15], CultureInfo.InvariantCulture),
-                            ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[16], CultureInfo.InvariantCulture),
-                            MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[17], CultureInfo.InvariantCulture),
-                            AveragingStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[18]))
+                            RawMoistureModeF = Convert.ToDouble(allMoistureTokens[0], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeF = Convert.ToDouble(allMoistureTokens[1], CultureInfo.InvariantCulture),
+                            AverageMoistureModeF = Convert.ToDouble(allMoistureTokens[2], CultureInfo.InvariantCulture),
+                            RawMoistureModeA = Convert.ToDouble(allMoistureTokens[3], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeA = Convert.ToDouble(allMoistureTokens[4], CultureInfo.InvariantCulture),
+                            AverageMoistureModeA = Convert.ToDouble(allMoistureTokens[5], CultureInfo.InvariantCulture),
+                            RawMoistureModeV = Convert.ToDouble(allMoistureTokens[6], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeV = Convert.ToDouble(allMoistureTokens[7], CultureInfo.InvariantCulture),
+                            AverageMoistureModeV = Convert.ToDouble(allMoistureTokens[8], CultureInfo.InvariantCulture),
+                            RawMoistureModeE = Convert.ToDouble(allMoistureTokens[9], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeE = Convert.ToDouble(allMoistureTokens[10], CultureInfo.InvariantCulture),
+                            AverageMoistureModeE = Convert.ToDouble(allMoistureTokens[11], CultureInfo.InvariantCulture),
+                            RawMoistureModeI = Convert.ToDouble(allMoistureTokens[12], CultureInfo.InvariantCulture),
+                            FilteredMoistureModeI = Convert.ToDouble(allMoistureTokens[13], CultureInfo.InvariantCulture),
+                            AverageMoistureModeI = Convert.ToDouble(allMoistureTokens[14], CultureInfo.InvariantCulture),
+                            ElectronicsTemperature = Convert.ToDouble(allMoistureTokens[15], CultureInfo.InvariantCulture),
+                            ResonatorTemperature = Convert.ToDouble(allMoistureTokens[16], CultureInfo.InvariantCulture),
+                            MaterialTemperature = Convert.ToDouble(allMoistureTokens[17], CultureInfo.InvariantCulture),
+                            AveragingStatus = Convert.ToBoolean(Convert.ToInt32(allMoistureTokens[18]))
                         };
                     }
                     else
@@ -2372,23 +2372,23 @@ namespace SensorCommunication.Services
             {
                 if (sens.IsMultiMode || sens.IsModeRestricted)
                 {
-                    string[] ReadAllUnscaledDataString = Regex.Split(sens.ReadAllAutoTrackDataString(), @"\s+");
+                    string[] allAutoTrackTokens = Regex.Split(sens.ReadAllAutoTrackDataString(), @"\s+");
                     return new AllAutoTrackData
                     {
-                        AutoTrackValueModeF = Convert.ToDouble(ReadAllUnscaledDataString[0], CultureInfo.InvariantCulture),
-                        AutoTrackDeviationModeF = Convert.ToDouble(ReadAllUnscaledDataString[1], CultureInfo.InvariantCulture),
-                        AutoTrackValueModeA = Convert.ToDouble(ReadAllUnscaledDataString[2], CultureInfo.InvariantCulture),
-                        AutoTrackDeviationModeA = Convert.ToDouble(ReadAllUnscaledDataString[3], CultureInfo.InvariantCulture),
-                        AutoTrackValueModeV = Convert.ToDouble(ReadAllUnscaledDataString[4], CultureInfo.InvariantCulture),
-                        AutoTrackDeviationModeV = Convert.ToDouble(ReadAllUnscaledDataString[5], CultureInfo.InvariantCulture),
-                        AutoTrackValueModeE = Convert.ToDouble(ReadAllUnscaledDataString[6], CultureInfo.InvariantCulture),
-                        AutoTrackDeviationModeE = Convert.ToDouble(ReadAllUnscaledDataString[7], CultureInfo.InvariantCulture),
-                        AutoTrackValueModeI = Convert.ToDouble(ReadAllUnscaledDataString[8], CultureInfo.InvariantCulture),
-                        AutoTrackDeviationModeI = Convert.ToDouble(ReadAllUnscaledDataString[9], CultureInfo.InvariantCulture),
-                        ElectronicsTemperature = Convert.ToDouble(ReadAllUnscaledDataString[10], CultureInfo.InvariantCulture),
-                        ResonatorTemperature = Convert.ToDouble(ReadAllUnscaledDataString[11], CultureInfo.InvariantCulture),
-                        MaterialTemperature = Convert.ToDouble(ReadAllUnscaledDataString[12], CultureInfo.InvariantCulture),
-                        AutoTrackStatus = Convert.ToBoolean(Convert.ToInt32(ReadAllUnscaledDataString[13]))
+                        AutoTrackValueModeF = Convert.ToDouble(allAutoTrackTokens[0], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeF = Convert.ToDouble(allAutoTrackTokens[1], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeA = Convert.ToDouble(allAutoTrackTokens[2], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeA = Convert.ToDouble(allAutoTrackTokens[3], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeV = Convert.ToDouble(allAutoTrackTokens[4], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeV = Convert.ToDouble(allAutoTrackTokens[5], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeE = Convert.ToDouble(allAutoTrackTokens[6], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeE = Convert.ToDouble(allAutoTrackTokens[7], CultureInfo.InvariantCulture),
+                        AutoTrackValueModeI = Convert.ToDouble(allAutoTrackTokens[8], CultureInfo.InvariantCulture),
+                        AutoTrackDeviationModeI = Convert.ToDouble(allAutoTrackTokens[9], CultureInfo.InvariantCulture),
+                        ElectronicsTemperature = Convert.ToDouble(allAutoTrackTokens[10], CultureInfo.InvariantCulture),
+                        ResonatorTemperature = Convert.ToDouble(allAutoTrackTokens[11], CultureInfo.InvariantCulture),
+                        MaterialTemperature = Convert.ToDouble(allAutoTrackTokens[12], CultureInfo.InvariantCulture),
+                        AutoTrackStatus = Convert.ToBoolean(Convert.ToInt32(allAutoTrackTokens[13]))
                     };
                 }
             }
