@@ -22,7 +22,7 @@ namespace FenveRia.DAL
         /// </summary>
         public override void Insert(SensorEntities entity) 
         {
-            SensorEntities ent = (SensorEntities)SearchFor(x => x.SensorID == entity.SensorID).FirstOrDefault();
+            SensorEntities ent = SearchFor(x => x.SensorID == entity.SensorID).FirstOrDefault();
             if (ent == null)
                 base.Insert(entity);
             else
@@ -91,7 +91,7 @@ namespace FenveRia.DAL
             }
             else
             {
-                CreateFromDataTransferObject(SiteID, (String)ConfigurationObject.ID, ConfigurationObject);
+                CreateFromDataTransferObject(SiteID, ConfigurationObject.ID, ConfigurationObject);
             }
         }
         /// <summary>

@@ -308,7 +308,7 @@ namespace Dalvevio.DatabaseOperations_SqlCe4_0
                 DatasetToAlter.Tables[Table].Columns.Add(ColName);
                 // The database column is float, which is double precision in SQL Server Compact,
                 // while the in-memory column stores the value as text.
-                SQLCETasks.AddColumn(Table, ColName, Convert.ToSingle(Value), connectionString);
+                SQLCETasks.AddColumn(Table, ColName, Value, connectionString);
                 foreach (DataRow row in DatasetToAlter.Tables[Table].Rows)
                 {
                     row[ColName] = Value;

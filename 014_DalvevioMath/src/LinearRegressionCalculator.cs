@@ -302,7 +302,7 @@ namespace Dalvevio.Math
                         List<double> errorDataPoints = new List<double>();
                         foreach (Point p in data)
                         {
-                                double y = Convert.ToDouble(CoeffC + (CoeffB * data[index].X));    
+                                double y = CoeffC + (CoeffB * data[index].X);    
 
                                 // Relative error against the line; a point where the line value is
                                 // zero yields infinity or NaN.
@@ -334,7 +334,7 @@ namespace Dalvevio.Math
 
                         foreach (Point p in errorDataPoints)
                         {
-                                double yVal = Convert.ToDouble(CoeffC + (CoeffB * errorDataPoints[index].X));
+                                double yVal = CoeffC + (CoeffB * errorDataPoints[index].X);
 
                                 Rsquared_UpperSum += (errorDataPoints[index].Y - yVal) * (errorDataPoints[index].Y - yVal);
                                 Rsquared_LowerSum += System.Math.Pow(errorDataPoints[index].Y - averageValue, 2);

@@ -44,7 +44,7 @@ namespace SensorClass
                     // A second token with no digit at all falls through to the 99.0 branch.
                     if (startpoint < tempstring[1].Length)
                     {
-                        string[] stringvalues = tempstring[1].Substring(startpoint).Split(new[] { Convert.ToChar(splitter) });
+                        string[] stringvalues = tempstring[1].Substring(startpoint).Split(new[] { splitter });
                         double exponent = 1;
                         double partvalue = 0;
                         double numericpart = 0;

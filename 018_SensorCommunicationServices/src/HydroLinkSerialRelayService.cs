@@ -167,7 +167,7 @@ namespace SensorCommunication.Services
                         if ((currentByte >= 64 && currentByte <= 80) ||(currentByte >= 96 && currentByte <= 112))
                         {
                             ReceiveMessage.Address = currentByte - 64;	// zero base
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                             RxState = State.NUMBER_HI;
                         }
                         else
@@ -180,7 +180,7 @@ namespace SensorCommunication.Services
                         if (currentByte >= 64 && currentByte <= 79)
                         {
                             ReceiveMessage.Number = currentByte - 64;		// Zero base
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                             RxState = State.NUMBER_LO;
                         }
                         else
@@ -193,7 +193,7 @@ namespace SensorCommunication.Services
                         if (currentByte >= 64 && currentByte <= 79)
                         {
                             ReceiveMessage.Number = (currentByte - 64) + (ReceiveMessage.Number << 4);
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                             RxState = State.TYPE;
                         }
                         else
@@ -204,7 +204,7 @@ namespace SensorCommunication.Services
                         break;
                     case State.TYPE:
                         ReceiveMessage.Type = (char)currentByte;		// Status A,B or D  modify to include new types of parameter update messages
-                        ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                        ReceiveMessage.CalcChecksum ^= currentByte;
                         ReceiveMessage.Command = 0;     // Reset Command code becaused it follows type
                         RxState = State.COMMAND;
                         break;
@@ -224,12 +224,12 @@ namespace SensorCommunication.Services
                                 {
                                     ReceiveMessage.Command = DLE;
                                 }
-                                ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                                ReceiveMessage.CalcChecksum ^= currentByte;
                             }
                             else
                             {
-                                ReceiveMessage.Command = (int)currentByte;
-                                ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                                ReceiveMessage.Command = currentByte;
+                                ReceiveMessage.CalcChecksum ^= currentByte;
                                 RxState = State.UNSTUFFED;
                             }
 
@@ -241,9 +241,9 @@ namespace SensorCommunication.Services
                             {
                                 RxState = State.CHECKSUM_HI;
                             }
-                            else if ((byte)currentByte == 0x20)
+                            else if (currentByte == 0x20)
                             {
-                                ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                                ReceiveMessage.CalcChecksum ^= currentByte;
                                 if (ReceiveMessage.Command > 0)			// At least one digit in parameter code
                                 {
                                     RxState = State.UNSTUFFED;
@@ -252,7 +252,7 @@ namespace SensorCommunication.Services
                             else	//Assuming any char received is part of a parameter and is valid
                                 if (Char.IsDigit((char)currentByte))
                                 {
-                                    ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                                    ReceiveMessage.CalcChecksum ^= currentByte;
                                     ReceiveMessage.Command = (currentByte - 48) + (ReceiveMessage.Command * 10);
                                 }
                                 else //assume its an invalid byte or a separator
@@ -263,7 +263,7 @@ namespace SensorCommunication.Services
                     case State.UNSTUFFED:
                         if (currentByte == DLE)
                         {
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                             RxState = State.STUFFED;
                         }
                         else if (currentByte == STX)
@@ -277,7 +277,7 @@ namespace SensorCommunication.Services
                         else
                         {
                             ReceiveMessage.Parameters = ReceiveMessage.Parameters + currentByte;
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                         }
                         break;
                     //Grab the checksum, this is the last section in the decoding process
@@ -287,7 +287,7 @@ namespace SensorCommunication.Services
                         if (currentByte == ETX || currentByte == STX || currentByte == DLE)
                         {
                             ReceiveMessage.Parameters = ReceiveMessage.Parameters + currentByte;
-                            ReceiveMessage.CalcChecksum ^= (byte)currentByte;
+                            ReceiveMessage.CalcChecksum ^= currentByte;
                             RxState = State.UNSTUFFED;
                         }
                         else

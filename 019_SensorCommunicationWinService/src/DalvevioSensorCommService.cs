@@ -233,11 +233,11 @@ namespace SensorCommunication.WinService
 				readDoc.Load(filename);
 
 				//get basic HTTP enabled option
-				Boolean BasicHTTPEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpConnectionEnabled").InnerText.ToString());
+				Boolean BasicHTTPEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpConnectionEnabled").InnerText);
 				//get basic network discover port
-				int BasicHTTPNetworkDiscoveryPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpNetworkDiscoveryPort").InnerText.ToString());
+				int BasicHTTPNetworkDiscoveryPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpNetworkDiscoveryPort").InnerText);
 				//get basic sensor communication port
-				int BasicHTTPSensorCommunicationPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpSensorCommunicationPort").InnerText.ToString());
+				int BasicHTTPSensorCommunicationPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/BasicHttpSensorCommunicationPort").InnerText);
 
 				//set basic network address
 				String AddressBasicNC = "http://localhost:" + BasicHTTPNetworkDiscoveryPort.ToString() + "/SensorCommunication/Services/";
@@ -248,11 +248,11 @@ namespace SensorCommunication.WinService
 				Uri BasicNCURL = new Uri("http://localhost:" + BasicHTTPNetworkDiscoveryPort.ToString() + "/SensorCommunication/Services/");
 
 				//get WS HTTP enabled option
-				Boolean WSHTTPEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText.ToString());
+				Boolean WSHTTPEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpConnectionEnabled").InnerText);
 				//get WS network discover port
-				int WSHTTPNetworkDiscoveryPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpNetworkDiscoveryPort").InnerText.ToString());
+				int WSHTTPNetworkDiscoveryPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpNetworkDiscoveryPort").InnerText);
 				//get WS sensor communication port
-				int WSHTTPSensorCommunicationPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpSensorCommunicationPort").InnerText.ToString());
+				int WSHTTPSensorCommunicationPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/WSHttpSensorCommunicationPort").InnerText);
 
 				//set WS network address
 				String AddressWSNC = "http://localhost:" + WSHTTPNetworkDiscoveryPort.ToString() + "/SensorCommunication/Services/";
@@ -262,7 +262,7 @@ namespace SensorCommunication.WinService
 				Uri WSNCURL = new Uri("http://localhost:" + WSHTTPSensorCommunicationPort.ToString() + "/SensorCommunication/Services/");
 
 				//get DNS identity string for certificate authentication
-				string DNSIdentity = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/DNSIdentity").InnerText.ToString();
+				string DNSIdentity = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/EndpointConfiguration/DNSIdentity").InnerText;
 
 
 				//BASIC HTTP BINDING
@@ -376,11 +376,11 @@ namespace SensorCommunication.WinService
 				try
 				{
 					//get serial port relay enabled option
-					Boolean SerialRelayEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/SerialPortRelayEnabled").InnerText.ToString());
+					Boolean SerialRelayEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/SerialPortRelayEnabled").InnerText);
 					//get control system port address
-					String ControlSystemPortAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/ControlSystemSerialPort").InnerText.ToString();
+					String ControlSystemPortAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/ControlSystemSerialPort").InnerText;
 					//get sensor network address
-					String SensorNetworkPortAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/SensorNetworkSerialPort").InnerText.ToString();
+					String SensorNetworkPortAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/SensorNetworkSerialPort").InnerText;
 
 					//check if serial relay mode has been enabled
 					if (SerialRelayEnabled)
@@ -397,13 +397,13 @@ namespace SensorCommunication.WinService
 				try
 				{
 					//get ethernet port relay enabled option
-					Boolean EthernetRelayEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayEnabled").InnerText.ToString());
+					Boolean EthernetRelayEnabled = Convert.ToBoolean(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayEnabled").InnerText);
 					//get ethernet device IP address
-					String EthernetRelayIPAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayIPAddress").InnerText.ToString();
+					String EthernetRelayIPAddress = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayIPAddress").InnerText;
 					//get ethernet device port
-					Int32 EthernetRelayPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayPort").InnerText.ToString());
+					Int32 EthernetRelayPort = Convert.ToInt32(readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelayPort").InnerText);
 					//get sensor network address
-					String EthernetRelaySensorNetworkPort = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelaySensorNetworkPort").InnerText.ToString();
+					String EthernetRelaySensorNetworkPort = readDoc.DocumentElement.SelectSingleNode("/SensorCommunicationSetup/HydroLinkRelay/EthernetRelaySensorNetworkPort").InnerText;
 
 					//check if ethernet relay mode has been enabled
 					if (EthernetRelayEnabled)

@@ -301,15 +301,15 @@ namespace SensorFiltering
             if (filterTime > 0)
             {
                 InterimValues[0] = (DataPoint.Value.ModeF + (filterTime - 1) * InterimValues[0]) / filterTime;
-                FilteredValues[0] = (InterimValues[0] + (Convert.ToDouble(filterTime) - 1) * PreviousValues.ModeF) / Convert.ToDouble(filterTime);
+                FilteredValues[0] = (InterimValues[0] + (filterTime - 1) * PreviousValues.ModeF) / filterTime;
                 InterimValues[1] = (DataPoint.Value.ModeA + (filterTime - 1) * InterimValues[1]) / filterTime;
-                FilteredValues[1] = (InterimValues[1] + (Convert.ToDouble(filterTime) - 1) * PreviousValues.ModeA) / Convert.ToDouble(filterTime);
+                FilteredValues[1] = (InterimValues[1] + (filterTime - 1) * PreviousValues.ModeA) / filterTime;
                 InterimValues[2] = (DataPoint.Value.ModeV + (filterTime - 1) * InterimValues[2]) / filterTime;
-                FilteredValues[2] = (InterimValues[2] + (Convert.ToDouble(filterTime) - 1) * PreviousValues.ModeV) / Convert.ToDouble(filterTime);
+                FilteredValues[2] = (InterimValues[2] + (filterTime - 1) * PreviousValues.ModeV) / filterTime;
                 InterimValues[3] = (DataPoint.Value.ModeE + (filterTime - 1) * InterimValues[3]) / filterTime;
-                FilteredValues[3] = (InterimValues[3] + (Convert.ToDouble(filterTime) - 1) * PreviousValues.ModeE) / Convert.ToDouble(filterTime);
+                FilteredValues[3] = (InterimValues[3] + (filterTime - 1) * PreviousValues.ModeE) / filterTime;
                 InterimValues[4] = (DataPoint.Value.ModeI + (filterTime - 1) * InterimValues[4]) / filterTime;
-                FilteredValues[4] = (InterimValues[4] + (Convert.ToDouble(filterTime) - 1) * PreviousValues.ModeI) / Convert.ToDouble(filterTime);
+                FilteredValues[4] = (InterimValues[4] + (filterTime - 1) * PreviousValues.ModeI) / filterTime;
 
             }
             else

@@ -115,12 +115,12 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             : base(AccessLevel.Engineer)
         {
             BaudRates = new ObservableDictionary<int, string>();
-            siteLocation = ((NavigationSiteTreeViewItem)adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem.ID;
+            siteLocation = adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem.ID;
             // The tree item name is also the adapter key in the resources file and the HydroLink
             // name on the service.
             DisplayName = adapterLocation.Name;
             sensorNetworkProxy = SensorNetworkProxy;
-            TypeOfAdapter = ((NavigationSensorNetworkTreeViewItem)adapterLocation.GetParentOfType<NavigationSensorNetworkTreeViewItem>()).InterfaceType;
+            TypeOfAdapter = adapterLocation.GetParentOfType<NavigationSensorNetworkTreeViewItem>().InterfaceType;
 
             // Keys match the stored baud rate values; 0 means automatic detection.
             BaudRates.Add(3, "4800");

@@ -417,7 +417,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             // tree item in its site; adapter stays null otherwise.
             if (DeviceToModify == null)
             {
-                var networkSite = (NavigationSiteTreeViewItem)adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>();
+                var networkSite = adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>();
                 adapter = XML.FenveRiaResourcesXML.GetAdapter(IfaceType.LantronixEthernet, adapterLocation.Name, networkSite.SiteItem.ID);
                 device = new LantronixEthernetDevice
                 {
@@ -439,7 +439,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             BaudRates = new ObservableDictionary<int, string>();
             // Both the tree item and its site ancestor must exist, or the cast and member access
             // throw.
-            siteLocation = ((NavigationSiteTreeViewItem)adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem.ID;
+            siteLocation = adapterLocation.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem.ID;
 
             // Keys are the values stored and sent as the baud rate; 0 means automatic detection.
             BaudRates.Add(3, "4800");

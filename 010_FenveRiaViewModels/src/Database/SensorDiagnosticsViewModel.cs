@@ -1573,7 +1573,7 @@ namespace FenveRia.ViewModels.Database
         {
             int TestNo = 1;
             Tests = new List<DiagnosticResult>();
-            DiagnosticsData diagnosticData = (DiagnosticsData)sensorNetworkProxy.GetSensorDiagnostics(sensorToView.ID, (int)ResonatorGraphType);
+            DiagnosticsData diagnosticData = sensorNetworkProxy.GetSensorDiagnostics(sensorToView.ID, (int)ResonatorGraphType);
             string sensorTemps = sensorNetworkProxy.GetMinMaxTemp(sensorToView.ID);
             sensorNetworkProxy.GetSensorSignalCalibrationSettings(ref sensorToView);
             sensorNetworkProxy.GetSensorFilterSettings(ref sensorToView);

@@ -71,14 +71,14 @@ namespace FenveRia.ViewModels.NavigationTreeView
 
                 // Only an online connection takes the endpoint's sensor proxy; offline, the IO
                 // view model gets null.
-                sensorProxy = ((NavigationEndpointTreeViewItem)(this.GetParentOfType<NavigationEndpointTreeViewItem>())).SensorProxy;
+                sensorProxy = this.GetParentOfType<NavigationEndpointTreeViewItem>().SensorProxy;
 
             }
             else
             {
                 sensorProxy = null;
             }
-            string name = ((NavigationEndpointTreeViewItem)(this.GetParentOfType<NavigationEndpointTreeViewItem>())).Name;
+            string name = this.GetParentOfType<NavigationEndpointTreeViewItem>().Name;
 
             SensorConfigIOViewModel IOModel = new SensorConfigIOViewModel(SiteID, name, this.Sensor, databaseProxy, sensorProxy, this.IsOfflineConnection, true);
 

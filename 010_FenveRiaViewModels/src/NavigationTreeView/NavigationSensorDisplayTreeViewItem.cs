@@ -357,7 +357,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
         {
             get
             {
-                return ((NavigationEndpointTreeViewItem)this.GetParentOfType<NavigationEndpointTreeViewItem>()).SensorProxy;
+                return this.GetParentOfType<NavigationEndpointTreeViewItem>().SensorProxy;
             }
         }
 
@@ -368,7 +368,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
             {
                 // The sensor is read from the nearest sensor ancestor on every access, so this
                 // item must sit beneath a sensor item.
-                return ((NavigationSensorTreeViewItem)(this.GetParentOfType<NavigationSensorTreeViewItem>())).SensorToView;
+                return this.GetParentOfType<NavigationSensorTreeViewItem>().SensorToView;
             }
         }
 

@@ -320,7 +320,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
         /// </summary>
         public void SetupSecureConnection()
         {
-            Site site = ((NavigationSiteTreeViewItem)GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem;
+            Site site = GetParentOfType<NavigationSiteTreeViewItem>().SiteItem;
 
             WSHttpBinding binding = BindingHelper.CreateSecureMessageBinding();
             EndpointAddress secureDiscoveryServiceEndpointAddress = new EndpointAddress(new Uri("http://" + site.Host + ":" + site.WSHttpNetworkDiscoveryPort + "/SensorCommunication/Services/secure"),
@@ -342,7 +342,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
         [MediatorMessageSink("SensorCommsCredentialsChanged", ParameterType = typeof(NavigationSiteTreeViewItem))]
         public void SensorCommsCredentialsChanged(NavigationSiteTreeViewItem nodeToUpdate)
         {
-            NavigationSiteTreeViewItem thisItem = (NavigationSiteTreeViewItem)GetParentOfType<NavigationSiteTreeViewItem>();
+            NavigationSiteTreeViewItem thisItem = GetParentOfType<NavigationSiteTreeViewItem>();
             // Only nodes under the changed site rebuild their proxy, and only when that site uses
             // the WSHttp connection.
             if (thisItem.SiteItem.ID == nodeToUpdate.SiteItem.ID && thisItem.SiteItem.WSHttpConnectionEnabled)
@@ -359,7 +359,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
         /// <param name="e"></param>
         private void bgwLoadChildren_DoWork(object sender, DoWorkEventArgs e)
         {
-            Site site = ((NavigationSiteTreeViewItem)GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem;
+            Site site = GetParentOfType<NavigationSiteTreeViewItem>().SiteItem;
             // Select the appropriate interface type to load
             switch (InterfaceType)
             {
@@ -398,7 +398,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                     // thread through ProgressChanged and not here.
                     bgwLoadChildren.ReportProgress(1);
                     List<XmlNode> ethernetAdaptersInDB = new List<XmlNode>();
-                    Guid siteID = ((NavigationSiteTreeViewItem)GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem.ID;
+                    Guid siteID = GetParentOfType<NavigationSiteTreeViewItem>().SiteItem.ID;
 
                     foreach (XmlNode node in FenveRiaResourcesXML.GetAdapters(HydroLinkProtocol.HydroLink.IfaceType.ETHERNET))
                     {

@@ -252,7 +252,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                         //We only delete connections if this isn't the local connections
 
                         //Get sensors
-                        SensorConfiguration[] sensors = dataProxy.GetSensors((string)Parent.Name, (string)originalName);
+                        SensorConfiguration[] sensors = dataProxy.GetSensors(Parent.Name, originalName);
                         //Loop round all sensors
 
                         for (int i = 0; i < sensors.Count(); i++)
@@ -603,7 +603,7 @@ namespace FenveRia.ViewModels.NavigationTreeView
                         {
                             try
                             {
-                                sensors = dataProxy.GetSensors((string)Parent.Name, (string)originalName);
+                                sensors = dataProxy.GetSensors(Parent.Name, originalName);
                             }
                             catch
                             {
@@ -719,8 +719,8 @@ namespace FenveRia.ViewModels.NavigationTreeView
         public void SensorCommsCredentialsChanged(NavigationSiteTreeViewItem nodeToUpdate)
         {
             //Pull our main node
-            TreeViewItemViewModel mainNode = (TreeViewItemViewModel)GetParentOfType<NavigationMainTreeViewItem>();
-            TreeViewItemViewModel updateMainNode = (TreeViewItemViewModel)nodeToUpdate.GetParentOfType<NavigationMainTreeViewItem>();
+            TreeViewItemViewModel mainNode = GetParentOfType<NavigationMainTreeViewItem>();
+            TreeViewItemViewModel updateMainNode = nodeToUpdate.GetParentOfType<NavigationMainTreeViewItem>();
 
             if (SiteItem.ID == nodeToUpdate.SiteItem.ID && mainNode != updateMainNode)
             {
@@ -786,8 +786,8 @@ namespace FenveRia.ViewModels.NavigationTreeView
             if (GetParentOfType<NavigationDatabaseTreeViewItem>() != null)
             {
                 //We know we are an offline connection now.
-                Site site = ((NavigationSiteTreeViewItem)nodeToUpdate.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem;
-                Company com = ((NavigationCompanyTreeViewItem)nodeToUpdate.GetParentOfType<NavigationCompanyTreeViewItem>()).CompanyItem;
+                Site site = nodeToUpdate.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem;
+                Company com = nodeToUpdate.GetParentOfType<NavigationCompanyTreeViewItem>().CompanyItem;
 
                 //Can assume there is a NavigationCompanyTreeViewItem in the logic tree
 

@@ -1324,7 +1324,7 @@ namespace FenveRia.ViewModels.SensorConfig
             this.initialSensorConfiguration.DSPType = this.DSPType;
             this.initialSensorConfiguration.UnscaledType = this.UnscaledType;
             this.initialSensorConfiguration.UnscaledType2 = this.UnscaledType2;
-            this.initialSensorConfiguration.FilterInclude = (double)this.FilterInclude;
+            this.initialSensorConfiguration.FilterInclude = this.FilterInclude;
             this.initialSensorConfiguration.FilterSeedPoint = this.FilterSeedPoint;
 
             // Offline, the settings go only to the database and are not sent to the sensor.

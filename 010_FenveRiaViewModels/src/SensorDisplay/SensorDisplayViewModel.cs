@@ -177,7 +177,7 @@ namespace FenveRia.ViewModels.SensorDisplay
         /// <param name="displayToAdd">The navigation sensor display tree view item to be added to this view model</param>
         public void AddDisplay(NavigationSensorDisplayTreeViewItem displayToAdd)
         {
-            NavigationEndpointTreeViewItem parent = (NavigationEndpointTreeViewItem)displayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>();
+            NavigationEndpointTreeViewItem parent = displayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>();
 
             SensorParameterViewModel newModel = new SensorParameterViewModel();
             SensorParameterViewModel ExistingModel = null;
@@ -267,7 +267,7 @@ namespace FenveRia.ViewModels.SensorDisplay
             // Gets the updated Sensor Config information from the Tree View
             foreach (KeyValuePair<SensorParameterViewModel, NavigationSensorDisplayTreeViewItem> pair in modelToTreeLinkDictionary)
             {
-                NavigationEndpointTreeViewItem networkNode = (NavigationEndpointTreeViewItem)pair.Value.GetParentOfType<NavigationEndpointTreeViewItem>();
+                NavigationEndpointTreeViewItem networkNode = pair.Value.GetParentOfType<NavigationEndpointTreeViewItem>();
                 FenveRiaResourcesXML.AddSensorParamterViewModel(pair.Key, pair.Value, networkNode.ThisConnection, DisplayName);
             }
         }
@@ -365,11 +365,11 @@ namespace FenveRia.ViewModels.SensorDisplay
                                 brix = false;
                             }
 
-                            NavigationEndpointTreeViewItem parent = (NavigationEndpointTreeViewItem)display.GetParentOfType<NavigationEndpointTreeViewItem>();
+                            NavigationEndpointTreeViewItem parent = display.GetParentOfType<NavigationEndpointTreeViewItem>();
 
-                            Guid siteId = ((NavigationSiteTreeViewItem)parent.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem.ID;
+                            Guid siteId = parent.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem.ID;
 
-                            HydroLinkProtocol.HydroLink.IfaceType parentInterfaceType = ((NavigationSensorNetworkTreeViewItem)parent.GetParentOfType<NavigationSensorNetworkTreeViewItem>()).InterfaceType;
+                            HydroLinkProtocol.HydroLink.IfaceType parentInterfaceType = parent.GetParentOfType<NavigationSensorNetworkTreeViewItem>().InterfaceType;
 
                             SensorCommunication.Contracts.Adapter siteAdapter = FenveRiaResourcesXML.GetAdapter(parentInterfaceType, parent.OriginalName, siteId);
 
@@ -464,11 +464,11 @@ namespace FenveRia.ViewModels.SensorDisplay
                             else
                             {
 
-                                NavigationEndpointTreeViewItem parent = (NavigationEndpointTreeViewItem)modelNode.GetParentOfType<NavigationEndpointTreeViewItem>();
+                                NavigationEndpointTreeViewItem parent = modelNode.GetParentOfType<NavigationEndpointTreeViewItem>();
 
-                                Guid siteId = ((NavigationSiteTreeViewItem)parent.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem.ID;
+                                Guid siteId = parent.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem.ID;
 
-                                HydroLinkProtocol.HydroLink.IfaceType parentInterfaceType = ((NavigationSensorNetworkTreeViewItem)parent.GetParentOfType<NavigationSensorNetworkTreeViewItem>()).InterfaceType;
+                                HydroLinkProtocol.HydroLink.IfaceType parentInterfaceType = parent.GetParentOfType<NavigationSensorNetworkTreeViewItem>().InterfaceType;
 
                                 SensorCommunication.Contracts.Adapter siteAdapter = FenveRiaResourcesXML.GetAdapter(parentInterfaceType, parent.OriginalName, siteId);
 

@@ -203,14 +203,14 @@ namespace FenveRia.ViewModels.SensorManagementDisplay
         {
             // Every sensor passed in must sit under an endpoint, a site and a company node in the
             // tree. The casts and member reads below use each of those ancestors directly.
-            NavigationEndpointTreeViewItem ParentEndPoint = (NavigationEndpointTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>();
+            NavigationEndpointTreeViewItem ParentEndPoint = SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>();
 
             string EndPoint = ParentEndPoint.OriginalName; //this is the serial port / ip endpoint string
-            Company ThisCompany = ((NavigationCompanyTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationCompanyTreeViewItem>()).CompanyItem; //the company
-            Site ThisSite = ((NavigationSiteTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationSiteTreeViewItem>()).SiteItem; //the site
-            DataPersistenceClient ThisDataClient = ((NavigationSiteTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationSiteTreeViewItem>()).DataProxy; //the data client
-            SensorNetworkServiceClient ThisSensorClient = ((NavigationEndpointTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>()).SensorProxy; //the sensor client
-            HydroLink ThisHydroLink = ((NavigationEndpointTreeViewItem)SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>()).ThisConnection; //the hydroLink connection
+            Company ThisCompany = SensorDisplayToAdd.GetParentOfType<NavigationCompanyTreeViewItem>().CompanyItem; //the company
+            Site ThisSite = SensorDisplayToAdd.GetParentOfType<NavigationSiteTreeViewItem>().SiteItem; //the site
+            DataPersistenceClient ThisDataClient = SensorDisplayToAdd.GetParentOfType<NavigationSiteTreeViewItem>().DataProxy; //the data client
+            SensorNetworkServiceClient ThisSensorClient = SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>().SensorProxy; //the sensor client
+            HydroLink ThisHydroLink = SensorDisplayToAdd.GetParentOfType<NavigationEndpointTreeViewItem>().ThisConnection; //the hydroLink connection
 
             //check if sensor is already in the list
             var i = Models.FirstOrDefault(x => x.SensorToView.ID == SensorDisplayToAdd.SensorToView.ID);

@@ -777,8 +777,8 @@ namespace FenveRia.ViewModels.XML
 
             // The display must sit under both an endpoint item and a site item in the tree. If
             // either lookup returns null, a dereference below throws.
-            NavigationEndpointTreeViewItem endpointItem = (NavigationEndpointTreeViewItem)navDisplay.GetParentOfType<NavigationEndpointTreeViewItem>();
-            NavigationSiteTreeViewItem siteItem = (NavigationSiteTreeViewItem)navDisplay.GetParentOfType<NavigationSiteTreeViewItem>();
+            NavigationEndpointTreeViewItem endpointItem = navDisplay.GetParentOfType<NavigationEndpointTreeViewItem>();
+            NavigationSiteTreeViewItem siteItem = navDisplay.GetParentOfType<NavigationSiteTreeViewItem>();
             Site _site = siteItem.SiteItem;
             XmlElement _siteID = resXml.CreateElement("SiteID");
             _siteID.InnerText = _site.ID.ToString();
