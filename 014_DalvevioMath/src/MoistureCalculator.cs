@@ -59,9 +59,7 @@ namespace Dalvevio.Math
                 public static double calculateWaterContent(double materialWetWeight, double moisturePercentage)
                 {
                         // subtract the dry weight from the wet weight
-                        double waterWeight = materialWetWeight - calculateMaterialDryWeight(materialWetWeight, moisturePercentage);
-
-                        return waterWeight;
+                        return materialWetWeight - calculateMaterialDryWeight(materialWetWeight, moisturePercentage);
                 }
 
                 /// <summary>
@@ -74,9 +72,7 @@ namespace Dalvevio.Math
                 {
                         // Inverse of calculateMaterialDryWeight; for example 100 dry at 10 percent
                         // gives 110.
-                        double batchWeight = requiredDryweight * (1 + (moisturePercentage / 100));
-
-                        return batchWeight;
+                        return requiredDryweight * (1 + (moisturePercentage / 100));
                 }
         }
 }

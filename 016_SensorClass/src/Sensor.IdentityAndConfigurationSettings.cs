@@ -841,8 +841,7 @@ namespace SensorClass
             {
                 // Guid.ToString() with no format gives the hyphenated 36 character form, and that
                 // form is what gets sent after the "0 " index prefix.
-                var valueString = valueToWrite.ToString();
-                if (WriteToSensor(304, "0 " + valueString) == HS_STATUS.HS_SUCCESS)
+                if (WriteToSensor(304, "0 " + valueToWrite) == HS_STATUS.HS_SUCCESS)
                 {
                     currentCalibrationInUse = valueToWrite;
                     return HS_STATUS.HS_SUCCESS;

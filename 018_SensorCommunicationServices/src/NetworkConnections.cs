@@ -37,8 +37,7 @@ namespace SensorCommunication.Services
         {
             // The names come from the system registry and are not sorted. The list is empty when
             // no ports exist.
-            List<string> comPortNames = SerialPort.GetPortNames().ToList<string>();
-            return comPortNames;
+            return SerialPort.GetPortNames().ToList<string>();
         }
 
         public List<string> GetUSBDeviceNames()
@@ -56,32 +55,27 @@ namespace SensorCommunication.Services
 
         public List<LantronixEthernetDevice> GetLocalLantronixEthernetIPAddresses()
         {
-            List<LantronixEthernetDevice> remoteIPs = RemoteNetworkActions.SearchLocalNetwork();
-            return remoteIPs;
+            return RemoteNetworkActions.SearchLocalNetwork();
         }
 
         public List<LantronixEthernetDevice> GetAllLantronixDeviceConfigs()
         {
-            List<LantronixEthernetDevice> remoteIPs = RemoteNetworkActions.GetAllLantronixDeviceConfigs();
-            return remoteIPs;
+            return RemoteNetworkActions.GetAllLantronixDeviceConfigs();
         }
 
         public List<string> GetRemoteLantronixEthernetIPAddresses()
         {
-            List<string> remoteDevices = RemoteNetworkActions.GetAllRemoteNetworkAddresses();
-            return remoteDevices;
+            return RemoteNetworkActions.GetAllRemoteNetworkAddresses();
         }
 
         public LantronixEthernetDevice GetRemoteLantronixEthernetDevice(string IPAddressOfDevice)
         {
-            LantronixEthernetDevice node = RemoteNetworkActions.GetLantronixEthernetDevice(IPAddressOfDevice);
-            return node;
+            return RemoteNetworkActions.GetLantronixEthernetDevice(IPAddressOfDevice);
         }
 
         public bool ConfigureLantronixEthernetDevice(string CurrentIPAddress, LantronixEthernetDevice NewConfiguration)
         {
-            bool success = RemoteNetworkActions.ConfigureEthernetDevice(CurrentIPAddress, NewConfiguration);
-            return success;
+            return RemoteNetworkActions.ConfigureEthernetDevice(CurrentIPAddress, NewConfiguration);
         }
 
         public void AddRemoteLantronixEthernetDevice(LantronixEthernetDevice LantronixDeviceToAdd)

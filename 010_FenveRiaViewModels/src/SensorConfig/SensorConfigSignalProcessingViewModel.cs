@@ -620,10 +620,9 @@ namespace FenveRia.ViewModels.SensorConfig
                         List<DatePoint> points = new List<DatePoint>();
                         foreach (KeyValuePair<DateTime, ModeAnalysisParameters> t in dataToAdd.OrderBy(x=>x.Key.Ticks))
                         {
-                            var v = t.Value.GetType().GetProperty(mode.Name.ToString()).GetValue(t.Value, null);
                             // The unboxing cast assumes every Mode property is a double, and
                             // throws for any other type.
-                            double Value = (double)v;
+                            double Value = (double)t.Value.GetType().GetProperty(mode.Name.ToString()).GetValue(t.Value, null);
 
                             var point = new DatePoint(t.Key, Value, "");
 

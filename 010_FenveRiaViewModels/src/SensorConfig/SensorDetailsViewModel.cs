@@ -2165,8 +2165,7 @@ namespace FenveRia.ViewModels.SensorConfig
                     Company parent = dataProxy.GetCompanyByID(toremove.CompanyID);
                     // The replacement site is the first other site of the same company. If the
                     // company has no other site, First throws.
-                    Site changeTo = dataProxy.GetCompanySites(parent.CompanyName).First(x => x.ID != toremove.ID);
-                    SelectedSite = changeTo;
+                    SelectedSite = dataProxy.GetCompanySites(parent.CompanyName).First(x => x.ID != toremove.ID);
                     SaveConfiguration();
                 }
                 Sites.Remove(Sites.Where(x => x.ID == toremove.ID).SingleOrDefault());

@@ -1569,8 +1569,7 @@ namespace FenveRia.ViewModels.TrendingAndLogging
             SaveFileDialog dlg = new SaveFileDialog();
             dlg.FileName = DateTime.Now.ToString("yyyyMMdd");
             dlg.DefaultExt = ".txt";
-            string filtervalue = rm.GetString("TextDocumentsText") + "(.txt)|*.txt|" + rm.GetString("XMLFilesText") + "(.xml)|*.xml";
-            dlg.Filter = filtervalue;
+            dlg.Filter = rm.GetString("TextDocumentsText") + "(.txt)|*.txt|" + rm.GetString("XMLFilesText") + "(.xml)|*.xml";
             try
             {
                 if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\FenveRia"))
