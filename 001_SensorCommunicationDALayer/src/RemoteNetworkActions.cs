@@ -59,8 +59,6 @@ namespace SensorCommunication.DALayer
         {
             // Fixed settings
             byte[] request = { 0, 0, 0, 248 };
-            // Shadows the class constant with the same value.
-            const int iPort = 30718;
             byte[] payload = new byte[256];
             byte[] response = new byte[256];
             byte[] szIPTemp = new byte[4];

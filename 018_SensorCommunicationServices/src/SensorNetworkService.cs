@@ -1434,7 +1434,7 @@ namespace SensorCommunication.Services
                     p.ResonatorTemperature = resonatorTemperature;
 
                     results.Add(t, p);
-                    t += new TimeSpan(0, 0, 0, 0, 40);
+                    t += timespan;
                 }
 
                 return results;
@@ -1481,7 +1481,7 @@ namespace SensorCommunication.Services
                     p.ResonatorTemperature = resonatorTemperature;
 
                     results.Add(t, p);
-                    t += new TimeSpan(0, 0, 0, 0, 40);
+                    t += timespan;
                 }
 
                 return results;

@@ -47,7 +47,7 @@ namespace SensorFiltering
                 case EnumsFilter.ProductType.HydroMix:
                     switch (slewRate)
                     {
-                        case EnumsFilter.SlewRate.None: tmpSlewRate = 0; break;
+                        case EnumsFilter.SlewRate.None: tmpSlewRate = MIXNONE; break;
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = MIXLIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = MIXMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = MIXHEAVY; break;
@@ -60,7 +60,7 @@ namespace SensorFiltering
                 case EnumsFilter.ProductType.HydroProbe:
                     switch (slewRate)
                     {
-                        case EnumsFilter.SlewRate.None: tmpSlewRate = 0; break;
+                        case EnumsFilter.SlewRate.None: tmpSlewRate = PROBENONE; break;
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = PROBELIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = PROBEMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = PROBEHEAVY; break;
@@ -74,7 +74,7 @@ namespace SensorFiltering
                 default:
                     switch (slewRate)
                     {
-                        case EnumsFilter.SlewRate.None: tmpSlewRate = 0; break;
+                        case EnumsFilter.SlewRate.None: tmpSlewRate = ORBITERNONE; break;
                         case EnumsFilter.SlewRate.Light: tmpSlewRate = ORBITERLIGHT; break;
                         case EnumsFilter.SlewRate.Medium: tmpSlewRate = ORBITERMEDIUM; break;
                         case EnumsFilter.SlewRate.Heavy: tmpSlewRate = ORBITERHEAVY; break;

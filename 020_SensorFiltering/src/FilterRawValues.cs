@@ -370,7 +370,7 @@ namespace SensorFiltering
         {
             // Any DSPType other than None or -99 runs the three stages per mode. Each mode keeps
             // separate history in its own array index.
-            if (DSPType != DSPType.None && DSPType != (DSPType)(-99))
+            if (DSPType != DSPType.None && DSPType != DSPType.NotSupported)
             {
                 // Filter raw sensor f
                 MMad[0] = (DSP.Gain * DataPoint.Value.ModeF) - (DSP.Aa1 * MMaz1[0]) - (DSP.Aa2 * MMaz2[0]);
