@@ -525,7 +525,7 @@ namespace FenveRia.ViewModels.Database
 
     #endregion // Private methods
 
-    #region IDisposible
+    #region IDisposable
 
     /// <summary>
     /// Release any resources used by the instance of the view model
