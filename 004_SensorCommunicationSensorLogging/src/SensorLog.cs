@@ -125,21 +125,6 @@ namespace SensorCommunication.SensorLogging
 
                 foreach (KeyValuePair<DateTime, ModeAnalysisParameters> trendItem in orderedTrend)
                 {
-                    CommonLiveParameters newLiveParameter = new CommonLiveParameters();
-                    newLiveParameter.RawUnscaledModeF = trendItem.Value.ModeF;
-                    newLiveParameter.RawUnscaledModeV = trendItem.Value.ModeV;
-                    newLiveParameter.RawUnscaledModeE = trendItem.Value.ModeE;
-                    if (LogExtraModes)
-                    {
-                        newLiveParameter.RawUnscaledModeA = trendItem.Value.ModeA;
-                        newLiveParameter.RawUnscaledModeI = trendItem.Value.ModeI;
-                    }
-                    // The three temperatures are stored on every entry but get no column unless
-                    // something else adds their types to ParametersToLog.
-                    newLiveParameter.ResonatorTemperature = trendItem.Value.ResonatorTemperature;
-                    newLiveParameter.MaterialTemperature = trendItem.Value.MaterialTemperature;
-                    newLiveParameter.ElectronicsTemperature = trendItem.Value.ElectronicsTemperature;
-
                     //valid log added to each amchines LogValues so use DateTime to index them accordingly
                     CommonLiveParameters LogValuesEntry;
                     // As in the single-parameter overload, an existing timestamp keeps its other
@@ -147,22 +132,22 @@ namespace SensorCommunication.SensorLogging
                     if (!LogValues.TryGetValue(trendItem.Key, out LogValuesEntry))
                     {
                         //if this log DateTime is not currently in the log values then add it on
-                        LogValues.Add(trendItem.Key, newLiveParameter);
+                        LogValuesEntry = new CommonLiveParameters();
+                        LogValues.Add(trendItem.Key, LogValuesEntry);
                     }
-                    else
+                    LogValuesEntry.RawUnscaledModeF = trendItem.Value.ModeF;
+                    LogValuesEntry.RawUnscaledModeV = trendItem.Value.ModeV;
+                    LogValuesEntry.RawUnscaledModeE = trendItem.Value.ModeE;
+                    if (LogExtraModes)
                     {
-                        LogValuesEntry.RawUnscaledModeF = trendItem.Value.ModeF;
-                        LogValuesEntry.RawUnscaledModeV = trendItem.Value.ModeV;
-                        LogValuesEntry.RawUnscaledModeE = trendItem.Value.ModeE;
-                        if (LogExtraModes)
-                        {
-                            LogValuesEntry.RawUnscaledModeA = trendItem.Value.ModeA;
-                            LogValuesEntry.RawUnscaledModeI = trendItem.Value.ModeI;
-                        }
-                        LogValuesEntry.ResonatorTemperature = trendItem.Value.ResonatorTemperature;
-                        LogValuesEntry.MaterialTemperature = trendItem.Value.MaterialTemperature;
-                        LogValuesEntry.ElectronicsTemperature = trendItem.Value.ElectronicsTemperature;
+                        LogValuesEntry.RawUnscaledModeA = trendItem.Value.ModeA;
+                        LogValuesEntry.RawUnscaledModeI = trendItem.Value.ModeI;
                     }
+                    // The three temperatures are stored on every entry but get no column unless
+                    // something else adds their types to ParametersToLog.
+                    LogValuesEntry.ResonatorTemperature = trendItem.Value.ResonatorTemperature;
+                    LogValuesEntry.MaterialTemperature = trendItem.Value.MaterialTemperature;
+                    LogValuesEntry.ElectronicsTemperature = trendItem.Value.ElectronicsTemperature;
                 }
             }
     }
