@@ -375,7 +375,6 @@ namespace SensorCommunication.SensorLogging
                     {
                         RowText = String.Empty;
                         //for each amchine grab each line of data and concatenate it onto the rowtext until we get to the Long file length
-                        Boolean LogDataStillReadyToBeWritten = false;
                         foreach (KeyValuePair<String, List<String>> line in LogDataText)
                         {
                             if (line.Value.Count() > i)//only trying to grab data that is there (not dealing with those which dont have the correct amount/length of data
@@ -386,13 +385,7 @@ namespace SensorCommunication.SensorLogging
                             {
                                 // If a sensor has fewer rows than the longest list, its cells in
                                 // that row are written empty so the columns stay aligned.
-                                foreach (SensorLog sensorLog in LogDataToWrite)
-                                {
-                                    if (sensorLog.Sensor.ID == line.Key)
-                                    {
-                                        RowText += String.Empty.PadRight(sensorLog.ParametersToLog.Count + 3, '\t');
-                                    }
-                                }
+                                RowText += String.Empty.PadRight(LogDataToWrite.First(x => x.Sensor.ID == line.Key).ParametersToLog.Count + 3, '\t');
                             }
                         }
                         Boolean RowHasNullValue = RowText.Split('\t').Contains("-99");
@@ -404,7 +397,7 @@ namespace SensorCommunication.SensorLogging
                         }
 
                         //want to make sure there's actuall some valid data for every single mchine, ie no value cell of -99
-                        if (!LogDataStillReadyToBeWritten && !RowHasNullValue)
+                        if (!RowHasNullValue)
                         {
                             LogToWrite.WriteLine(RowText);
                         }
