@@ -23,6 +23,16 @@ namespace FenveRia.Tests
             return new SensorConfiguration { ID = id, SensorAddress = address, SensorName = "Bin " + address, FirmwareVersion = "HS0102 v2.14", ProductType = 0x40, SmoothingTime = 2, PositiveSlew = 1, NegativeSlew = 3, DSPType = 2 };
         }
 
+        // Two sensors, each logging raw unscaled mode F.
+        static List<SensorLog> TwoModeFLogs()
+        {
+            SensorLog first = new SensorLog(Sensor("SENS-A", 1), false);
+            SensorLog second = new SensorLog(Sensor("SENS-B", 2), false);
+            first.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
+            second.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
+            return new List<SensorLog> { first, second };
+        }
+
         static string[] DataLines(string file, Encoding encoding)
         {
             string[] lines = File.ReadAllLines(file, encoding);
@@ -35,11 +45,8 @@ namespace FenveRia.Tests
         public void RawTextLogWritesSensorBlocksAndFillsMissingReadings()
         {
             string file = Path.Combine(folder, "raw.txt");
-            SensorLog first = new SensorLog(Sensor("SENS-A", 1), false);
-            SensorLog second = new SensorLog(Sensor("SENS-B", 2), false);
-            first.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
-            second.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
-            List<SensorLog> logs = new List<SensorLog> { first, second };
+            List<SensorLog> logs = TwoModeFLogs();
+            SensorLog first = logs[0], second = logs[1];
             SensorLogToTextFile writer = new SensorLogToTextFile(file, logs, LogRate.Raw, "FenveRia: HS0099 v1");
 
             // Readings after the file was created: -99 stands for a missing reading.
@@ -69,11 +76,8 @@ namespace FenveRia.Tests
         public void RawTextLogKeepsTheRowsOfAShorterSensorAndReadingsNearTheNullValue()
         {
             string file = Path.Combine(folder, "uneven.txt");
-            SensorLog first = new SensorLog(Sensor("SENS-A", 1), false);
-            SensorLog second = new SensorLog(Sensor("SENS-B", 2), false);
-            first.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
-            second.ParametersToLog.Add(CommonLiveParameterType.RawUnscaledModeF);
-            List<SensorLog> logs = new List<SensorLog> { first, second };
+            List<SensorLog> logs = TwoModeFLogs();
+            SensorLog first = logs[0], second = logs[1];
             SensorLogToTextFile writer = new SensorLogToTextFile(file, logs, LogRate.Raw, "FenveRia: HS0099 v1");
 
             DateTime t = DateTime.Now.AddMilliseconds(10);
