@@ -121,5 +121,27 @@ namespace FenveRia.Tests
             Assert.Equal(5, points.Count);
             client.Close();
         }
+
+        [Fact]
+        public void OfflineBackupIsWrittenFromTheDatabaseAlone()
+        {
+            DataPersistenceClient client = DatabaseServiceFixture.ProgramClient();
+            Site site = client.GetCompanySites("Local Machine").First();
+            client.UpdateOrAddSensorConfiguration(site.ID, new SensorConfiguration { ID = "BACKUP-1", SensorName = "Mixer 3", MinimumTemperature = 4.5, MaximumTemperature = 31 });
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "offline-backup-" + Guid.NewGuid() + ".xml");
+            try
+            {
+                new SensorConfigurationBackup(null, client).WriteBackupToFile(file, new SensorConfiguration { ID = "BACKUP-1" });
+                XmlDocument backup = new XmlDocument();
+                backup.Load(file);
+                Assert.Equal("Mixer 3", backup.SelectSingleNode("/DalvevioSensorBackup/ConfigurationData/SensorName").InnerText);
+                Assert.Equal("31", backup.SelectSingleNode("/DalvevioSensorBackup/DiagnosticsData/MaximumTemperature").InnerText);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+                client.Close();
+            }
+        }
     }
 }

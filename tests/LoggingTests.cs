@@ -94,6 +94,27 @@ namespace FenveRia.Tests
         }
 
         [Fact]
+        public void RawTextLogWritesReadingsThatArriveAfterAWriteStampedBeforeIt()
+        {
+            string file = Path.Combine(folder, "late.txt");
+            List<SensorLog> logs = TwoModeFLogs();
+            SensorLogToTextFile writer = new SensorLogToTextFile(file, logs, LogRate.Raw, "FenveRia: HS0099 v1");
+
+            // Readings come in batches stamped when they were taken, a little before they arrive.
+            DateTime t = DateTime.Now.AddMilliseconds(20);
+            Thread.Sleep(100);
+            foreach (SensorLog log in logs)
+                log.AddRawTrendData(new Dictionary<DateTime, double> { { t, 1 } }, CommonLiveParameterType.RawUnscaledModeF);
+            writer.WriteLogEntries(ref logs);
+            foreach (SensorLog log in logs)
+                log.AddRawTrendData(new Dictionary<DateTime, double> { { DateTime.Now.AddMilliseconds(-50), 2 } }, CommonLiveParameterType.RawUnscaledModeF);
+            writer.WriteLogEntries(ref logs);
+
+            string[] rows = DataLines(file, Encoding.Unicode).Where(r => r.Length > 0).ToArray();
+            Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.Split('\t')[2]));
+        }
+
+        [Fact]
         public void TrendTextLogHasTheFullHeaderAndOneRowPerWrite()
         {
             string file = Path.Combine(folder, "trend.txt");

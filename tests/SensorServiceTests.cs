@@ -305,8 +305,7 @@ namespace FenveRia.Tests
                 relay.HydrolinkComms = new HydroLink(SimulatorFixture.Ethernet("127.0.0.1:" + ((IPEndPoint)sensorNetwork.LocalEndpoint).Port));
                 relay.HydrolinkComms.OpenChannel();
                 TcpClient sensorSide = sensorNetwork.AcceptTcpClient();
-                // One control-system connection throughout: the relay answers on the socket that last received, so a
-                // closed first connection whose receive ends late could take the reply meant for a second one.
+                // One control-system connection for the single frames; a second one joins it at the end.
                 using (var controlSystem = new TcpClient("127.0.0.1", port))
                 {
                     NetworkStream stream = controlSystem.GetStream();
@@ -327,6 +326,20 @@ namespace FenveRia.Tests
                     int n = stream.Read(buffer, 0, buffer.Length);
                     Assert.Equal(0x40 + 1, buffer[1]);
                     Assert.Contains("SIM00001", Encoding.ASCII.GetString(buffer, 0, n));
+
+                    // Two control systems sending at once each get the reply to their own frame.
+                    using (var other = new TcpClient("127.0.0.1", port))
+                    {
+                        NetworkStream otherStream = other.GetStream();
+                        otherStream.ReadTimeout = 3000;
+                        byte[] toFive = SimulatorFixture.Frame(5, "R33");
+                        stream.Write(good, 0, good.Length);
+                        otherStream.Write(toFive, 0, toFive.Length);
+                        n = stream.Read(buffer, 0, buffer.Length);
+                        Assert.Contains("SIM00001", Encoding.ASCII.GetString(buffer, 0, n));
+                        n = otherStream.Read(buffer, 0, buffer.Length);
+                        Assert.Contains("SIM00005", Encoding.ASCII.GetString(buffer, 0, n));
+                    }
                 }
             }
             finally

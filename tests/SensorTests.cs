@@ -94,6 +94,10 @@ namespace FenveRia.Tests
             Assert.Equal(0.4, m.AverageMoistureModeI - m.AverageMoistureModeE, 2);
             Assert.Equal(21.5, m.MaterialTemperature);
             Assert.Equal(m.RawMoistureModeF, s.RawMoistureModeF);
+            // A raw read in one mode keeps that mode's raw value, not its filtered one.
+            Sensor single = sim.Sensor(1);
+            Assert.Equal(single.ReadRawMoisture(Sensor.Mode.ModeA), single.RawMoistureModeA);
+            Assert.Equal(0, single.FilteredMoistureModeA);
             // The sensor sends a decimal point, also where the culture writes a comma.
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
@@ -203,6 +207,27 @@ namespace FenveRia.Tests
         }
 
         [Fact]
+        public void QueuedWritesKeepTheirOwnParameterAndTheAddressChangeIsSent()
+        {
+            Sensor s = sim.Sensor(2);
+            var finished = new CountdownEvent(3);
+            s.ThisTaskFinished += (ref Sensor.SensorUpdate u) => finished.Signal();
+            int outputType = s.ReadConfigOutputType();
+
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.WriteUnscaledType2(3, true));
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.WriteConfigOrbArmType(16, true));
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.ActionUpdateAddress(8, true));
+            Assert.True(finished.Wait(5000));
+            Assert.Equal(3, s.UnscaledType2);
+            Assert.Equal(16, s.ConfigOrbArmType);
+            Assert.Equal(outputType, s.ConfigOutputType);
+            // The sensor answers on its new address, and so does the driver.
+            Assert.Equal(8, s.SensorAddress);
+            Assert.Equal("SIM00002", s.ReadSensorID());
+            Assert.Equal(Sensor.HS_STATUS.HS_SUCCESS, s.ActionUpdateAddress(2));
+        }
+
+        [Fact]
         public void BackupAndRestorePutBackAChangedValue()
         {
             string file = Path.Combine(Path.GetTempPath(), "sensor-backup-" + Guid.NewGuid() + ".txt");
@@ -212,12 +237,15 @@ namespace FenveRia.Tests
                 s.WriteCalibrationCoefficientA(1.25);
                 s.WriteOutputHighMoisture(18.5);
                 s.WriteUnscaledType(2);
+                s.WriteConfigOutputVariable(2);
+                s.WriteConfigOutput2Variable(1);
                 s.BackupSensor(new FileInfo(file), new CultureInfo("en-GB"), "test");
                 Assert.Contains("Sensor Configuration", File.ReadAllLines(file, System.Text.Encoding.Unicode));
 
                 s.WriteCalibrationCoefficientA(9);
                 s.WriteOutputHighMoisture(30);
                 s.WriteUnscaledType(0);
+                s.WriteConfigOutputVariable(0);
                 var progress = new List<int>();
                 bool? complete = null;
                 s.RestoreSensorProgress += p => progress.Add(p);
@@ -230,6 +258,7 @@ namespace FenveRia.Tests
                 Assert.Equal(1.25, r.ReadCalibrationCoefficientA());
                 Assert.Equal(18.5, r.ReadOutputHighMoisture());
                 Assert.Equal(2, r.ReadUnscaledType());
+                Assert.Equal(2, r.ReadConfigOutputVariable());
             }
             finally
             {
@@ -287,6 +316,9 @@ namespace FenveRia.Tests
             Assert.Equal(-99, s.ReadCalibrationCoefficientA());
             Assert.Equal("-99", s.ReadSensorName());
             Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.WriteCalibrationCoefficientA(1));
+            Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.WriteConfigOutputVariable(1));
+            Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.WriteConfigOutputVariable(1, Sensor.Mode.ModeA));
+            Assert.Equal(Sensor.HS_STATUS.HS_FAIL, s.WriteConfigOutput2Variable(1, Sensor.Mode.ModeA));
         }
     }
 }

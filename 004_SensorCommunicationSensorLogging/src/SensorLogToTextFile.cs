@@ -25,8 +25,8 @@ namespace SensorCommunication.SensorLogging
         ResourceManager remoteRM;
 
         /// <summary>
-        /// Only entries stamped after this time are written on the next call; it is set to the wall
-        /// clock after each write, not to the newest timestamp written.
+        /// Only entries stamped after this time are written on the next call; it is set to the newest
+        /// timestamp written, so entries that arrive later stamped after it are still written.
         /// </summary>
         private DateTime LastWrittenToFile;
 
@@ -298,12 +298,15 @@ namespace SensorCommunication.SensorLogging
                     Dictionary<String, List<String>> LogDataText = new Dictionary<String, List<String>>();
 
                     String RowText = String.Empty;
+                    DateTime NewestWritten = LastWrittenToFile;
 
                     foreach (SensorLog log in LogDataToWrite)
                     {
                         List<String> LogDataForThisSensorTextOnly = new List<String>();
                         //sort this amchines trend data that it can be added to full log
                         SortedDictionary<DateTime, CommonLiveParameters> orderedLogValues = new SortedDictionary<DateTime, CommonLiveParameters>(log.LogValues.Where(x=> x.Key > LastWrittenToFile).ToDictionary(k=>k.Key,k=>k.Value));
+                        if (orderedLogValues.Count > 0 && orderedLogValues.Keys.Last() > NewestWritten)
+                            NewestWritten = orderedLogValues.Keys.Last();
 
                         foreach (KeyValuePair<DateTime, CommonLiveParameters> logItem in orderedLogValues)
                         {
@@ -402,9 +405,9 @@ namespace SensorCommunication.SensorLogging
                             LogToWrite.WriteLine(RowText);
                         }
                     }
-                    // Set to the current time after writing, so entries that arrive later with
-                    // timestamps before this moment are never written.
-                    LastWrittenToFile = DateTime.Now;
+                    // Set to the newest entry written, not the current time, so entries that arrive
+                    // later stamped before this moment but after that entry are still written.
+                    LastWrittenToFile = NewestWritten;
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace HelperClasses
             // Both the sender and the body prefix come from the current domain user, so this
             // overload only works when the process runs under a directory account that has an
             // e-mail address.
-            var mail = new MailMessage(UserPrincipal.Current.EmailAddress, "feedback@company.example");
+            var mail = new MailMessage(UserPrincipal.Current.EmailAddress, recipient);
 
             mail.Subject = subject;
             mail.IsBodyHtml = true;   

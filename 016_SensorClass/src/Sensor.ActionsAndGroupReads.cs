@@ -575,10 +575,11 @@ namespace SensorClass
             }
             else
             {
-                // The queued task carries neither NewAddress nor the id, only command number 13.
+                // The queued task carries the same payload as the direct call: the id, a space,
+                // then the new address.
                 SensorUpdate NewTask;
                 NewTask.MessageTyperequired = HydroLink.MessageType.ACTION;
-                NewTask.ReturnValue = "";
+                NewTask.ReturnValue = id + " " + Convert.ToString(NewAddress);
                 NewTask.SendParameter = Parameter.CHANGEADDRESS;
                 NewTask.ParamNumber = 13;
                 taskqueue.Add(NewTask);

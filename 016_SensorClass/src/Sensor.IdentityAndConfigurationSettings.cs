@@ -1298,22 +1298,22 @@ namespace SensorClass
             switch (ModeToRead)
             {
                 case Mode.Standard:
-                    filteredmoisturemodef = fm;
+                    rawmoisturemodef = fm;
                     break;
                 case Mode.ModeA:
-                    filteredmoisturemodea = fm;
+                    rawmoisturemodea = fm;
                     break;
                 case Mode.ModeV:
-                    filteredmoisturemodev = fm;
+                    rawmoisturemodev = fm;
                     break;
                 case Mode.ModeE:
-                    filteredmoisturemodee = fm;
+                    rawmoisturemodee = fm;
                     break;
                 case Mode.ModeI:
-                    filteredmoisturemodei = fm;
+                    rawmoisturemodei = fm;
                     break;
                 case Mode.Legacy:
-                    filteredmoisture = fm;
+                    rawmoisture = fm;
                     break;
             }
             return fm;

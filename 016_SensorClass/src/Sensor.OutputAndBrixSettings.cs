@@ -397,7 +397,7 @@ namespace SensorClass
                 SensorUpdate update = new SensorUpdate();
                 update.MessageTyperequired = HydroLink.MessageType.Set_Request;
                 update.ReturnValue = Number;
-                update.SendParameter = Parameter.CONFIGOUTPUTTYPE;
+                update.SendParameter = Parameter.UNSCALEDTYPE2;
                 update.ParamNumber = 47;
 
                 this.taskqueue.Add(update);
@@ -479,7 +479,7 @@ namespace SensorClass
                 SensorUpdate update = new SensorUpdate();
                 update.MessageTyperequired = HydroLink.MessageType.Set_Request;
                 update.ReturnValue = Number;
-                update.SendParameter = Parameter.UNSCALEDTYPE2;
+                update.SendParameter = Parameter.CONFIGORBARMTYPE;
                 update.ParamNumber = 79;
 
                 this.taskqueue.Add(update);
@@ -546,11 +546,13 @@ namespace SensorClass
             // Output variable values run from 0 to 14.
             if (Number >= 0 && Number < 15)
             {
-                // The status returned here is success whenever the number is in range. Only the
-                // cached outputvariable depends on the result of the sensor write.
+                // The cached outputvariable changes only when the sensor takes the write.
                 if ((this.WriteToSensor(6, Number)) == HS_STATUS.HS_SUCCESS)
+                {
                     this.outputvariable = Number;
-                return HS_STATUS.HS_SUCCESS;
+                    return HS_STATUS.HS_SUCCESS;
+                }
+                return HS_STATUS.HS_FAIL;
             }
             else
             {
@@ -571,8 +573,9 @@ namespace SensorClass
                     {
                         this.outputvariable = Number;
                         this.configOutput1VariableMode = (int)MeasurementMode;
+                        return HS_STATUS.HS_SUCCESS;
                     }
-                    return HS_STATUS.HS_SUCCESS;
+                    return HS_STATUS.HS_FAIL;
                 }
                 return WriteConfigOutputVariable(Number);
             }
@@ -680,8 +683,9 @@ namespace SensorClass
                     {
                         this.output2variable = Number;
                         this.configOutput2VariableMode = (int)MeasurementMode;
+                        return HS_STATUS.HS_SUCCESS;
                     }
-                    return HS_STATUS.HS_SUCCESS;
+                    return HS_STATUS.HS_FAIL;
                 }
                 else
                 {

@@ -513,7 +513,7 @@ namespace SensorClass
                     WriteConfigOutputType(2);
 
                 WriteConfigOutputVariable(Convert.ToInt32(GetOPVariable(sensorConfiguration[resxManager.GetString("OPVarText", cultureInfoSensorFile) + " 1"], cultureInfoSensorFile)));
-                WriteConfigOutputVariable(Convert.ToInt32(GetOPVariable(sensorConfiguration[resxManager.GetString("OPVarText", cultureInfoSensorFile) + " 2"], cultureInfoSensorFile)));
+                WriteConfigOutput2Variable(Convert.ToInt32(GetOPVariable(sensorConfiguration[resxManager.GetString("OPVarText", cultureInfoSensorFile) + " 2"], cultureInfoSensorFile)));
                 WriteOutputHighMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("HighText", cultureInfoSensorFile) + " %"]));
                 WriteOutputLowMoisture(Convert.ToDouble(sensorConfiguration[resxManager.GetString("LowText", cultureInfoSensorFile) + " %"]));
 

@@ -98,8 +98,12 @@ namespace SensorClass
                             if (hydrolinkcomms.ChannelBusy == false)
                             {
                                 // The action's result is kept only in ThisReturnValue; the queue
-                                // entry keeps the value it was given.
-                                ThisReturnValue = ActionToSensor(taskqueue[0].ParamNumber);
+                                // entry keeps the value it was given. A non-empty string in
+                                // ReturnValue is sent with the action, as for binary reads.
+                                if ((string)taskqueue[0].ReturnValue != "")
+                                    ThisReturnValue = ActionToSensor(taskqueue[0].ParamNumber, (string)taskqueue[0].ReturnValue);
+                                else
+                                    ThisReturnValue = ActionToSensor(taskqueue[0].ParamNumber);
                                 sensorcommandsent = true;
                             }
                             break;
@@ -431,9 +435,7 @@ namespace SensorClass
                             SensorValueUpdated = taskqueue[0];                            //Just in case, but now we don't even care whats in here
                             break;
                         case Parameter.FASTTRENDRAWUNSCALED:                        //Fast Trend of raw unscaled measurements
-                            // This case writes to fasttrendaverageunscaled, the same field used by
-                            // FASTTRENDAVERAGEUNSCALED below.
-                            fasttrendaverageunscaled = (byte[])taskqueue[0].ReturnValue; //Just set the value to what is stored in the return val
+                            fasttrendrawunscaled = (byte[])taskqueue[0].ReturnValue; //Just set the value to what is stored in the return val
                             SensorValueUpdated = taskqueue[0];                            //Just in case, but now we don't even care whats in here
                             break;
                         case Parameter.FASTTRENDRAWMOISTURE:                        //Fast Trend of raw moisture measurements
@@ -558,6 +560,11 @@ namespace SensorClass
                         case Parameter.HARDWAREDIAGNOSTIC:                                  //Return value of hardware diagnostic
                             // This case unboxes to bool, so the task must carry a boxed bool.
                             hardwarediagnostic = (bool)taskqueue[0].ReturnValue;        //Just set the value to what is stored in the return val
+                            SensorValueUpdated = taskqueue[0];                            //Just in case, but now we don't even care whats in here
+                            break;
+                        case Parameter.CHANGEADDRESS:                                   //The sensor answers on its new address once it accepts the change
+                            if ((string)ThisReturnValue == "!")
+                                sensoraddress = Convert.ToInt32(((string)taskqueue[0].ReturnValue).Split(' ')[1]);
                             SensorValueUpdated = taskqueue[0];                            //Just in case, but now we don't even care whats in here
                             break;
                         case Parameter.SETPRODUCTTYPE:                                  //Set product type parameter (so that hardware will respond to specific parameters)

@@ -36,6 +36,8 @@ namespace SensorCommunication.Services
         IPEndPoint ipEndPoint;
 
         Socket handler;
+        // One frame is decoded and answered at a time, whichever client sent it
+        readonly object receiveLock = new object();
 
         string socketAddress;
         int socketPort;
@@ -187,25 +189,30 @@ namespace SensorCommunication.Services
                 state = (object[])ar.AsyncState;
                 byte[] buffer = (byte[])state[0];
 
-                handler = (Socket)state[1];
+                Socket client = (Socket)state[1];
 
-                int bytesReceived = handler.EndReceive(ar);
+                int bytesReceived = client.EndReceive(ar);
                 if (bytesReceived > 0)
                 {
                     //Resize byte array to the number of bytes received and read the message
                     byte[] DataFromClient = buffer;
                     Array.Resize(ref DataFromClient, bytesReceived);
 
-                    DecodeMessage(DataFromClient);
+                    // The reply goes to the client that sent this frame
+                    lock (receiveLock)
+                    {
+                        handler = client;
+                        DecodeMessage(DataFromClient);
+                    }
 
 
                     // Context passed in to this method is no longer useful. 
                     // Since we are re-using the StateObject, clear the Buffer area
                     buffer = new byte[1024];
                     state[0] = buffer;
-                    state[1] = handler;
+                    state[1] = client;
 
-                    handler.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
+                    client.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
                 }
             }
             catch

@@ -201,7 +201,15 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
 
                 ErrorInformation = null;
 
-                //update the remote proxy used at navigation level
+                //update the remote proxy used at navigation level: the site takes the new settings
+                //and the proxy is built again on its new address
+                siteItem.BasicHttpNetworkDiscoveryPort = settings.BasicHttpNetworkDiscoveryPort;
+                siteItem.BasicHttpSensorCommunicationPort = settings.BasicHttpSensorCommunicationPort;
+                siteItem.WSHttpNetworkDiscoveryPort = settings.WSHttpNetworkDiscoveryPort;
+                siteItem.WSHttpSensorCommunicationPort = settings.WSHttpSensorCommunicationPort;
+                siteItem.DNSIdentity = settings.DNSIdentity;
+                endpointConnnection.Initialize();
+                Initialize();
                 navSite.NetworkProxy = networkProxy;
                 MediatorProperty.NotifyColleagues<NavigationSiteTreeViewItem>("SensorCommsCredentialsChanged", navSite);
                 e.Result = "";

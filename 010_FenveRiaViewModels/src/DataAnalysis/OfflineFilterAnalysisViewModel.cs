@@ -1093,9 +1093,9 @@ namespace FenveRia.ViewModels.DataAnalysis
 
                     // All five modes are filtered together, and only the one for this line is used
                     // below. The slew indexes are cast straight to the filter's SlewRate enum, so
-                    // combo-box keys must match its values; "Any" slew (4) is passed as 4 and the
-                    // custom slew values are not used here.
-                    var filteredModeValues = this.filter.ApplyAllFiltersMultiMode(modeValues, (SensorFiltering.EnumsFilter.SlewRate)this.PositiveSlew, (SensorFiltering.EnumsFilter.SlewRate)this.NegativeSlew, (DSPType)this.DSPType, selectedSmoothingTime, FilterRawValues.GetProductTypeSensorProductType(sensor.ProductType), new ModeAnalysisParameters());
+                    // combo-box keys must match its values; "Any" slew (4) passes the custom slew
+                    // value instead, as the smoothing time does.
+                    var filteredModeValues = this.filter.ApplyAllFiltersMultiMode(modeValues, (SensorFiltering.EnumsFilter.SlewRate)(this.PositiveSlew == 4 ? this.customPositiveSlew : this.PositiveSlew), (SensorFiltering.EnumsFilter.SlewRate)(this.NegativeSlew == 4 ? this.customNegativeSlew : this.NegativeSlew), (DSPType)this.DSPType, selectedSmoothingTime, FilterRawValues.GetProductTypeSensorProductType(sensor.ProductType), new ModeAnalysisParameters());
 
                     // Finds the filtered line built in OpenFile by the same name. If no file was
                     // loaded with that mode, line is null and the clear below throws inside the

@@ -58,7 +58,8 @@ namespace FenveRia.ViewModels.Helpers
 
         /// <summary>
         /// Both clients are optional. WriteBackupToFile reads the configuration from DataProxy when
-        /// SensorProxy is null, so at least one of them has to be set for the first lookup.
+        /// SensorProxy is null, so at least one of them has to be set for the first lookup; it then
+        /// skips every sensor read and writes the diagnostics as zero.
         /// </summary>
         public SensorConfigurationBackup(SensorNetworkServiceClient SensorProxy = null, DataPersistenceClient DataProxy = null)
         {
@@ -433,10 +434,12 @@ namespace FenveRia.ViewModels.Helpers
                 /***************************/
                 /*Configuration Information*/
                 /***************************/
-                SensorProxy.GetSensorModbusSettings(ref sensorConfig);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorModbusSettings(ref sensorConfig);
 
                 /*Get IO Config and write it*/
-                SensorProxy.GetSensorIOConfiguration(ref sensorConfig);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorIOConfiguration(ref sensorConfig);
 
                 filewriter.WriteComment(sensorClassRM.GetString("AnalogueText", fileCulture) + " " + sensorClassRM.GetString("OutputText", fileCulture) + "\r\n");
                 filewriter.WriteComment(sensorClassRM.GetString("OPTypeText", fileCulture) + " = " + SensorClass.Sensor.GetOPTypeText(sensorConfig.ConfigOutputType, fileCulture) + "\r\n");
@@ -466,7 +469,8 @@ namespace FenveRia.ViewModels.Helpers
 
 
                 /*Get and write averaging data*/
-                SensorProxy.GetSensorAveragingAndAutotrackSettings(ref sensorConfig);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorAveragingAndAutotrackSettings(ref sensorConfig);
 
                 filewriter.WriteComment(sensorClassRM.GetString("AveragingText", fileCulture) + "\r\n");
                 filewriter.WriteComment(sensorClassRM.GetString("MoistureText", fileCulture) + " " + sensorClassRM.GetString("LowText", fileCulture) + " = " + sensorConfig.AverageIncludeLow.ToString("F2") + "\r\n");
@@ -485,7 +489,8 @@ namespace FenveRia.ViewModels.Helpers
                 }
 
                 /*Get and write the signal processing settings*/
-                SensorProxy.GetSensorFilterSettings(ref sensorConfig);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorFilterSettings(ref sensorConfig);
 
                 filewriter.WriteComment(sensorClassRM.GetString("SigProcText", fileCulture) + "\r\n");
                 filewriter.WriteComment(sensorClassRM.GetString("UnscaledType", fileCulture) + " 1 = " + SensorClass.Sensor.GetMeasurementModeStringExtention(sensorConfig.UnscaledType, fileCulture) + "\r\n");
@@ -504,7 +509,8 @@ namespace FenveRia.ViewModels.Helpers
                 }
 
                 /*Get and write advanced signal settings*/
-                SensorProxy.GetSensorSignalCalibrationSettings(ref sensorConfig);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorSignalCalibrationSettings(ref sensorConfig);
 
                 // These two lookups use the thread's UI culture, not fileCulture, so their text
                 // can be in a different language from the rest of the summary.
@@ -532,13 +538,15 @@ namespace FenveRia.ViewModels.Helpers
                 }
 
                 /*Get and write the diagnostic data*/
-                SensorProxy.GetSensorDiagnostics(sensorConfig.ID, (int)Sensor.CalibrationQueryRange.WATER);
+                if (SensorProxy != null)
+                    SensorProxy.GetSensorDiagnostics(sensorConfig.ID, (int)Sensor.CalibrationQueryRange.WATER);
                 // The diagnostics object kept here is used both for the readable summary and for
-                // the DiagnosticsData section.
-                DiagnosticsData sensorDiagData = SensorProxy.GetSensorDiagnostics(sensorConfig.ID, (int)Sensor.CalibrationQueryRange.WATER);
+                // the DiagnosticsData section. Without SensorProxy its values are zero,
+                // and the temperatures below are the ones stored with the configuration.
+                DiagnosticsData sensorDiagData = SensorProxy != null ? SensorProxy.GetSensorDiagnostics(sensorConfig.ID, (int)Sensor.CalibrationQueryRange.WATER) : new DiagnosticsData { ResonatorGraphData = new List<Point>() };
                 // Run time is fetched once and written only in the DiagnosticsData section as
                 // RunTime.
-                int runTimeInMinutes = SensorProxy.GetRunTimeInMinutes(sensorConfig.ID);
+                int runTimeInMinutes = SensorProxy != null ? SensorProxy.GetRunTimeInMinutes(sensorConfig.ID) : 0;
                 filewriter.WriteComment(sensorClassRM.GetString("DiagnosticsText", fileCulture) + "\r\n");
 
                 filewriter.WriteComment(sensorClassRM.GetString("UncompFreqText", fileCulture) + " = " + sensorDiagData.UncompensatedFrequency + "\r\n");
@@ -547,7 +555,7 @@ namespace FenveRia.ViewModels.Helpers
                 filewriter.WriteComment(sensorClassRM.GetString("ResonatorTempText", fileCulture) + " = " + sensorDiagData.ResonatorTemperature + "\r\n");
                 filewriter.WriteComment(sensorClassRM.GetString("MaterialTempText", fileCulture) + " = " + sensorDiagData.MaterialTemperature + "\r\n");
 
-                String[] minMaxTemp = System.Text.RegularExpressions.Regex.Split(SensorProxy.GetMinMaxTemp(sensorConfig.ID), @"\s+");
+                String[] minMaxTemp = SensorProxy != null ? System.Text.RegularExpressions.Regex.Split(SensorProxy.GetMinMaxTemp(sensorConfig.ID), @"\s+") : new[] { sensorConfig.MinimumTemperature.ToString(), sensorConfig.MaximumTemperature.ToString() };
 
                 // These rounded values are reused unchanged for the MinimumTemperature and
                 // MaximumTemperature elements.
