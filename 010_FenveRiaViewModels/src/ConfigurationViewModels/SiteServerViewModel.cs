@@ -166,12 +166,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
                         if (aSite.Host == siteItem.Host)
                         {
                             //Update the site settings locally and in the data source to ensure that next time user logs in these are the new settings
-                            aSite.WSHttpNetworkDiscoveryPort = settings.WSHttpNetworkDiscoveryPort;
-                            aSite.WSHttpSensorCommunicationPort = settings.WSHttpSensorCommunicationPort;
-
-                            aSite.BasicHttpNetworkDiscoveryPort = settings.BasicHttpNetworkDiscoveryPort;
-                            aSite.BasicHttpSensorCommunicationPort = settings.BasicHttpSensorCommunicationPort;
-                            aSite.DNSIdentity = settings.DNSIdentity;
+                            ApplyEndpointSettings(aSite, settings);
                             dataProxy.UpdateOrAddSite(aSite);
 
                             //now if this is the site that is currently logged into we need to update the application settings to reflect the new connection settings
@@ -203,11 +198,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
 
                 //update the remote proxy used at navigation level: the site takes the new settings
                 //and the proxy is built again on its new address
-                siteItem.BasicHttpNetworkDiscoveryPort = settings.BasicHttpNetworkDiscoveryPort;
-                siteItem.BasicHttpSensorCommunicationPort = settings.BasicHttpSensorCommunicationPort;
-                siteItem.WSHttpNetworkDiscoveryPort = settings.WSHttpNetworkDiscoveryPort;
-                siteItem.WSHttpSensorCommunicationPort = settings.WSHttpSensorCommunicationPort;
-                siteItem.DNSIdentity = settings.DNSIdentity;
+                ApplyEndpointSettings(siteItem, settings);
                 endpointConnnection.Initialize();
                 Initialize();
                 navSite.NetworkProxy = networkProxy;
@@ -511,6 +502,19 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
             }
         }
         /// <summary>
+        /// Copies the ports and DNS identity of the settings sent to the server into a site record
+        /// </summary>
+        private static void ApplyEndpointSettings(Site site, EndpointConnectionSettings settings)
+        {
+            site.WSHttpNetworkDiscoveryPort = settings.WSHttpNetworkDiscoveryPort;
+            site.WSHttpSensorCommunicationPort = settings.WSHttpSensorCommunicationPort;
+
+            site.BasicHttpNetworkDiscoveryPort = settings.BasicHttpNetworkDiscoveryPort;
+            site.BasicHttpSensorCommunicationPort = settings.BasicHttpSensorCommunicationPort;
+            site.DNSIdentity = settings.DNSIdentity;
+        }
+
+        /// <summary>
         /// Update the settings on this site
         /// </summary>
         private void UpdateSite()
@@ -549,12 +553,7 @@ namespace FenveRia.ViewModels.ConfigurationViewModels
                         if (aSite.Host == siteItem.Host)
                         {
                             //Update the site settings locally and in the data source to ensure that next time user logs in these are the new settings
-                            aSite.WSHttpNetworkDiscoveryPort = settings.WSHttpNetworkDiscoveryPort;
-                            aSite.WSHttpSensorCommunicationPort = settings.WSHttpSensorCommunicationPort;
-
-                            aSite.BasicHttpNetworkDiscoveryPort = settings.BasicHttpNetworkDiscoveryPort;
-                            aSite.BasicHttpSensorCommunicationPort = settings.BasicHttpSensorCommunicationPort;
-                            aSite.DNSIdentity = settings.DNSIdentity;
+                            ApplyEndpointSettings(aSite, settings);
                             dataProxy.UpdateOrAddSite(aSite);
 
                             //now if this is the site that is currently logged into we need to update the application settings to reflect the new connection settings
