@@ -7,7 +7,7 @@ namespace FenveRia.Tests
     public class HelperClassesTests
     {
         public class Source { public string Name { get; set; } public int Count { get; set; } public double Extra { get; set; } }
-        public class Target { public string Name { get; set; } public int Count { get; set; } public string Other { get; set; } }
+        public class Target { public string Name { get; set; } public int Count { get; set; } public string Other { get; set; } public double Extra { get { return 0; } } }
 
         public enum Kind { None, Sand }
         public class Inner { public string Label { get; set; } public double Value { get; set; } }

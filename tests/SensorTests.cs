@@ -245,7 +245,8 @@ namespace FenveRia.Tests
                 s.WriteCalibrationCoefficientA(9);
                 s.WriteOutputHighMoisture(30);
                 s.WriteUnscaledType(0);
-                s.WriteConfigOutputVariable(0);
+                // Output variable 11 is a Brix configuration, so a moisture backup restores onto a Brix sensor.
+                s.WriteConfigOutputVariable(11);
                 var progress = new List<int>();
                 bool? complete = null;
                 s.RestoreSensorProgress += p => progress.Add(p);

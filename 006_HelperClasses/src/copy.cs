@@ -6,9 +6,9 @@ namespace HelperClasses
     public static class Copy
     {
         /// <summary>
-        /// Copies every public property of CopyTo whose name also exists on CopyFrom, using runtime
-        /// types. A property that is read-only on CopyTo, or whose types don't match, makes
-        /// SetValue throw, leaving earlier properties already copied.
+        /// Copies every writable public property of CopyTo whose name also exists on CopyFrom, using
+        /// runtime types. A property that is read-only on CopyTo is skipped. One whose types don't
+        /// match makes SetValue throw, leaving earlier properties already copied.
         /// </summary>
         public static void CopyCommonProperties<T, U>(T CopyFrom, ref U CopyTo)
         {
@@ -18,7 +18,7 @@ namespace HelperClasses
             //Loop these and see if they also exist in the old object
             foreach (PropertyInfo item in oldlist)
             {
-                if (CopyFrom.GetType().GetProperty(item.Name) != null)
+                if (item.CanWrite && CopyFrom.GetType().GetProperty(item.Name) != null)
                 {
                     //Get the value of the current property
                     object val = CopyFrom.GetType().GetProperty(item.Name).GetValue(CopyFrom, null);

@@ -435,6 +435,7 @@ namespace SensorClass
                 StreamReader fileReader = new StreamReader(FileName, System.Text.Encoding.Unicode);
                 Dictionary<string, CultureInfo> cultureInfo = new Dictionary<string, CultureInfo>();
                 Dictionary<string, string> sensorConfiguration = new Dictionary<string, string>();
+                bool brixFile = false;
                 // Add Sensor Configuration text for different languages - needed to access file values.
                 cultureInfo.Add(resxManager.GetString("SensorText", CultureInfo.CreateSpecificCulture("en")) + " " + resxManager.GetString("ConfigurationText", CultureInfo.CreateSpecificCulture("en")), CultureInfo.CreateSpecificCulture("en"));
                 cultureInfo.Add(resxManager.GetString("SensorText", CultureInfo.CreateSpecificCulture("de")) + " " + resxManager.GetString("ConfigurationText", CultureInfo.CreateSpecificCulture("de")), CultureInfo.CreateSpecificCulture("de"));
@@ -462,8 +463,11 @@ namespace SensorClass
                 while (!fileReader.EndOfStream)
                 {
                     // Only lines that contain '=' are stored. Section headings and the firmware
-                    // version line have no '=', so they are ignored.
+                    // version line have no '=', so they are ignored, but the Brix coefficient
+                    // heading is noted.
                     string readLine = fileReader.ReadLine().Trim();
+                    if (readLine == "Brix " + resxManager.GetString("CoeffsText", cultureInfoSensorFile))
+                        brixFile = true;
 
                     if (readLine.Contains("="))
                     {
@@ -482,11 +486,10 @@ namespace SensorClass
 
                 // Restore Calibration Coefficients
                 if (RestoreSensorProgress != null) RestoreSensorProgress(15);
-                // The branch depends on the sensor's current ConfigOutputVariable, not on anything
-                // in the file. It runs before the output variable is written at the next step, so
-                // the "A".."D" values are sent as Brix or moisture coefficients according to the
-                // setting already on the sensor.
-                if (IsBrixConfiguration())
+                // The branch follows the file's coefficient heading, which BackupSensor writes as
+                // "Brix" for a Brix configuration, so the "A".."D" values go back to the set they
+                // were read from, whatever the sensor is set to now.
+                if (brixFile)
                 {
                     WriteBRIXCoefficientA(Convert.ToDouble(sensorConfiguration["A"]));
                     WriteBRIXCoefficientB(Convert.ToDouble(sensorConfiguration["B"]));

@@ -1671,12 +1671,12 @@ namespace FenveRia.ViewModels.SensorConfig
 
         private void bgwBackupSensor_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The dialog is created inside the worker, so it is shown from a background thread
-            // rather than the UI thread.
+            // The dialog is created and shown on the UI thread, because the worker's thread can't
+            // own a modal window.
             bgwBackupSensor.ReportProgress(0);
 
             // configure save file dialog box
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
+            Microsoft.Win32.SaveFileDialog dlg = Application.Current.Dispatcher.Invoke(new Func<Microsoft.Win32.SaveFileDialog>(() => new Microsoft.Win32.SaveFileDialog()));
             dlg.FileName = initialSensorConfiguration.ID;
             dlg.DefaultExt = ".xml";
             dlg.Filter = rm.GetString("XMLFilesText") + "(.xml)|*.xml";
@@ -1698,14 +1698,14 @@ namespace FenveRia.ViewModels.SensorConfig
             if (IsOfflineConnection)
             {
                 //reload view model from database and get the sensorconfiguration
-                MediatorProperty.NotifyColleagues("BackupSensorToFile", this);
+                Application.Current.Dispatcher.Invoke(new Action(() => MediatorProperty.NotifyColleagues("BackupSensorToFile", this)));
             }
             else
             {
 
 
                 // Show save file dialog box
-                Nullable<bool> result = dlg.ShowDialog();
+                Nullable<bool> result = Application.Current.Dispatcher.Invoke(new Func<Nullable<bool>>(dlg.ShowDialog));
 
                 if (result != false)
                 {
@@ -1746,10 +1746,10 @@ namespace FenveRia.ViewModels.SensorConfig
         #region restore
         private void bgwRestoreSensor_DoWork(object sender, DoWorkEventArgs e)
         {
-            Microsoft.Win32.OpenFileDialog dlg = BackupFileDialog();
+            Microsoft.Win32.OpenFileDialog dlg = Application.Current.Dispatcher.Invoke(new Func<Microsoft.Win32.OpenFileDialog>(BackupFileDialog));
 
-            // Show load file dialog box
-            Nullable<bool> result = dlg.ShowDialog();
+            // Show load file dialog box on the UI thread
+            Nullable<bool> result = Application.Current.Dispatcher.Invoke(new Func<Nullable<bool>>(dlg.ShowDialog));
 
             // Process load file dialog box results
             string decimalSeparator;
